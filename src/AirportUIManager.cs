@@ -1,5 +1,4 @@
 using Etc.Classes.Lang;
-using Etc.Enums;
 using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;

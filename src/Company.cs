@@ -681,7 +681,7 @@ public class Company : MonoBehaviour {
 
     static public void CalcUserCityNameValue() //Company
     {
-        Global g = Global.gl;
+        Global g = global::g.gl;
 
         // The table is indexed by invest_level after it is clamped to 0 to 9; levels 0 to 3 lower
         // the reputation and level 4 leaves it unchanged.
@@ -717,7 +717,7 @@ public class Company : MonoBehaviour {
 
     static public void CalcUserCityInvestCost() //Company
     {
-        Global g = Global.gl;
+        Global g = global::g.gl;
 
         float[] invest_cost_rate = new float[10] { 0.0f, 0.18f, 0.4f, 0.67f, 1.0f, 1.5f, 2.5f, 4.0f, 6.0f, 9.0f };
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
 using Etc.Classes.Lang;
-using g = GameLegacy;
 
 public class CopyAccount : NetworkObject {
 

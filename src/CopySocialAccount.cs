@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Etc.Ui;
 using Etc.Classes.Lang;
-using g = GameLegacy;
 
 public class CopySocialAccount : BaseObject {
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
-using g = GameLegacy;
 using UnityEngine.UI;
 using Vectrosity;
 using UnityEngine.EventSystems;

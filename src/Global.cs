@@ -83,6 +83,100 @@ public class Global : MonoBehaviour
         ROUTE_OPEN
     }
 
+    // GameLevel values.
+    public enum Difficulty
+    {
+        DIFFIC_EASY = 0,
+        DIFFIC_NORMAL = 1,
+        DIFFIC_HARD = 2
+    }
+
+    // Company slots: slot 0 is the human player.
+    public enum Player_Num
+    {
+        USER_PLAYER = 0
+    }
+
+    // Turns count months from BASE_YEAR.
+    public enum Year_Range
+    {
+        BASE_YEAR = 1960
+    }
+
+    // Route.cs values. 0 is a route of the company's own with no partner, 2 a route flown by a
+    // partner, 3 an own route whose seats a partner also sells (see GameValue.CODE_SHARE).
+    public enum CODE_SHARE
+    {
+        NO_SHARE = 0,
+        RECEIVE = 2,
+        SHARE_ONLY = 3
+    }
+
+    // RouteListType values; they also index RouteList.buttonRouteType. Up to FAVORITE the list
+    // shows a text title, after it a coloured mark. FAVORITE_RED to FAVORITE_PURPLE take routes
+    // whose favorite is 1 to 5.
+    public enum RouteListGroup
+    {
+        ALL = 0,
+        CODESHARE = 1,
+        NON_CODESHARE = 2,
+        NEXT_DEP_ARR = 3,
+        FAVORITE = 4,
+        FAVORITE_RED = 5,
+        FAVORITE_ORANGE = 6,
+        FAVORITE_BLUE = 7,
+        FAVORITE_GREEN = 8,
+        FAVORITE_PURPLE = 9
+    }
+
+    public class RouteFavorite
+    {
+        // Route.favorite values: 0 is no mark, 1 to 5 the marks picked in RouteList.
+        public enum Type
+        {
+            NONE = 0,
+            RED = 1,
+            ORANGE = 2,
+            BLUE = 3,
+            GREEN = 4,
+            PURPLE = 5
+        }
+    }
+
+    // RouteList.buttonSort indexes (sort tag minus 1). The passenger column's button shows the
+    // passenger or cargo icon.
+    public enum RouteListSortType
+    {
+        CLASSIFY = 4
+    }
+
+    // Message box kinds (1 info, 2 error/notice, 3 yes-no).
+    public enum MsgIndex
+    {
+        INFORM = 1
+    }
+
+    // ui_type for GameMainVC.addSubViewId: 1 is a full-screen view.
+    public enum IdIndex
+    {
+        SUBVC_LIST = 1
+    }
+
+    // Route.stop_over values: 1 is the first leg of a stop-over route, 2 the second.
+    public enum stop_over_type
+    {
+        stop_1 = 1,
+        stop_2 = 2
+    }
+
+    // Language numbers, as in GetSystemLanguage and LanguageText.
+    public enum AvailableLanguage
+    {
+        ENGLISH = 0,
+        CHINESE_TRADITIONAL = 4,
+        CHINESE_SIMPLIFIED = 6
+    }
+
     #endregion Central Controll Parameters
 
     #region Miss&Hit Promotion

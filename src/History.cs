@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ExtensionMethods;
 
 /// <summary>
 /// Category ids run from 0 to 27 with no gaps, so each can serve as an index. A new category should

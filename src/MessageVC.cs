@@ -332,7 +332,7 @@ public class MessageVC : NetworkObject
                 int share_idx = int.Parse(acCsResult[0]);
                 int cs_index = gl.getRouteArrayIndex (gl.CompanyIndex, rcv_message_list[selected_message].from_route_idx);
 
-                gl.Route[0, cs_index].cs = (int)gl.CODE_SHARE.SHARE_ONLY;
+                gl.Route[0, cs_index].cs = (int)Global.CODE_SHARE.SHARE_ONLY;
                 gl.Route[0, cs_index].cs_user_idx = share_idx;
 
                 int from_city = gl.Route[0, cs_index].city[0];
@@ -354,7 +354,7 @@ public class MessageVC : NetworkObject
             if (content.Equals("deny_code_share_ok")) {
                 int cs_index = gl.getRouteArrayIndex (gl.CompanyIndex, rcv_message_list[selected_message].from_route_idx);
                 
-                gl.Route[0, cs_index].cs = (int)gl.CODE_SHARE.NO_SHARE;
+                gl.Route[0, cs_index].cs = (int)Global.CODE_SHARE.NO_SHARE;
 
                 showDelayMessageBox(1, 149);
                 removeLocalAllianceMessage();
@@ -378,7 +378,7 @@ public class MessageVC : NetworkObject
                 gl.Route [0, route_idx].fare [1] = int.Parse (result [index++]);
                 gl.Route [0, route_idx].fare [2] = int.Parse (result [index++]);
                 gl.Route [0, route_idx].cabin_service_set = int.Parse (result [index++]);
-                gl.Route [0, route_idx].cs = (int)gl.CODE_SHARE.RECEIVE;
+                gl.Route [0, route_idx].cs = (int)Global.CODE_SHARE.RECEIVE;
 
                 removeLocalAllianceMessage();
                 

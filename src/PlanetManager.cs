@@ -469,7 +469,7 @@ public class PlanetManager : BaseObject {
                     if (this.past_selected_idx == idx && g.gl.CityInfoOn) {
                         if (!this.city_info[1].gameObject.activeSelf && !g.gl.TutorialOn) {
                             this._mmgr.RestoreColor(idx);
-                            this._mmgr.SetCityTouchMark(0, false);
+                            this._mmgr.SetCityTouchMark(0, false, -1);
 
                             ShowCityInfo(false);
                             this._mmgr.ClearCityRoute();
@@ -983,7 +983,7 @@ public class PlanetManager : BaseObject {
                 }
                 break;
         }
-        this._mmgr.SetCityTouchMark(flag_idx, false);
+        this._mmgr.SetCityTouchMark(flag_idx, false, -1);
     }
 
     public void UpdateRouteInfoCityText() {
@@ -1184,7 +1184,7 @@ public class PlanetManager : BaseObject {
 
                     SetGui.SetButton(route_type_select.buttonCargo, true);
                     SetGui.SetButton(route_type_select.buttonPassenger, true);
-                    this._mmgr.SetCityTouchMark(2, false);
+                    this._mmgr.SetCityTouchMark(2, false, -1);
                     this._mmgr.ShowCityRoute(start_route);
                     // This runs after make_route_mode has been set back to normal, so
                     // TouchCitySymbol takes the normal-route path.

@@ -82,16 +82,16 @@ public class RouteList : BaseObject
 
         g.route_list_vc = this;
 
-        if (gl.SaveRouteListType == (int)gl.RouteListGroup.CODESHARE && gl.OtherUser.is_mna_user && gl.CompanyIndex > 0)
+        if (gl.SaveRouteListType == (int)Global.RouteListGroup.CODESHARE && gl.OtherUser.is_mna_user && gl.CompanyIndex > 0)
         {
-            gl.SaveRouteListType = (int)gl.RouteListGroup.ALL;
-            gl.RouteListType = (int)gl.RouteListGroup.ALL;
+            gl.SaveRouteListType = (int)Global.RouteListGroup.ALL;
+            gl.RouteListType = (int)Global.RouteListGroup.ALL;
         }
 
         lang_mgr = new Etc.Classes.Lang.Lang("language", "routelist_" + gl.Language.ToString());
 
         font_size = UNICODE_FONT_SIZE;
-        if (gl.Language == (int)gl.AvailableLanguage.ENGLISH || gl.Language == (int)gl.AvailableLanguage.CHINESE_TRADITIONAL || gl.Language == (int)gl.AvailableLanguage.CHINESE_SIMPLIFIED)
+        if (gl.Language == (int)Global.AvailableLanguage.ENGLISH || gl.Language == (int)Global.AvailableLanguage.CHINESE_TRADITIONAL || gl.Language == (int)Global.AvailableLanguage.CHINESE_SIMPLIFIED)
         {
             font_size = ASCII_FONT_SIZE;
         }
@@ -139,7 +139,7 @@ public class RouteList : BaseObject
     private void OnEnable()
     {
         // 계열사 서브 화면 Show/Hide Event 처리
-        g.game_main_vc.addSubViewId(gameObject.GetInstanceID(), (int)gl.IdIndex.SUBVC_LIST);
+        g.game_main_vc.addSubViewId(gameObject.GetInstanceID(), (int)Global.IdIndex.SUBVC_LIST);
     }
 
     private void OnDisable()
@@ -174,11 +174,11 @@ public class RouteList : BaseObject
 
                 if (cg_size <= 1)
                 {
-                    if (gl.Route[gl.CompanyIndex, route_index].stop_over == (int)gl.stop_over_type.stop_1)
+                    if (gl.Route[gl.CompanyIndex, route_index].stop_over == (int)Global.stop_over_type.stop_1)
                     {
                         other_cg_size_stopper = gl.RouteSum[gl.Route[gl.CompanyIndex, route_index + 1].city[0], gl.Route[gl.CompanyIndex, route_index + 1].city[1]].company_num[gl.IsCargo];
                     }
-                    else if (gl.Route[gl.CompanyIndex, route_index].stop_over == (int)gl.stop_over_type.stop_2)
+                    else if (gl.Route[gl.CompanyIndex, route_index].stop_over == (int)Global.stop_over_type.stop_2)
                     {
                         other_cg_size_stopper = gl.RouteSum[gl.Route[gl.CompanyIndex, route_index - 1].city[0], gl.Route[gl.CompanyIndex, route_index - 1].city[1]].company_num[gl.IsCargo];
                     }
@@ -186,16 +186,16 @@ public class RouteList : BaseObject
 
                 if (gl.IsRouteListFromAirport == false)
                 {
-                    if (gl.RouteListType == (int)gl.RouteListGroup.ALL
-                        || (gl.RouteListType == (int)gl.RouteListGroup.CODESHARE && (cg_size > 1 || other_cg_size_stopper > 1))
-                        || (gl.RouteListType == (int)gl.RouteListGroup.NON_CODESHARE && cg_size <= 1 && other_cg_size_stopper <= 1)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.NEXT_DEP_ARR && gl.Route[gl.CompanyIndex, route_index].stop_over > 0)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_RED && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.RED)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_ORANGE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.ORANGE)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_BLUE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.BLUE)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_GREEN && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.GREEN)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_PURPLE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.PURPLE)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE && gl.Route[gl.CompanyIndex, route_index].favorite > (int)gl.RouteFavorite.Type.NONE)
+                    if (gl.RouteListType == (int)Global.RouteListGroup.ALL
+                        || (gl.RouteListType == (int)Global.RouteListGroup.CODESHARE && (cg_size > 1 || other_cg_size_stopper > 1))
+                        || (gl.RouteListType == (int)Global.RouteListGroup.NON_CODESHARE && cg_size <= 1 && other_cg_size_stopper <= 1)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.NEXT_DEP_ARR && gl.Route[gl.CompanyIndex, route_index].stop_over > 0)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_RED && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.RED)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_ORANGE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.ORANGE)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_BLUE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.BLUE)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_GREEN && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.GREEN)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_PURPLE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.PURPLE)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE && gl.Route[gl.CompanyIndex, route_index].favorite > (int)Global.RouteFavorite.Type.NONE)
                     )
                     {
                         // route[] 계열사 활성화된 복항 목록
@@ -213,16 +213,16 @@ public class RouteList : BaseObject
                     if (city_idx_1 == tar_city_idx && airport_idx_1 == tar_airport_idx ||
                         city_idx_2 == tar_city_idx && airport_idx_2 == tar_airport_idx)
                     {
-                        if (gl.RouteListType == (int)gl.RouteListGroup.ALL
-                        || (gl.RouteListType == (int)gl.RouteListGroup.CODESHARE && (cg_size > 1 || other_cg_size_stopper > 1))
-                        || (gl.RouteListType == (int)gl.RouteListGroup.NON_CODESHARE && cg_size <= 1 && other_cg_size_stopper <= 1)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.NEXT_DEP_ARR && gl.Route[gl.CompanyIndex, route_index].stop_over > 0)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_RED && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.RED)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_ORANGE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.ORANGE)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_BLUE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.BLUE)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_GREEN && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.GREEN)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_PURPLE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)gl.RouteFavorite.Type.PURPLE)
-                        || (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE && gl.Route[gl.CompanyIndex, route_index].favorite > (int)gl.RouteFavorite.Type.NONE)
+                        if (gl.RouteListType == (int)Global.RouteListGroup.ALL
+                        || (gl.RouteListType == (int)Global.RouteListGroup.CODESHARE && (cg_size > 1 || other_cg_size_stopper > 1))
+                        || (gl.RouteListType == (int)Global.RouteListGroup.NON_CODESHARE && cg_size <= 1 && other_cg_size_stopper <= 1)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.NEXT_DEP_ARR && gl.Route[gl.CompanyIndex, route_index].stop_over > 0)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_RED && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.RED)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_ORANGE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.ORANGE)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_BLUE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.BLUE)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_GREEN && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.GREEN)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_PURPLE && gl.Route[gl.CompanyIndex, route_index].favorite == (int)Global.RouteFavorite.Type.PURPLE)
+                        || (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE && gl.Route[gl.CompanyIndex, route_index].favorite > (int)Global.RouteFavorite.Type.NONE)
                     )
                         {
                             // route[] 계열사 활성화된 복항 목록
@@ -298,7 +298,7 @@ public class RouteList : BaseObject
         }
         else
         {
-            showMessageBox((int)gl.MsgIndex.INFORM, (int)Util.Cons.MsgIndex.Component_Data_Removed, tmp_sel_route.ToString(), false);
+            showMessageBox((int)Global.MsgIndex.INFORM, (int)Util.Cons.MsgIndex.Component_Data_Removed, tmp_sel_route.ToString(), false);
         }
     }
 
@@ -765,7 +765,7 @@ public class RouteList : BaseObject
     //
     public void UpdateView()
     {
-        if (gl.RouteListType <= (int)gl.RouteListGroup.FAVORITE)
+        if (gl.RouteListType <= (int)Global.RouteListGroup.FAVORITE)
         {
             textRouteType.text = lang_mgr.getString("route_list_type_" + gl.RouteListType);
             imageFavorite.gameObject.SetActive(false);
@@ -775,23 +775,23 @@ public class RouteList : BaseObject
             textRouteType.text = string.Empty;
             imageFavorite.gameObject.SetActive(true);
 
-            if (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_RED)
+            if (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_RED)
             {
                 imageFavorite.color = new Color(240.0f / 255.0f, 240.0f / 250.0f, 0.0f / 255.0f);
             }
-            else if (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_ORANGE)
+            else if (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_ORANGE)
             {
                 imageFavorite.color = new Color(250.0f / 255.0f, 60.0f / 250.0f, 60.0f / 250.0f);
             }
-            else if (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_BLUE)
+            else if (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_BLUE)
             {
                 imageFavorite.color = new Color(60.0f / 255.0f, 60.0f / 250.0f, 240.0f / 250.0f);
             }
-            else if (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_GREEN)
+            else if (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_GREEN)
             {
                 imageFavorite.color = new Color(0.0f / 255.0f, 255.0f / 250.0f, 65.0f / 255.0f);
             }
-            else if (gl.RouteListType == (int)gl.RouteListGroup.FAVORITE_PURPLE)
+            else if (gl.RouteListType == (int)Global.RouteListGroup.FAVORITE_PURPLE)
             {
                 imageFavorite.color = new Color(240.0f / 255.0f, 60.0f / 250.0f, 240.0f / 255.0f);
             }
@@ -813,7 +813,7 @@ public class RouteList : BaseObject
             buttonSort[gl.RouteListSortBy - 1].image.sprite = spriteListTabDn;
         }
 
-        buttonSort[(int)gl.RouteListSortType.CLASSIFY].transform.Find("Image").GetComponent<Image>().sprite = spriteClassify[gl.IsCargo];
+        buttonSort[(int)Global.RouteListSortType.CLASSIFY].transform.Find("Image").GetComponent<Image>().sprite = spriteClassify[gl.IsCargo];
 
         if (gl.IsCargo == 0)
         {
@@ -840,8 +840,8 @@ public class RouteList : BaseObject
 
         if (gl.OtherUser.is_mna_user && gl.CompanyIndex > 0)
         {
-            SetGui.SetButtonDisable(buttonRouteType[(int)gl.RouteListGroup.CODESHARE]);
-            SetGui.SetButtonDisable(buttonRouteType[(int)gl.RouteListGroup.NON_CODESHARE]);
+            SetGui.SetButtonDisable(buttonRouteType[(int)Global.RouteListGroup.CODESHARE]);
+            SetGui.SetButtonDisable(buttonRouteType[(int)Global.RouteListGroup.NON_CODESHARE]);
         }
     }
 

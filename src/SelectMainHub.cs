@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Etc.Ui;
 using Etc.Classes.Lang;
 using DG.Tweening;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Etc.Classes.XmlExpansion;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;

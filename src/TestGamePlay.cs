@@ -1,5 +1,4 @@
 using UnityEngine;
-using g = GameLegacy;
 
 public class TestGamePlay {
 	public static void testStartGame() {

@@ -1,0 +1,8 @@
+/// <summary>
+/// CitySetting list orders.
+/// </summary>
+public enum SORTBY
+{
+    LEVEL,
+    NAME
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Whether a server request shows the connecting view (NetworkObject.RequestToServer).
+/// </summary>
+public enum Message
+{
+    SHOW_MESSAGE
+}

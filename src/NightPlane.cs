@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>The night look of a runway plane.</summary>
+public class NightPlane : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// UserAirportList sort columns; each value also indexes UserAirportList.buttonSorts.
+/// </summary>
+public enum UserSortBy
+{
+    City,
+    Level,
+    Profit
+}

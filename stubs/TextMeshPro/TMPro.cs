@@ -1,0 +1,4 @@
+namespace TMPro
+{
+    internal static class Namespace { }
+}

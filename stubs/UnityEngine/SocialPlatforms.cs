@@ -1,0 +1,6 @@
+// Stand-in of UnityEngine.SocialPlatforms: a sign-in service is not rebuilt; nobody is signed in.
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILeaderboard { string id { get; set; } }
+    public interface ILocalUser { bool authenticated { get; } string id { get; } string userName { get; } }
+}

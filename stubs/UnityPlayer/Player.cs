@@ -1,0 +1,182 @@
+// The host: plays the Unity player's part. It opens the first scene ("Title"), runs frames, and
+// carries out one command a line (click, call, type, key, wait, frames, show, scene, quit), the
+// way a player drives the game; the tests drive it the same way.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace UnityPlayer
+{
+    public class Player
+    {
+        /// <summary>Game time run after each command, so the game answers it.</summary>
+        public const float SettleSeconds = 0.5f;
+        public readonly TextWriter Out;
+
+        public Player(TextWriter output)
+        {
+            Out = output;
+            Assembly.Load("Game");
+            SceneManager.SceneFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
+        }
+
+        /// <summary>A fresh start of the program: no objects, prefs read again, the first scene.</summary>
+        public void Start(string scene = "Title")
+        {
+            Engine.Reset();
+            PlayerPrefs.Reload();
+            ResetGameStatics();
+            SceneManager.Load(scene, LoadSceneMode.Single);
+            Engine.Run(SettleSeconds);
+        }
+
+        static Dictionary<FieldInfo, object> statics;
+
+        /// <summary>Static fields of the game keep their values for the life of a process, as in a
+        /// player; starting the program again in one process puts back the values they began with.</summary>
+        static void ResetGameStatics()
+        {
+            if (statics == null)
+            {
+                statics = new Dictionary<FieldInfo, object>();
+                foreach (var t in Assembly.Load("Game").GetTypes().Where(t => !t.IsGenericTypeDefinition))
+                    foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                        if (!f.IsLiteral && !f.IsInitOnly) statics[f] = f.GetValue(null);
+            }
+            foreach (var kv in statics) kv.Key.SetValue(null, kv.Value);
+        }
+
+        public bool Quit { get { return Engine.QuitRequested; } }
+
+        /// <summary>Carries out one command line; returns false for an unknown or failed command.</summary>
+        public bool Do(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            int sp = line.IndexOf(' ');
+            string cmd = sp < 0 ? line : line.Substring(0, sp);
+            string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            switch (cmd)
+            {
+                case "click": return Settle(Click(rest));
+                case "type":
+                {
+                    int s = rest.IndexOf(' ');
+                    var field = Find(s < 0 ? rest : rest.Substring(0, s))?.GetComponent<InputField>();
+                    if (field == null || !field.IsInteractable()) return Fail("no input field " + rest);
+                    field.Type(s < 0 ? "" : rest.Substring(s + 1));
+                    return Settle(true);
+                }
+                case "call": return Settle(Call(rest));
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+                    Engine.Step();
+                    return Settle(true);
+                case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); return true;
+                case "frames": for (int i = int.Parse(rest); i > 0 && !Quit; i--) Engine.Step(); return true;
+                case "show": Out.Write(Show()); return true;
+                case "scene": Out.WriteLine(SceneManager.GetActiveScene().name); return true;
+                case "quit": Engine.QuitRequested = true; return true;
+                default: return Fail("unknown command " + cmd);
+            }
+        }
+
+        bool Settle(bool ok) { if (ok) Engine.Run(SettleSeconds); return ok; }
+        bool Fail(string why) { Out.WriteLine("? " + why); return false; }
+
+        bool Click(string path)
+        {
+            var b = Find(path)?.GetComponent<Button>();
+            if (b == null) return Fail("no button " + path);
+            if (!b.Press()) return Fail("button disabled " + path);
+            return true;
+        }
+
+        bool Call(string rest)
+        {
+            var parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            int dot = parts[0].LastIndexOf('.');
+            string type = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1);
+            var target = Engine.AllObjects().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponents<Component>())
+                .Where(c => c.GetType().Name == type).OrderByDescending(c => c.GetInstanceID()).FirstOrDefault();
+            if (target == null) return Fail("no active " + type);
+            var args = parts.Skip(1).ToArray();
+            var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            if (m == null) return Fail("no method " + parts[0] + " with " + args.Length + " arguments");
+            var values = m.GetParameters().Select((p, i) => Description.Parse(args[i], p.ParameterType)).ToArray();
+            try { m.Invoke(target, values); }
+            catch (TargetInvocationException e) { Engine.LogException(e); }
+            return true;
+        }
+
+        // ---- paths ------------------------------------------------------------------------
+        /// <summary>An object's path: names from its root, with [n] where siblings share a name.</summary>
+        public static string PathOf(GameObject go)
+        {
+            var parts = new List<string>();
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                var siblings = t.parent == null
+                    ? Engine.AllObjects().Where(g => g.transform.parent == null).Select(g => g.transform).ToList()
+                    : Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).ToList();
+                var same = siblings.Where(s => s.name == t.name).ToList();
+                parts.Add(same.Count > 1 ? t.name + "[" + same.IndexOf(t) + "]" : t.name);
+            }
+            parts.Reverse();
+            return string.Join("/", parts);
+        }
+
+        /// <summary>The active object at a path as PathOf writes it.</summary>
+        public static GameObject Find(string path)
+        {
+            return Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && PathOf(g) == path);
+        }
+
+        /// <summary>The screen: active texts, fields and buttons in hierarchy order, then any message box.</summary>
+        public static string Show()
+        {
+            var sb = new StringBuilder();
+            var boxes = new List<GameObject>();
+            foreach (var go in Engine.AllObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (go.GetComponent<MessageBox>() != null) boxes.Add(go);
+                var button = go.GetComponent<Button>();
+                var input = go.GetComponent<InputField>();
+                var text = go.GetComponent<Text>();
+                if (button != null) sb.AppendLine("[" + PathOf(go) + "]" + (button.IsInteractable() ? "" : " (disabled)"));
+                else if (input != null) sb.AppendLine("<" + PathOf(go) + "> " + input.text);
+                else if (text != null && text.enabled && text.text.Trim().Length > 0 && go.GetComponentInParent<InputField>() == null)
+                    sb.AppendLine("  " + text.text.Replace("\n", " / "));
+            }
+            foreach (var box in boxes)
+                sb.AppendLine("Message: " + box.GetComponent<MessageBox>().textMessage.text.Replace("\n", " / "));
+            return sb.ToString();
+        }
+    }
+
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var player = new Player(Console.Out);
+            player.Start(args.Length > 0 ? args[0] : "Title");
+            string line;
+            while (!player.Quit && (line = Console.ReadLine()) != null)
+            {
+                player.Do(line);
+                Console.Out.Flush();
+            }
+            return Engine.ExitCode;
+        }
+    }
+}
