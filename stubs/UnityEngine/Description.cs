@@ -334,6 +334,8 @@ namespace UnityEngine
                 if (t == typeof(GameObject)) return go;
                 if (typeof(Transform).IsAssignableFrom(t)) return go.transform;
                 var c = go.AddComponent(t);
+                // A blank button carries its label, as Unity's standard button does.
+                if (c is UI.Button) Blank(typeof(UI.Text), "Text", go, depth + 1);
                 Fill(c, depth + 1);
                 return c;
             }

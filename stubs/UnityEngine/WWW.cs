@@ -33,7 +33,7 @@ namespace UnityEngine
         /// <summary>Rewrites a server name to the address the setting gives; null if not allowed.</summary>
         public static string MapUrl(string url)
         {
-            var uri = new Uri(url);
+            if (!Uri.TryCreate(url, UriKind.Absolute, out var uri)) return null;
             foreach (var pair in (Environment.GetEnvironmentVariable("UNITY_SERVER_MAP") ?? "").Split(';'))
             {
                 var kv = pair.Split('=');
