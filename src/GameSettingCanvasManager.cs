@@ -66,5 +66,6 @@ public class GameSettingCanvasManager : MonoBehaviour
     }
 
     public void nextFromRegisterCompany() {
+        g.game_mgr.startNewGame();
     }
 }

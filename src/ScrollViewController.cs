@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The pooled list every list screen uses: a fixed number of rows (instances of unitPrefab under
-/// rectTrScrollLayer) shows the items of the order from StartMainIdx on. Each row gets
+/// rectTrScrollLayer) shows the items from position StartMainIdx on. An order gives each item's
+/// position (order[item] = position, as the screens' GetOrder computes it). Each row gets
 /// ScrollViewUnit.Init(controller) once and UpdateUnit(item) for each item it shows; rows past the
 /// item count are hidden.
 /// </summary>
@@ -17,7 +18,7 @@ public class ScrollViewController : MonoBehaviour
     public float rowHeight = 40f;
 
     private ScrollViewUnit[] units = new ScrollViewUnit[0];
-    private int[] item_order;
+    private int[] item_at;
     private int item_count;
     private int start_main_idx;
 
@@ -52,15 +53,29 @@ public class ScrollViewController : MonoBehaviour
             units[i] = row.GetComponent<ScrollViewUnit>();
             units[i].Init(controller);
         }
-        item_order = order;
+        SetOrder(order);
         item_count = order != null ? order.Length : total;
         start_main_idx = 0;
         DrawScrollView();
     }
 
+    private void SetOrder(int[] order)
+    {
+        item_at = null;
+        if (order == null)
+        {
+            return;
+        }
+        item_at = new int[order.Length];
+        for (int item = 0; item < order.Length; item++)
+        {
+            item_at[order[item]] = item;
+        }
+    }
+
     public void SetItemOrder(int[] order)
     {
-        item_order = order;
+        SetOrder(order);
         item_count = order.Length;
         StartMainIdx = start_main_idx;
         DrawScrollView();
@@ -93,7 +108,7 @@ public class ScrollViewController : MonoBehaviour
             units[i].gameObject.SetActive(shown);
             if (shown)
             {
-                units[i].UpdateUnit(item_order != null ? item_order[pos] : pos);
+                units[i].UpdateUnit(item_at != null ? item_at[pos] : pos);
             }
         }
     }

@@ -48,12 +48,13 @@ public class EngineGroundTests : Harness
         list.rectTrScrollLayer = (RectTransform)new GameObject("Layer").transform;
         Row.Shown.Clear();
 
-        list.Init(null, list, 4, 0, new[] { 7, 3, 5 });
-        Assert.Equal(new[] { 7, 3, 5 }, Row.Shown);
+        // An order gives each item's position: item 0 second, item 1 third, item 2 first.
+        list.Init(null, list, 4, 0, new[] { 1, 2, 0 });
+        Assert.Equal(new[] { 2, 0, 1 }, Row.Shown);
 
         Row.Shown.Clear();
-        list.SetItemOrder(new[] { 9, 8, 7, 6, 5, 4 });
+        list.SetItemOrder(new[] { 5, 4, 3, 2, 1, 0 });
         list.ScrollTo(2);
-        Assert.Equal(new[] { 9, 8, 7, 6, 7, 6, 5, 4 }, Row.Shown);
+        Assert.Equal(new[] { 5, 4, 3, 2, 3, 2, 1, 0 }, Row.Shown);
     }
 }

@@ -119,7 +119,7 @@ namespace UnityEngine
                 foreach (var c in built) Fill(c, 0);
                 foreach (var p in pending) if (p.setting.Contains("->")) Apply(p);
             }
-            finally { Engine.Building = was; }
+            finally { Engine.Building = was; explicit_set.Clear(); }
             return made;
         }
 
@@ -132,6 +132,8 @@ namespace UnityEngine
             go.layer = n.layer;
             if (parent != null) { go.transform._parent = parent; parent.children.Add(go.transform); go.scene = parent.gameObject.scene; }
             foreach (var c in n.comps) built.Add(go.AddComponent(FindType(c)));
+            // A button draws itself with an image, as Unity's standard button does.
+            if (go.GetComponent<UI.Button>() != null && go.GetComponent<UI.Image>() == null) go.AddComponent<UI.Image>();
             foreach (var s in n.settings) pending.Add(new Pending { go = go, setting = s });
             if (n.bind != null) pending.Add(new Pending { go = go, setting = "-> " + n.bind });
             foreach (var ch in n.children) Make(ch, go.transform, pending, built, asset);
@@ -168,6 +170,9 @@ namespace UnityEngine
             throw new Exception("Description: no field " + name + " on " + go.name);
         }
 
+        // Members a description set (even to null): the filling leaves them as set.
+        static readonly HashSet<(Component, string)> explicit_set = new HashSet<(Component, string)>();
+
         static void Apply(Pending p)
         {
             string s = p.setting;
@@ -181,9 +186,10 @@ namespace UnityEngine
             }
             if (bind != null)
             {
-                GameObject target = p.go;
-                if (lhs.Length > 0) target = AsGameObject(GetFieldValue(p.go, lhs));
-                var button = target.GetComponent<UI.Button>() ?? target.AddComponent<UI.Button>();
+                object target = lhs.Length > 0 ? GetFieldValue(p.go, lhs) : p.go;
+                if (target is Events.UnityEventBase ev) { ev.AddPersistent(ResolveCall(p.go, bind)); return; }
+                var go = AsGameObject(target);
+                var button = go.GetComponent<UI.Button>() ?? go.AddComponent<UI.Button>();
                 button.onClick.AddPersistent(ResolveCall(p.go, bind));
                 return;
             }
@@ -193,6 +199,7 @@ namespace UnityEngine
                 string fname = lhs.Substring(0, br);
                 int idx = int.Parse(lhs.Substring(br + 1, lhs.IndexOf(']') - br - 1));
                 var m = FindField(p.go, fname);
+                explicit_set.Add((m.comp, m.fi?.Name ?? m.pi.Name));
                 var et = m.type.GetElementType();
                 if (rhs == null)
                 {
@@ -205,6 +212,7 @@ namespace UnityEngine
                 return;
             }
             var member = FindField(p.go, lhs);
+            explicit_set.Add((member.comp, member.fi?.Name ?? member.pi.Name));
             if (member.type.IsArray && rhs.StartsWith("["))
             {
                 var et = member.type.GetElementType();
@@ -229,7 +237,7 @@ namespace UnityEngine
         {
             if (o is GameObject g) return g;
             if (o is Component c) return c.gameObject;
-            throw new Exception("Description: binding needs an object, got " + o);
+            throw new Exception("Description: a binding needs a button object or an event, got " + (o ?? "null"));
         }
 
         static Events.PersistentCall ResolveCall(GameObject go, string call)
@@ -307,14 +315,28 @@ namespace UnityEngine
 
         // ---- serialized-field filling -----------------------------------------------------
         const int MaxDepth = 3;
+        public const int ArtArrayLength = 16;
+        static bool IsArt(Type t)
+        {
+            return typeof(Sprite).IsAssignableFrom(t) || typeof(Texture).IsAssignableFrom(t) || typeof(Material).IsAssignableFrom(t)
+                || typeof(AudioClip).IsAssignableFrom(t) || typeof(Mesh).IsAssignableFrom(t) || typeof(Font).IsAssignableFrom(t);
+        }
         static void Fill(Component c, int depth)
         {
             foreach (var f in Serialized.Fields(c.GetType()))
             {
                 var t = f.FieldType;
                 var v = f.GetValue(c);
-                if (v != null) continue;
+                if (v != null || explicit_set.Contains((c, f.Name))) continue;
                 if (t == typeof(string)) f.SetValue(c, "");
+                else if (typeof(Events.UnityEventBase).IsAssignableFrom(t)) f.SetValue(c, Activator.CreateInstance(t, true));
+                else if (t.IsArray && IsArt(t.GetElementType()))
+                {
+                    // Art the editor assigned: blank placeholders, as many as any index the code uses.
+                    var arr = Array.CreateInstance(t.GetElementType(), ArtArrayLength);
+                    for (int i = 0; i < arr.Length; i++) arr.SetValue(Resources.Placeholder(t.GetElementType(), f.Name + "_" + i), i);
+                    f.SetValue(c, arr);
+                }
                 else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
                 else if (typeof(Object).IsAssignableFrom(t) && depth < MaxDepth) f.SetValue(c, Blank(t, f.Name, c.gameObject, depth));
@@ -326,6 +348,13 @@ namespace UnityEngine
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+                // A child the description made under the field's name is the field's object.
+                var named = owner.transform.Find(name);
+                if (named != null)
+                {
+                    if (t == typeof(GameObject)) return named.gameObject;
+                    return named.gameObject.GetComponent(t) ?? named.gameObject.AddComponent(t);
+                }
                 var go = new GameObject(name);
                 go.is_asset = owner.is_asset;
                 go.scene = owner.scene;
@@ -335,7 +364,7 @@ namespace UnityEngine
                 if (typeof(Transform).IsAssignableFrom(t)) return go.transform;
                 var c = go.AddComponent(t);
                 // A blank button carries its label, as Unity's standard button does.
-                if (c is UI.Button) Blank(typeof(UI.Text), "Text", go, depth + 1);
+                if (c is UI.Button) { go.AddComponent<UI.Image>(); Blank(typeof(UI.Text), "Text", go, depth + 1); }
                 Fill(c, depth + 1);
                 return c;
             }

@@ -208,6 +208,7 @@ namespace UnityEngine.UI
         public bool Press()
         {
             if (!IsInteractable()) return false;
+            EventSystem.current.SetSelectedGameObject(gameObject);
             onClick.Invoke();
             return true;
         }

@@ -91,11 +91,19 @@ namespace UnityPlayer
         bool Settle(bool ok) { if (ok) Engine.Run(SettleSeconds); return ok; }
         bool Fail(string why) { Out.WriteLine("? " + why); return false; }
 
+        /// <summary>A press: a toggle flips, then the object's button fires.</summary>
         bool Click(string path)
         {
-            var b = Find(path)?.GetComponent<Button>();
-            if (b == null) return Fail("no button " + path);
-            if (!b.Press()) return Fail("button disabled " + path);
+            var go = Find(path);
+            var toggle = go?.GetComponent<Toggle>();
+            var b = go?.GetComponent<Button>();
+            if (toggle == null && b == null) return Fail("no button " + path);
+            if (toggle != null)
+            {
+                if (!toggle.IsInteractable()) return Fail("toggle disabled " + path);
+                toggle.isOn = !toggle.isOn;
+            }
+            if (b != null && !b.Press()) return Fail("button disabled " + path);
             return true;
         }
 
@@ -153,7 +161,9 @@ namespace UnityPlayer
                 var button = go.GetComponent<Button>();
                 var input = go.GetComponent<InputField>();
                 var text = go.GetComponent<Text>();
-                if (button != null) sb.AppendLine("[" + PathOf(go) + "]" + (button.IsInteractable() ? "" : " (disabled)"));
+                var toggle = go.GetComponent<Toggle>();
+                if (toggle != null) sb.AppendLine("[" + PathOf(go) + "] " + (toggle.isOn ? "(on)" : "(off)") + (toggle.IsInteractable() ? "" : " (disabled)"));
+                else if (button != null) sb.AppendLine("[" + PathOf(go) + "]" + (button.IsInteractable() ? "" : " (disabled)"));
                 else if (input != null) sb.AppendLine("<" + PathOf(go) + "> " + input.text);
                 else if (text != null && text.enabled && text.text.Trim().Length > 0 && go.GetComponentInParent<InputField>() == null)
                     sb.AppendLine("  " + text.text.Replace("\n", " / "));
