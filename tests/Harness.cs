@@ -29,6 +29,24 @@ public abstract class Harness : IDisposable
 
     protected string Screen() { return Player.Show(); }
 
+    /// <summary>A new game from the title, through the four setup pages as a player goes:
+    /// rivals lowered to the given number, all cities, New York as the main hub.</summary>
+    protected void NewGame(int rivals = 8, string company = "Blue Sky Air")
+    {
+        player.Start();
+        Do("click TitleVC/buttonNewGame");
+        for (int n = 10; n > rivals; n--) Do("click GameSettingCanvas/GameSettingVC/buttonAIPlayerMinus");
+        Do("click GameSettingCanvas/GameSettingVC/ButtonNext",
+           "click GameSettingCanvas/CitySettingVC/All",
+           "click GameSettingCanvas/CitySettingVC/ButtonNext",
+           "click GameSettingCanvas/SelectMainHubVC/Countries/102",
+           "click GameSettingCanvas/SelectMainHubVC/Cities/208",
+           "click GameSettingCanvas/SelectMainHubVC/ButtonNext",
+           "type GameSettingCanvas/RegisterCompanyVC/CompanyName " + company,
+           "click GameSettingCanvas/RegisterCompanyVC/ButtonNext",
+           "wait 2");
+    }
+
     public void Dispose()
     {
         var errors = string.Join("\n", Engine.Exceptions);
