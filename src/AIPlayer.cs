@@ -1210,12 +1210,11 @@ public class AIPlayer : MonoBehaviour {
 					}
 					gl.UserCity[user, i].invest_level = invest_percent;
 					
-					// The cost is rounded down to hundreds. It reads the g.gl fields, which are
-					// separate from the local gl.
+					// The cost is rounded down to hundreds, from the levels of city i.
 					int InvestCost = (int)( g.gl.InvestmentCostPercent[ invest_percent ] 
 					           * g.gl.InvestmentConstValue 
 					           * Mathf.Pow(gl.UserCity [user, i].name_value + 10, 0.8f) 
-					           * (g.gl.City[g.gl.SelectedInvestmentCityIdx].busi_level * 2 + g.gl.City[g.gl.SelectedInvestmentCityIdx].tour_level) / 100) * 100;
+					           * (g.gl.City[i].busi_level * 2 + g.gl.City[i].tour_level) / 100) * 100;
 					gl.UserCity [user, i].invest_cost = InvestCost;
 
 				}

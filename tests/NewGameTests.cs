@@ -22,7 +22,7 @@ public class NewGameTests : Harness
         Assert.Contains("Welcome", screen);
 
         // The welcome pages are read through; then the order button is let through.
-        for (int i = 0; i < 5; i++) Do("click GameMain/Tutorial/objPanel/ButtonNext");
+        for (int i = 0; i < 5; i++) Do("click TutorialCanvas/Tutorial/objPanel/ButtonNext");
         Assert.Equal(TutorialStep.ORDER_PLANE_BUTTON, gl.TutorialIdx);
         Assert.Contains("[GameMain/GameMainVC/buttonOrderPlane]\n", Screen().Replace("\r", ""));
     }
