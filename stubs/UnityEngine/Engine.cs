@@ -53,7 +53,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
         internal static void MakeRoot(GameObject go) { if (!go.is_asset && !go.destroyed) Register(go); }
-        internal static IEnumerable<GameObject> Roots()
+        public static IEnumerable<GameObject> Roots()
         {
             return roots.Where(r => !r.destroyed && r.transform.parent == null && !r.is_asset).ToArray();
         }

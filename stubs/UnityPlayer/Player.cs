@@ -133,9 +133,7 @@ namespace UnityPlayer
             var parts = new List<string>();
             for (var t = go.transform; t != null; t = t.parent)
             {
-                var siblings = t.parent == null
-                    ? Engine.AllObjects().Where(g => g.transform.parent == null).Select(g => g.transform).ToList()
-                    : Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).ToList();
+                var siblings = Siblings(t);
                 var same = siblings.Where(s => s.name == t.name).ToList();
                 parts.Add(same.Count > 1 ? t.name + "[" + same.IndexOf(t) + "]" : t.name);
             }
@@ -143,10 +141,31 @@ namespace UnityPlayer
             return string.Join("/", parts);
         }
 
+        static List<Transform> Siblings(Transform t)
+        {
+            return t.parent == null
+                ? Engine.Roots().Select(g => g.transform).ToList()
+                : Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).ToList();
+        }
+
         /// <summary>The active object at a path as PathOf writes it.</summary>
         public static GameObject Find(string path)
         {
-            return Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && PathOf(g) == path);
+            List<Transform> level = Engine.Roots().Select(g => g.transform).ToList();
+            Transform hit = null;
+            foreach (var part in path.Split('/'))
+            {
+                string name = part;
+                int index = 0, br = part.LastIndexOf('[');
+                if (br > 0 && part.EndsWith("]") && int.TryParse(part.Substring(br + 1, part.Length - br - 2), out index))
+                    name = part.Substring(0, br);
+                else index = 0;
+                var same = level.Where(s => s.name == name).ToList();
+                if (index >= same.Count) return null;
+                hit = same[index];
+                level = Enumerable.Range(0, hit.childCount).Select(hit.GetChild).ToList();
+            }
+            return hit != null && hit.gameObject.activeInHierarchy ? hit.gameObject : null;
         }
 
         /// <summary>The screen: active texts, fields and buttons in hierarchy order, then any message box.</summary>
