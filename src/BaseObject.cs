@@ -133,6 +133,7 @@ public class BaseObject : MonoBehaviour
     /// <summary>Opens the in-app cash store over this view.</summary>
     protected void LoadInAppVC()
     {
+        Instantiate(Resources.Load<GameObject>("SubView/Misc/InAppVC"));
     }
 
     /// <summary>Shows the company's cash on the money bar of the main screen, when it is open.</summary>

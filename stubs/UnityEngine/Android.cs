@@ -41,7 +41,7 @@ namespace UnityEngine
 
         static void Reply(string component, string method, object arg)
         {
-            if (!hooked) { hooked = true; Engine.AfterUpdate += Deliver; Engine.OnReset += () => queue.Clear(); }
+            if (!hooked) { hooked = true; Engine.AfterUpdate += Deliver; }
             queue.Add(() =>
             {
                 var target = Engine.AllObjects().Where(g => g.activeInHierarchy)
@@ -56,6 +56,9 @@ namespace UnityEngine
             foreach (var a in now) a();
         }
 
+        /// <summary>A fresh device, as at program start: nothing bought, nothing pending.</summary>
+        internal static void Reset() { queue.Clear(); Calls.Clear(); Bought = false; Clipboard = ""; }
+
         internal static void Handle(string method, object[] args)
         {
             Calls.Add(method + "(" + string.Join(", ", args) + ")");
@@ -65,8 +68,15 @@ namespace UnityEngine
                 case "javaNetworkState":
                     Reply(Convert.ToInt32(args[0]) == 0 ? "FullVerMgr" : "InApp", "NetworkState", "1"); break;
                 case "javaCheckFullVerState": Reply("FullVerMgr", "FullVerState", Bought ? "1" : "0"); break;
-                case "javaUpgradeFullVer": Reply("FullVerMgr", "FailedTransaction", null); break;
-                case "javaInAppPurchase": Reply("AndroidInApp", "unityInAppPurchase", ""); break;
+                case "javaUpgradeFullVer":
+                    if (Bought) Reply("FullVerMgr", "PurchasedTransaction", "standin-signed-data` standin-signature` standin-receipt");
+                    else Reply("FullVerMgr", "FailedTransaction", null);
+                    break;
+                case "javaInAppInfo": Reply("AndroidInApp", "unityInAppInfo", "$1.99` $4.99"); break;
+                case "javaInAppPurchase":
+                    if (Bought) Reply("AndroidInApp", "unityInAppPurchase", "standin-signature` standin-signed-data` standin-payload");
+                    else Reply("AndroidInApp", "unityInAppPurchaseFail", null);
+                    break;
                 case "javaSetClipboard": Clipboard = Convert.ToString(args[0]); break;
                 case "javaGetClipboard": Reply("ClipboardManager", "unitySetClipboard", Clipboard); break;
             }

@@ -43,6 +43,7 @@ namespace UnityEngine
         public static void Reset()
         {
             OnReset?.Invoke();
+            Device.Reset();
             foreach (var r in roots.ToArray()) DestroyNow(r, false);
             roots.Clear(); live.Clear(); coroutines.Clear(); invokes.Clear(); to_destroy.Clear();
             Exceptions.Clear(); FrameCount = 0; Time = 0; QuitRequested = false;
@@ -142,6 +143,7 @@ namespace UnityEngine
         // ---- the frame ------------------------------------------------------------------
         public static void Step()
         {
+            WWW.Settle();
             foreach (var mb in live.ToArray())
                 if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start", null, false); }
             foreach (var mb in live.ToArray())

@@ -1,6 +1,8 @@
-// Stand-in of Unity's WWW: a real HTTP request. The setting UNITY_SERVER_MAP
-// ("host=127.0.0.1:port;host2=...") points the game's server names at a stand-in on this machine;
-// a request to any other address that is not on this machine fails at once without being sent.
+// Stand-in of Unity's WWW: a real HTTP request, finished before the next frame runs (so game time,
+// which advances a fixed step per frame, does not outrun it). The setting UNITY_SERVER_MAP
+// ("host=127.0.0.1:port;host2=...", or "*=127.0.0.1:port" for every other host) points the game's
+// server names at a stand-in on this machine; a request to any other address that is not on this
+// machine fails at once without being sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,10 +26,21 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] post) : this(url, post, null) { }
+        static readonly List<Task> pending = new List<Task>();
+
         public WWW(string url, byte[] post, Dictionary<string, string> headers)
         {
             this.url = url;
             task = Send(MapUrl(url), post, headers);
+            lock (pending) pending.Add(task);
+        }
+
+        /// <summary>Lets every request in flight finish (or fail) before the frame goes on.</summary>
+        internal static void Settle()
+        {
+            Task[] now;
+            lock (pending) { now = pending.ToArray(); pending.Clear(); }
+            foreach (var t in now) t.Wait(TimeSpan.FromSeconds(15));
         }
 
         /// <summary>Rewrites a server name to the address the setting gives; null if not allowed.</summary>
@@ -37,7 +50,8 @@ namespace UnityEngine
             foreach (var pair in (Environment.GetEnvironmentVariable("UNITY_SERVER_MAP") ?? "").Split(';'))
             {
                 var kv = pair.Split('=');
-                if (kv.Length == 2 && kv[0].Trim() == uri.Host)
+                string key = kv.Length == 2 ? kv[0].Trim() : null;
+                if (key == uri.Host || key == uri.Authority || (key == "*" && !uri.IsLoopback))
                     return "http://" + kv[1].Trim() + uri.PathAndQuery;
             }
             return uri.IsLoopback ? url : null;

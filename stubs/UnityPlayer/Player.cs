@@ -20,9 +20,19 @@ namespace UnityPlayer
         public const float SettleSeconds = 0.5f;
         public readonly TextWriter Out;
 
+        /// <summary>The game-server stand-in, started once for the process; the game's server
+        /// names point at it unless the setting UNITY_SERVER_MAP says otherwise.</summary>
+        public static GameServerStandIn.GameServer Server { get; private set; }
+
         public Player(TextWriter output)
         {
             Out = output;
+            if (Server == null)
+            {
+                Server = new GameServerStandIn.GameServer();
+                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_SERVER_MAP")))
+                    Environment.SetEnvironmentVariable("UNITY_SERVER_MAP", Server.ServerMap);
+            }
             Assembly.Load("Game");
             SceneManager.SceneFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
         }
