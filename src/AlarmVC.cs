@@ -175,11 +175,11 @@ public class AlarmVC : BaseObject
             notice_list.Add(unit);
         }
 
+        alarm_list = new List<alarm_unit>();
         if (gl.IsEndTurn)
         {
             return;
         }
-        alarm_list = new List<alarm_unit>();
         alarm_item_num = gl.AlarmNum;
         for (int i = 0; i < alarm_item_num; i++)
         {

@@ -61,10 +61,11 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        Material[] _materials;
-        public Material[] materials { get { return _materials ?? (_materials = new[] { material }); } set { _materials = value; } }
+        Material[] _materials, _shared;
+        // Reading materials gives the renderer its own copies of the shared ones, named as Unity names them.
+        public Material[] materials { get { return _materials ?? (_materials = _shared == null ? new[] { material } : Array.ConvertAll(_shared, m => new Material(m) { name = m.name + " (Instance)" })); } set { _materials = value; } }
         public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
+        public Material[] sharedMaterials { get { return _shared ?? materials; } set { _shared = value; _materials = null; } }
         public Bounds bounds;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder;

@@ -213,13 +213,14 @@ namespace UnityEngine
             }
             var member = FindField(p.go, lhs);
             explicit_set.Add((member.comp, member.fi?.Name ?? member.pi.Name));
-            if (member.type.IsArray && rhs.StartsWith("["))
+            bool list = member.type.IsGenericType && member.type.GetGenericTypeDefinition() == typeof(List<>);
+            if ((member.type.IsArray || list) && rhs.StartsWith("["))
             {
-                var et = member.type.GetElementType();
+                var et = list ? member.type.GetGenericArguments()[0] : member.type.GetElementType();
                 var items = rhs.Trim('[', ']').Split(',').Select(x => x.Trim()).Where(x => x.Length > 0).ToArray();
                 var arr = Array.CreateInstance(et, items.Length);
                 for (int i = 0; i < items.Length; i++) arr.SetValue(Value(items[i], et, p), i);
-                member.Set(arr);
+                member.Set(list ? Activator.CreateInstance(member.type, arr) : arr);
             }
             else member.Set(Value(rhs, member.type, p));
         }
