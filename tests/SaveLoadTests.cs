@@ -275,6 +275,25 @@ public class SaveLoadTests : Harness
         Assert.Contains("New York", Screen());
     }
 
+    // ---- help --------------------------------------------------------------------------
+    [Fact]
+    public void HelpShowsThePageItsScreenSetsAndFreesTheAirportOnClose()
+    {
+        NewGamePastTutorial(1);
+        var gl = g.gl;
+        // The screens with a help button (theirs come with their own parts of the game) set the page
+        // and open the help; the airport's help also counts as one of the airport's sub views.
+        gl.HelpNum = 0;
+        gl.IsAirportView = gl.IsAirportSubView = true;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SubView/HelpVC"));
+        Engine.Run(0.5f);
+        Assert.Contains("Help", Screen());
+        Assert.Contains("Airport: see who owns this airport", Screen());
+        Do("click HelpVC(Clone)/buttonClose");
+        Assert.DoesNotContain("HelpVC", Screen());
+        Assert.False(gl.IsAirportSubView);
+    }
+
     // ---- city search -------------------------------------------------------------------
     [Fact]
     public void CitySearchFindsACityByNameOrAirportCodeAndSelectsIt()
