@@ -445,6 +445,11 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 		}
 	}
 
+	public void Click()
+	{
+		route_list_by_airport.TabList(main_idx);
+	}
+
 	public void SelectFavorite()
 	{
 		// The list receives the row index together with this row's anchored position.
