@@ -564,7 +564,7 @@ public class SelectPlanes : BaseObject
 
             imageCoatingUpgrade.sprite = spriteCoatingUpgrade[gl.Plane[0, available_plane_list[idx]].coating];
 
-            if (gl.Plane[0, available_plane_list[idx]].engine == 1 || gl.Plane[0, available_plane_list[idx]].engine == 2)
+            if (gl.Plane[0, available_plane_list[idx]].engine == 2 || gl.Plane[0, available_plane_list[idx]].engine == 3)
             {
                 textScheduleUp.text = "+10%";
             }

@@ -126,6 +126,12 @@ namespace UnityEngine
                 var made = Description.Build(File.ReadAllText(file + ".prefab"), path, true);
                 o = made[0];
             }
+            else if (type == typeof(GameObject) && path.StartsWith("AirplaneNew/") && File.Exists(Path.GetDirectoryName(file) + ".prefab"))
+            {
+                // The 3D plane models (art) share their folder's blank description.
+                o = Description.Build(File.ReadAllText(Path.GetDirectoryName(file) + ".prefab"), path, true)[0];
+                o.name = Path.GetFileName(path);
+            }
             else if (type == typeof(TextAsset) || type == typeof(Object))
             {
                 var ext = text_ext.FirstOrDefault(e => File.Exists(file + e));
