@@ -77,6 +77,37 @@ public class PlaneTests : Harness
     }
 
     [Fact]
+    public void SeatStylesAndOptionsAddTheirPricePerSeatAndShipWithThePlane()
+    {
+        var gl = NewGamePastTutorial();
+        gl.TurnNum = 400; // 1993: four seat styles and every option
+        int model = Model("B737-400");
+        Do("click GameMain/GameMainVC/buttonOrderPlane",
+           "click OrderPlaneVC(Clone)/buy_plane/" + gl.PlaneInfo[model].family,
+           "click OrderPlaneVC(Clone)/buy_plane/Models/Layer/" + model,
+           "click PlaneDetailVC(Clone)/overlay/buttonNext");
+        int price = gl.BuyPlanePrice, seats = gl.BuyPlaneSeatNum[0];
+        float seat_price = gl.SeatPrice[0];
+        Do("click SeatConfigurationVC(Clone)/buttonSeatDetail_0",
+           "click SeatConfigurationVC(Clone)/SeatDetailVC/buttonSeatStyleRight",
+           "click SeatConfigurationVC(Clone)/SeatDetailVC/buttonOptions_0");
+        Assert.Contains("Lv. 2", Screen());
+        Do("click SeatConfigurationVC(Clone)/SeatDetailVC/ButtonOK");
+        // Each style step adds 40% to the seat price; the first economy option adds 1 a seat.
+        price += (int)(seats * seat_price * 1.4f) - (int)(seats * seat_price) + seats * 10 / 10;
+        Assert.Equal(seats, gl.BuyPlaneSeatNum[0]);
+        Assert.Equal(price, gl.BuyPlanePrice);
+        Assert.Contains(Currency.currencyDollorK(price), Screen());
+
+        Do("click SeatConfigurationVC(Clone)/buttonNext",
+           "click UpgradePlaneVC(Clone)/buttonNextOrUpgrade",
+           "click ConfirmBuyPlaneVC(Clone)/buttonNormalOrder", "click MessageBoxVC(Clone)/buttonOK");
+        // Style 1 in the low bits, option 0 in bit 3.
+        Assert.Equal(1 + 8, gl.Plane[0, 0].seat_classify[0]);
+        Assert.Equal(price, gl.Plane[0, 0].value);
+    }
+
+    [Fact]
     public void SellingAPlaneFromItsDetailPaysSixtyPercentOfItsValue()
     {
         var gl = NewGamePastTutorial();
