@@ -128,9 +128,10 @@ namespace UnityEngine
             }
             else if (type == typeof(GameObject) && path.StartsWith("AirplaneNew/"))
             {
-                // A 3D plane model is art: a blank one, its body (child 0) painted with a body and a
-                // logo material, then its animation (child 1).
-                var desc = Path.GetFileName(path).Replace(" ", "%20") + "\n  body: MeshRenderer\n    .sharedMaterials = [body, logo]\n  animation: Animation";
+                // A 3D plane model is art: a blank one, its body (child 0, named after the model)
+                // painted with a body and a logo material, then its animation (child 1).
+                var model = Path.GetFileName(path).Replace(" ", "%20");
+                var desc = model + "\n  " + model + ": MeshRenderer\n    .sharedMaterials = [body, logo]\n  animation: Animation";
                 o = Description.Build(desc, path, true)[0];
             }
             else if (type == typeof(TextAsset) || type == typeof(Object))
