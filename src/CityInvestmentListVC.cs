@@ -73,11 +73,15 @@ public class CityInvestmentListVC : BaseObject
     }
 
     /// <summary>
-    /// Adds to the counters without resetting them, so a call made outside initData adds to the
-    /// earlier totals.
+    /// Counts the totals afresh and shows them, so a call after a city's investment changes
+    /// replaces the earlier totals.
     /// </summary>
     public void updateTotalInfo()
     {
+        route_city_num = 0;
+        invest_city_num = 0;
+        total_invest_cost = 0;
+
         // Each endpoint of every route is flagged, so a city linked by several routes is still
         // counted once.
         bool[] _in_route_city = new bool[487];
@@ -101,6 +105,7 @@ public class CityInvestmentListVC : BaseObject
             }
 
         }
+        updateView();
     }
     void updateView()
     {

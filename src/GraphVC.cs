@@ -51,7 +51,8 @@ public class GraphVC : MonoBehaviour
 				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex, 4+g.rank_vc.rank_category ,i] ;
 				
 			} else if(gl.GraphIndex == 6){
-				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex, 4+g.rank_vc.rank_category ,i];
+				// A rival's ranks, as Rank.SelectUserRankGraph copied them.
+				gl.GraphData[0,GraphDataNum-1-i] = g.rank_vc.selectedUserRankGraph[i];
 				
 			}
 
