@@ -213,6 +213,13 @@ public class ManagementTests : Harness
         Do("click MessageBoxVC(Clone)/buttonOK");
         Assert.Equal(1, gl.User[rival].running);
 
+        // The rival is looked at on the map first, then the player's own company again.
+        Do("click " + row + "/buttonView");
+        Assert.Null(Player.Find(Manage));
+        Assert.Equal(rival, gl.CompanyIndex);
+        Do("click GameMain/GameMainVC/buttonChangeCompany", "click GameMain/GameMainVC/buttonManage", "click " + Manage + "/TabMnA");
+        Assert.Equal(0, gl.CompanyIndex);
+
         gl.CompanyCash[0] = price;
         long cash = gl.CompanyCash[0], rival_cash = gl.CompanyCash[rival];
         Do("click " + row + "/ButtonTakeOver", "click MessageBoxVC(Clone)/buttonYes", "click MessageBoxVC(Clone)/buttonOK");
@@ -287,6 +294,12 @@ public class ManagementTests : Harness
         Do("click RankGraphVC(Clone)/ButtonClose");
         Assert.Null(Player.Find("RankGraphVC(Clone)"));
         Assert.NotNull(Player.Find("RankVC(Clone)"));
+
+        // The player's own graph reads the player's ranks.
+        int mine = System.Array.IndexOf(g.rank_vc.sortArray, 0);
+        Do("click RankVC(Clone)/scrollView/rectTrScrollLayer/RankUnit(Clone)[" + mine + "]/ButtonGraph");
+        Assert.Equal(gl.UserHistory[0, History.CompanyValueRank, 0], gl.GraphData[0, months - 1]);
+        Do("click RankGraphVC(Clone)/ButtonClose");
     }
 
     [Fact]
