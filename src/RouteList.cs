@@ -283,6 +283,7 @@ public class RouteList : BaseObject
 
         if (tmp_sel_route < g.gl.RouteNum[g.gl.CompanyIndex])
         {
+            gl.SelectedRoute = tmp_sel_route;
             RouteManagement.FromView = RouteManagement.FromViewType.None;
 
             GameObject vc = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC"));
