@@ -42,7 +42,8 @@ public class RouteManagement : NetworkObject
         lang_mgr = new Lang("language", "makeroute_" + gl.Language);
 
         // The airport's route list hands on only the pressed row's position in its order.
-        if (FromView == FromViewType.None && g.route_list_by_airport != null && !g.route_list_by_airport.gameObject.activeSelf)
+        if (FromView == FromViewType.None && (g.route_list_vc == null || g.route_list_vc.gameObject.activeSelf)
+            && g.route_list_by_airport != null && !g.route_list_by_airport.gameObject.activeSelf)
         {
             for (int i = 0; i < gl.OrderMaxNum; i++)
             {
