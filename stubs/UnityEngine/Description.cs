@@ -110,6 +110,8 @@ namespace UnityEngine
             var pending = new List<Pending>();
             var built = new List<Component>();
             bool was = Engine.Building;
+            var outer_set = explicit_set;
+            explicit_set = new HashSet<(Component, string)>();
             Engine.Building = true;
             try
             {
@@ -119,7 +121,7 @@ namespace UnityEngine
                 foreach (var c in built) Fill(c, 0);
                 foreach (var p in pending) if (p.setting.Contains("->")) Apply(p);
             }
-            finally { Engine.Building = was; explicit_set.Clear(); }
+            finally { Engine.Building = was; explicit_set = outer_set; }
             return made;
         }
 
@@ -171,7 +173,7 @@ namespace UnityEngine
         }
 
         // Members a description set (even to null): the filling leaves them as set.
-        static readonly HashSet<(Component, string)> explicit_set = new HashSet<(Component, string)>();
+        static HashSet<(Component, string)> explicit_set = new HashSet<(Component, string)>();
 
         static void Apply(Pending p)
         {

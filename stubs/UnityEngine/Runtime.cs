@@ -139,24 +139,12 @@ namespace UnityEngine
                 var ext = text_ext.FirstOrDefault(e => File.Exists(file + e));
                 if (ext != null) o = new TextAsset(File.ReadAllBytes(file + ext)) { name = Path.GetFileName(path) };
             }
-            else if (type == typeof(GameObject) && path.StartsWith("AirplaneNew/")) o = PlaneModel(Path.GetFileName(path));
             if (o == null && type != typeof(GameObject) && type != typeof(TextAsset) && type != typeof(Object) && !type.IsAbstract)
                 o = Placeholder(type, Path.GetFileName(path));
             return cache[key] = o;
         }
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
-
-        /// <summary>A 3D plane model is art too: its painted body (child 0, the materials "body" and
-        /// "logo" as Renderer.materials names its copies) and its landing gear (child 1).</summary>
-        static GameObject PlaneModel(string name)
-        {
-            var model = Description.Build("Model\n  Body: MeshRenderer\n  Gear: Animation", name, true)[0];
-            model.name = name;
-            model.transform.GetChild(0).GetComponent<Renderer>().materials = new[]
-                { (Material)Placeholder(typeof(Material), "body (Instance)"), (Material)Placeholder(typeof(Material), "logo (Instance)") };
-            return model;
-        }
 
         /// <summary>Art is a blank placeholder of the asked type, named as asked.</summary>
         internal static Object Placeholder(Type t, string name)
