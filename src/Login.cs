@@ -54,6 +54,7 @@ public class Login : NetworkObject
     //! 로그인을 체크한다.
     void checkLogin()
     {
+        RequestToServer("login/check_login.php", string.Format("{0}` {1}` {2}", gl.UserID, gl.Passwd, gl.DeveloperLogin), (int)REQUEST.CHECK_LOGIN);
     }
 
     // 데이터 로딩을 시작한다.

@@ -1,7 +1,9 @@
 // Stand-in of the game's server: an HTTP server on 127.0.0.1 that answers the endpoints the game's
 // code calls, in the formats their response handlers parse. Requests carry "tgl=" and the body
-// encoded with the game's TGEncode; replies are plain text. The version check answers the version
-// the client checks; every purchase and licence endpoint refuses.
+// encoded with the game's TGEncode; replies are plain text. Every purchase and licence endpoint
+// refuses; the online endpoints (login, channels, mail, account codes, quests) answer from the
+// Store. Run on its own (dotnet run --project stubs/GameServer -- PORT) it keeps one store for
+// several runs of the game pointed at it with UNITY_SERVER_MAP.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,15 +22,17 @@ namespace GameServerStandIn
         readonly Dictionary<string, Func<string[], string>> endpoints = new Dictionary<string, Func<string[], string>>();
         readonly object gate = new object();
         public int Port { get; }
+        public readonly Store Store = new Store();
         /// <summary>Every request as "endpoint: decoded body", in order.</summary>
         public readonly List<string> Requests = new List<string>();
 
-        public GameServer()
+        public GameServer(int port = 0)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            Store.Register(endpoints);
             endpoints["version.php"] = f => "1.0.0";
             endpoints["in_app/generate_full_ver_code.php"] = f => "full_ver_code_error";
             endpoints["in_app/verify_receipt_full_ver.php"] = f => "in_app_error";
@@ -75,5 +79,14 @@ namespace GameServerStandIn
         }
 
         public void Dispose() { listener.Close(); }
+
+        public static void Main(string[] args)
+        {
+            using (var server = new GameServer(args.Length > 0 ? int.Parse(args[0]) : 0))
+            {
+                Console.WriteLine("UNITY_SERVER_MAP=" + server.ServerMap);
+                Thread.Sleep(Timeout.Infinite);
+            }
+        }
     }
 }
