@@ -450,6 +450,7 @@ public class MessageVC : NetworkObject
 
 	void copyMessage(string str)
 	{
+		ClipboardManager.clipboard = str;
 	}
 
 	public void reply(int idx)
@@ -543,7 +544,7 @@ public class MessageVC : NetworkObject
 			for (int i = 0; i < gl.RouteNum [0]; i++) {
 				if (gl.Route [0, i].idx == rcv_message_list [selected_message].from_route_idx &&
 				    gl.Route [0, i].cs == (int)GameValue.CODE_SHARE.REQUEST) {
-					for (int j = 0; j < gl.RouteNum [0] - 1; j++) {
+					for (int j = i; j < gl.RouteNum [0] - 1; j++) {
 						gl.CopyRouteData (gl.CompanyIndex, j, j + 1);
 						gl.CopyRoutePreData (gl.CompanyIndex, j, j + 1);
 					}
