@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityPlayer;
+using Xunit;
+
+/// <summary>The online screens against the game-server stand-in: each test's accounts are new ones
+/// of the one stand-in the process runs; a second device is a second data folder.</summary>
+public class OnlineTests : Harness
+{
+    const string Channel = "SelectChannelCanvas/SelectChannelVC/";
+
+    /// <summary>Starts the program again on another device (data folder).</summary>
+    void StartDevice(string path)
+    {
+        Directory.CreateDirectory(path);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", path);
+        player.Start();
+    }
+
+    string OtherDevice()
+    {
+        return Path.Combine(data_path, "device2");
+    }
+
+    static string Nickname(string name) { return name + Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+    /// <summary>From the title: a new account with its nickname, then the channel list.</summary>
+    void Register(string nickname)
+    {
+        Do("click TitleVC/buttonOnline",
+           "type RegisterNicknameVC(Clone)/Nickname " + nickname,
+           "click RegisterNicknameVC(Clone)/ButtonOk");
+    }
+
+    /// <summary>A new account through channel 1, its company and New York as its hub, to the game.</summary>
+    void LoginNewAccount(string nickname, string company)
+    {
+        Register(nickname);
+        Do("click " + Channel + "Channel0", "click " + Channel + "ConfirmVC/ButtonOk", "click MessageBoxVC(Clone)/buttonOK",
+           "type RegisterCompanyCanvas/RegisterCompanyVC/CompanyName " + company,
+           "click RegisterCompanyCanvas/RegisterCompanyVC/ButtonNext",
+           "click SelectMainHubCanvas/SelectMainHubVC/Countries/102",
+           "click SelectMainHubCanvas/SelectMainHubVC/Cities/208",
+           "click SelectMainHubCanvas/SelectMainHubVC/ButtonNext", "wait 1");
+    }
+
+    [Fact]
+    public void LoginChainFromTheTitleStartsTheGameOnTheLoadedCompany()
+    {
+        player.Start();
+        string nickname = Nickname("pilot");
+        Register(nickname);
+        Assert.Equal("SelectChannel", SceneManager.GetActiveScene().name);
+        Assert.Equal(10, PlayerPrefs.GetString("CHECK_USER_ID").Length);
+        Do("click " + Channel + "Channel0", "click " + Channel + "ConfirmVC/ButtonOk");
+        Assert.Contains("Message: You have joined channel 1.", Screen());
+        Do("click MessageBoxVC(Clone)/buttonOK");
+        Assert.Equal("RegisterCompany", SceneManager.GetActiveScene().name);
+        Do("type RegisterCompanyCanvas/RegisterCompanyVC/CompanyName Night Owl Air",
+           "click RegisterCompanyCanvas/RegisterCompanyVC/ButtonNext");
+        Assert.Equal("SelectMainHub_3D", SceneManager.GetActiveScene().name);
+        Do("click SelectMainHubCanvas/SelectMainHubVC/Countries/102",
+           "click SelectMainHubCanvas/SelectMainHubVC/Cities/208",
+           "click SelectMainHubCanvas/SelectMainHubVC/ButtonNext", "wait 1");
+        int hub = g.gl.MainCity[0];
+
+        Assert.Equal("GameMain_3D", SceneManager.GetActiveScene().name);
+        Assert.Contains("Night Owl Air", Screen());
+        Assert.Equal(nickname, g.gl.Nickname);
+        Assert.Equal(50, g.gl.UserAirport[0, hub].owned_slot);
+        Assert.Equal(1, g.gl.UserCity[0, hub].branch);
+
+        // The next start of the program logs the account straight in to its company.
+        player.Start();
+        Do("click TitleVC/buttonOnline", "wait 1");
+        Assert.Equal("GameMain_3D", SceneManager.GetActiveScene().name);
+        Assert.Equal("Night Owl Air", g.gl.CompanyName[0]);
+        Assert.Equal(hub, g.gl.MainCity[0]);
+        Assert.Equal(600000, g.gl.CompanyCash[0]);
+    }
+
+    [Fact]
+    public void MailSentToAnotherAccountShowsInItsMailAndIsDeleted()
+    {
+        player.Start();
+        string alice = Nickname("alice");
+        Register(alice);
+
+        StartDevice(OtherDevice());
+        string bob = Nickname("bob");
+        Register(bob);
+        Do("click " + Channel + "ButtonBack", "click TitleVC/buttonMail", "click MessageVC(Clone)/ButtonWrite",
+           "type SendMessageVC(Clone)/Nickname " + alice, "type SendMessageVC(Clone)/Message See you in Paris",
+           "click SendMessageVC(Clone)/ButtonSend", "click MessageVC(Clone)/snd_Tab");
+        Assert.Contains("See you in Paris", Screen());
+
+        StartDevice(data_path);
+        Do("click TitleVC/buttonMail");
+        const string row = "MessageVC(Clone)/panel_rcv_message/List/rectTrScrollLayer/0/";
+        Assert.Contains("[" + row + "buttonReply]", Screen());
+        Assert.Contains(bob, Screen());
+        Assert.Contains("See you in Paris", Screen());
+        Do("click " + row + "buttonDelete", "click MessageBoxVC(Clone)/buttonYes");
+        Assert.Contains("No messages.", Screen());
+        Assert.DoesNotContain("See you in Paris", Screen());
+
+        // Gone from the server too: the mail view opened again finds nothing.
+        Do("click MessageVC(Clone)/ButtonClose", "click TitleVC/buttonMail");
+        Assert.DoesNotContain("See you in Paris", Screen());
+    }
+
+    [Fact]
+    public void TransferCodeCopiesTheAccountAndAWrongCodeIsRefused()
+    {
+        player.Start();
+        LoginNewAccount(Nickname("owner"), "Copy Air");
+        string owner_id = g.gl.UserID;
+        g.gl.TutorialIdx = TutorialStep.TUTORIAL_END - 1;
+        SceneLoader.tutorialMgr.Next();
+        Do("click GameMain/GameMainVC/buttonUserInfomation", "click UserInfomationVC(Clone)/buttonCode");
+        string code = Player.Find("CodeDownloadVC(Clone)/textCode").GetComponent<UnityEngine.UI.Text>().text;
+        Assert.Equal(10, code.Length);
+
+        StartDevice(OtherDevice());
+        Do("click TitleVC/buttonCopyAccount", "type CopyAccountVC(Clone)/Code " + code.Substring(1));
+        Assert.Contains("[CopyAccountVC(Clone)/buttonOk] (disabled)", Screen());
+        string wrong = code.Substring(1) + (code[0] == 'A' ? "B" : "A");
+        Do("type CopyAccountVC(Clone)/Code " + wrong, "click CopyAccountVC(Clone)/buttonOk");
+        Assert.Contains("Message: " + g.gl.MessageContent[193], Screen());
+        Do("click MessageBoxVC(Clone)/buttonOK", "type CopyAccountVC(Clone)/Code " + code, "click CopyAccountVC(Clone)/buttonOk");
+        Assert.Contains("ID : " + owner_id, Screen());
+        Assert.DoesNotContain("CopyAccountVC", Screen());
+
+        // The copied account plays on this device, and its code is used up.
+        Do("click TitleVC/buttonOnline", "wait 1");
+        Assert.Equal("Copy Air", g.gl.CompanyName[0]);
+        player.Start();
+        Do("click TitleVC/buttonCopyAccount", "type CopyAccountVC(Clone)/Code " + code, "click CopyAccountVC(Clone)/buttonOk");
+        Assert.Contains("Message: " + g.gl.MessageContent[193], Screen());
+    }
+}
