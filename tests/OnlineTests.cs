@@ -140,4 +140,69 @@ public class OnlineTests : Harness
         Do("click TitleVC/buttonCopyAccount", "type CopyAccountVC(Clone)/Code " + code, "click CopyAccountVC(Clone)/buttonOk");
         Assert.Contains("Message: " + g.gl.MessageContent[193], Screen());
     }
+
+    [Fact]
+    public void SocialSignInLinksTheNewAccountAndAnotherDeviceCopiesItOnYes()
+    {
+        player.Start();
+        string social = "G" + Guid.NewGuid().ToString("N");
+        Global.SocialID = social;
+        Register(Nickname("social"));
+        Assert.Equal("SelectChannel", SceneManager.GetActiveScene().name);
+        string linked_id = PlayerPrefs.GetString("CHECK_USER_ID");
+
+        // A device with an account of its own signs in with the same social account.
+        StartDevice(OtherDevice());
+        Register(Nickname("other"));
+        Do("click " + Channel + "ButtonBack");
+        Global.SocialID = social;
+        Do("click TitleVC/buttonOnline", "click MessageBoxVC(Clone)/buttonYes", "type CopySocialAccountVC(Clone)/Confirm Yes");
+        Assert.Contains("[CopySocialAccountVC(Clone)/buttonOk] (disabled)", Screen());
+        Do("type CopySocialAccountVC(Clone)/Confirm yes", "click CopySocialAccountVC(Clone)/buttonOk");
+        Assert.Equal(linked_id, PlayerPrefs.GetString("CHECK_USER_ID"));
+        Assert.Equal("SelectChannel", SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>A new account in the game with its tutorial over.</summary>
+    void LoginPastTutorial(string company)
+    {
+        player.Start();
+        LoginNewAccount(Nickname("ceo"), company);
+        g.gl.TutorialIdx = TutorialStep.TUTORIAL_END - 1;
+        SceneLoader.tutorialMgr.Next();
+        Engine.Run(0.5f);
+    }
+
+    [Fact]
+    public void QuestRewardIsClaimedOnceItsObjectiveIsReached()
+    {
+        LoginPastTutorial("Quest Air");
+        // Last month's passengers, as the monthly report leaves them.
+        g.gl.UserHistory[0, 1, 0] = 60000;
+        Do("click GameMain/GameMainVC/buttonUserInfomation", "click UserInfomationVC(Clone)/buttonQuest", "click QuestVC(Clone)/Tab1");
+        Do("click QuestVC(Clone)/Detail/buttonAccept");
+        Assert.Equal(700000, g.gl.CompanyCash[0]);
+        Assert.Equal(1, g.gl.QuestComplete[1]);
+        // The next level needs 100,000 passengers.
+        Assert.Contains("Objective not reached yet.", Screen());
+        Assert.DoesNotContain("[QuestVC(Clone)/Detail/buttonAccept]", Screen());
+    }
+
+    [Fact]
+    public void PromotionStartsWithACardAndShowsAmongTheRunningOnes()
+    {
+        LoginPastTutorial("Promo Air");
+        int hub = g.gl.MainCity[0];
+        Do("call PlanetManager.TouchCitySymbol " + hub, "call PlanetManager.OnStartPromotion 0");
+        Assert.Contains("You need flights at this airport to promote it.", Screen());
+        Do("click PromotionVC(Clone)/ButtonClose");
+
+        g.gl.UserAirport[0, hub].used_slot = 4; // a route flies from the hub
+        Do("call PlanetManager.OnStartPromotion 0", "click PromotionVC(Clone)/buttonStart");
+        Assert.Equal(0, g.gl.PromotionCard);
+        Assert.Equal(g.gl.TurnNum, g.gl.UserAirport[0, hub].promotion_start_turn);
+        Assert.Contains("A promotion is already running in this city.", Screen());
+        Do("click PromotionVC(Clone)/ButtonClose", "click GameMain/GameMainVC/rectTrMenuGroup/ButtonPromotion");
+        Assert.Contains(g.gl.City[hub].name + ": since 1960.1", Screen());
+    }
 }

@@ -144,6 +144,9 @@ namespace UnityEngine
         public static void Step()
         {
             WWW.Settle();
+            // What a scene's Awake destroyed (a second copy of a kept object) is gone before Start.
+            foreach (var d in to_destroy.ToArray())
+                if (d.at <= Time) { to_destroy.Remove(d); DestroyNow(d.obj); }
             foreach (var mb in live.ToArray())
                 if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start", null, false); }
             foreach (var mb in live.ToArray())
