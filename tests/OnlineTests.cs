@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net.Http;
+using System.Text;
+using GalroVo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityPlayer;
@@ -102,6 +105,13 @@ public class OnlineTests : Harness
         Assert.Contains("[" + row + "buttonReply]", Screen());
         Assert.Contains(bob, Screen());
         Assert.Contains("See you in Paris", Screen());
+        Do("click " + row + "buttonReply");
+        Assert.Contains("<SendMessageVC(Clone)/Nickname> " + bob, Screen());
+        Do("click SendMessageVC(Clone)/ButtonCancel", "click " + row + "buttonReport", "click MessageBoxVC(Clone)/buttonYes", "wait 1");
+        Assert.Contains("Message: " + g.gl.MessageContent[178], Screen());
+        Do("click MessageBoxVC(Clone)/buttonOK");
+        Assert.DoesNotContain(row + "buttonReport", Screen());
+
         Do("click " + row + "buttonDelete", "click MessageBoxVC(Clone)/buttonYes");
         Assert.Contains("No messages.", Screen());
         Assert.DoesNotContain("See you in Paris", Screen());
@@ -204,5 +214,40 @@ public class OnlineTests : Harness
         Assert.Contains("A promotion is already running in this city.", Screen());
         Do("click PromotionVC(Clone)/ButtonClose", "click GameMain/GameMainVC/rectTrMenuGroup/ButtonPromotion");
         Assert.Contains(g.gl.City[hub].name + ": since 1960.1", Screen());
+    }
+
+    /// <summary>A request to the stand-in as another player's game sends it.</summary>
+    static string[] Request(string php, string data)
+    {
+        using (var client = new HttpClient())
+        {
+            var body = new StringContent("tgl=" + TGEncode.Encode(data), Encoding.UTF8, "application/x-www-form-urlencoded");
+            string reply = client.PostAsync("http://127.0.0.1:" + Player.Server.Port + "/AT5/" + php, body).Result.Content.ReadAsStringAsync().Result;
+            return System.Text.RegularExpressions.Regex.Split(reply, "` ");
+        }
+    }
+
+    [Fact]
+    public void DeclinedCodeShareRemovesTheRequestingRouteOnly()
+    {
+        LoginPastTutorial("Share Air");
+        var gl = g.gl;
+        // Three routes, the middle one waiting for a code-share with another player's route 12.
+        gl.RouteNum[0] = 3;
+        for (int i = 0; i < 3; i++) { gl.Route[0, i].idx = 11 + i; gl.Route[0, i].cs = i == 1 ? (int)GameValue.CODE_SHARE.REQUEST : 0; }
+        gl.ResetRouteArrayIndex(0);
+        string partner = Nickname("share");
+        var account = Request("account/register_nickname.php", partner + "` ");
+        Assert.Equal("message_send_ok", Request("message/send_message.php", partner + "` Share route 12?` 2` 12` " + gl.UserID + "` " + gl.Passwd)[0]);
+        Assert.Equal("deny_code_share_ok", Request("alliance/deny_code_share.php", "12` " + account[0] + "` " + account[1])[0]);
+
+        Do("click GameMain/GameMainVC/buttonUserInfomation", "click UserInfomationVC(Clone)/buttonMail");
+        const string row = "MessageVC(Clone)/panel_rcv_message/List/rectTrScrollLayer/0/";
+        Assert.Contains("Code-share declined", Screen());
+        Do("click " + row + "buttonAccept");
+        Assert.Equal(2, gl.RouteNum[0]);
+        Assert.Equal(11, gl.Route[0, 0].idx);
+        Assert.Equal(13, gl.Route[0, 1].idx);
+        Assert.Contains("No messages.", Screen());
     }
 }
