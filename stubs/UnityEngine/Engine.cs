@@ -148,7 +148,7 @@ namespace UnityEngine
             foreach (var d in to_destroy.ToArray())
                 if (d.at <= Time) { to_destroy.Remove(d); DestroyNow(d.obj); }
             foreach (var mb in live.ToArray())
-                if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled && !Doomed(mb)) { mb.started = true; Call(mb, "Start", null, false); }
+                if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start", null, false); }
             foreach (var mb in live.ToArray())
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "Update", null, false);
             foreach (var c in coroutines.ToArray())
@@ -224,11 +224,6 @@ namespace UnityEngine
         }
 
         // ---- destruction ----------------------------------------------------------------
-        /// <summary>Destroyed before its first frame (say in Awake): Unity never starts it.</summary>
-        static bool Doomed(MonoBehaviour mb)
-        {
-            return to_destroy.Any(d => d.at <= Time && (d.obj == (object)mb || d.obj is GameObject g && mb.go.transform.IsChildOf(g.transform)));
-        }
         internal static void Destroy(Object o, float t) { to_destroy.Add((o, Time + t)); }
 
         internal static void DestroyNow(Object o) { DestroyNow(o, true); }
