@@ -48,6 +48,11 @@ public static class SceneLoader
             MoneyVCmgr.showCompanyInfo(true);
         }
         GameMainScene.SetGameMainObject(true, true);
+        // The tutorial's visit to the airport ends on the way back to the map.
+        if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.GO_GAME_MAIN)
+        {
+            tutorialMgr.Next();
+        }
 
         // MakeRoute closed itself to open the airport, so it opens again on the same route.
         if (airport_from == SubviewType.MakeRoute)
@@ -64,14 +69,21 @@ public static class SceneLoader
     }
 
     /// <summary>
-    /// Opens the airport of gl.SelectedCityforAirport over the main scene: "AirportNight" once the
-    /// game has ended, "Airport" otherwise. The scene lays out its own ground from background_img;
+    /// Opens the airport of gl.SelectedCityforAirport: over the main scene ("Airport"), or, once the
+    /// game has ended, "AirportNight" in its place. The scene lays out its own ground from background_img;
     /// from is where the player returns to (LoadGameMainScene with load false).
     /// </summary>
     public static void LoadAirportScene(int background_img, SubviewType from)
     {
         airport_from = from;
-        airport_scene_name = gl.IsEnding ? "AirportNight" : "Airport";
+        // At the end of the game the night airport replaces the map, as the day airport after it
+        // does (GameCompleteVC), and the game starts again from EndingVC.
+        if (gl.IsEnding)
+        {
+            SceneManager.LoadScene("AirportNight");
+            return;
+        }
+        airport_scene_name = "Airport";
         SceneManager.sceneLoaded += OnAirportSceneLoaded;
         SceneManager.LoadScene(airport_scene_name, LoadSceneMode.Additive);
     }

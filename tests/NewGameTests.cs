@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine.SceneManagement;
 using UnityPlayer;
 using Xunit;
@@ -20,11 +21,51 @@ public class NewGameTests : Harness
         Assert.Contains("1960.1", screen);
         Assert.Contains("[GameMain/GameMainVC/buttonTurnOver] (disabled)", screen);
         Assert.Contains("Welcome", screen);
+    }
 
-        // The welcome pages are read through; then the order button is let through.
+    [Fact]
+    public void TutorialWalksAPlaneARouteAnAirportAndATurn()
+    {
+        NewGame(rivals: 1);
+        var gl = g.gl;
         for (int i = 0; i < 5; i++) Do("click TutorialCanvas/Tutorial/objPanel/ButtonNext");
         Assert.Equal(TutorialStep.ORDER_PLANE_BUTTON, gl.TutorialIdx);
-        Assert.Contains("[GameMain/GameMainVC/buttonOrderPlane]\n", Screen().Replace("\r", ""));
+        Do("click GameMain/GameMainVC/buttonOrderPlane",
+           "click OrderPlaneVC(Clone)/buy_plane/Models/Layer/0",
+           "click PlaneDetailVC(Clone)/overlay/buttonNext",
+           "click SeatConfigurationVC(Clone)/buttonNext",
+           "click UpgradePlaneVC(Clone)/buttonNextOrUpgrade",
+           "click ConfirmBuyPlaneVC(Clone)/buttonNormalOrder",
+           "call PlanetManager.TouchCity " + gl.MainCity[0]);
+        Assert.Equal(TutorialStep.TOUCH_END_CITY, gl.TutorialIdx);
+        Assert.Contains(gl.City[SceneLoader.tutorialMgr.EndIdx].name, Screen());
+        Do("call PlanetManager.TouchCity " + SceneLoader.tutorialMgr.EndIdx,
+           "click GameMain/RouteTypeSelect/buttonPassenger",
+           "click MakeRouteVC(Clone)/Airport1/buttonGoAirport", "wait 1",
+           "click AirportUI/buttonSlot",
+           "click RequestSlotsVC(Clone)/buttonRequest", "wait 1",
+           "click AirportUI/buttonBack",
+           "click GameMain/MakeRouteVC(Clone)/buttonOpen",
+           "click SelectPlanesVC(Clone)/scrollView/rectTrScrollLayer/SelectPlanesUnit(Clone)[0]/buttonCheck",
+           "click SelectPlanesVC(Clone)/buttonNext",
+           "click ScheduleFareVC(Clone)/buttonNext",
+           "click MessageBoxVC(Clone)/buttonOK",
+           "click SelectServiceVC(Clone)/buttonChangeSet",
+           "click CabinServiceVC(Clone)/Meal2",
+           "click CabinServiceVC(Clone)/buttonConfirm",
+           "click SelectServiceVC(Clone)/buttonNext",
+           "click MessageBoxVC(Clone)/buttonYes", "wait 1",
+           "click EndMakeRouteVC(Clone)/ButtonOK");
+        Assert.Equal(1, gl.RouteNum[0]);
+        Assert.Equal(TutorialStep.TURNOVER_BUTTON, gl.TutorialIdx);
+        Do("click GameMain/GameMainVC/buttonTurnOver",
+           "click MessageBoxVC(Clone)/buttonYes", "wait 2",
+           "click TurnOverInfoVC(Clone)/objReport/buttonNext",
+           "click TurnOverInfoVC(Clone)/objShowRoute/buttonNext",
+           "click TutorialCanvas/Tutorial/objPanel/ButtonNext");
+        Assert.False(gl.TutorialOn);
+        Assert.Equal(1, gl.TutorialDone);
+        Assert.DoesNotContain("(disabled)", Screen().Split('\n').First(l => l.Contains("buttonManage")));
     }
 
     [Fact]

@@ -328,16 +328,14 @@ public class SaveLoadTests : Harness
         Assert.True(gl.IsEnding);
         Assert.Equal(1, PlayerPrefs.GetInt("CHECK_ENDING"));
 
-        // The airport (another part of the game) opens the result at night, then the ending by day.
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SubView/Misc/GameCompleteVC"));
+        // The night airport shows the result; its OK opens the day airport with the ending.
+        Assert.Equal("AirportNight", SceneManager.GetActiveScene().name);
         Do("wait 14");
         string screen = Screen();
         Assert.Contains(Currency.currencyL(gl.CompanyValue[0]), screen);
         Assert.Contains(Currency.currencyL(gl.CompanyCash[0]), screen);
-        Assert.Contains("[GameCompleteVC(Clone)/buttonOk]", screen);
-
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SubView/Misc/EndingVC"));
-        Engine.Run(0.5f);
+        Do("click GameCompleteVC(Clone)/buttonOk", "wait 1");
+        Assert.Equal("Airport", SceneManager.GetActiveScene().name);
         Assert.Contains("Blue Sky Air", Screen());
         Assert.Contains("rank " + gl.UserHistory[0, 4, 0], Screen());
         Do("click EndingVC(Clone)/buttonContinue", "wait 1");
