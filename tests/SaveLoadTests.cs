@@ -241,6 +241,21 @@ public class SaveLoadTests : Harness
         Assert.DoesNotContain("AlarmVC", Screen());
     }
 
+    [Fact]
+    public void AlarmGoOpensItsTargetAndBackReturnsToTheList()
+    {
+        NewGamePastTutorial(1);
+        var gl = g.gl;
+        Info.AddNewAlarm(7, City("Boston"), 0, 0, gl.TurnNum);
+        const string row = "GameMain/AlarmVC(Clone)/frameAlarm/ScrollView/rectTrScrollLayer/AlarmItem(Clone)[0]/";
+        Do("click " + Menu + "buttonAlarm", "wait 0.5", "click " + row + "goBtn", "wait 1");
+        Assert.Equal("Airport", SceneManager.GetActiveScene().name);
+        Assert.Contains("Logan International Airport", Screen());
+        Do("click AirportUI/buttonBack", "wait 1");
+        Assert.Equal("GameMain_3D", SceneManager.GetActiveScene().name);
+        Assert.Contains("[" + row + "goBtn]", Screen());
+    }
+
     // ---- options and the flat map ------------------------------------------------------
     [Fact]
     public void OptionsAreKeptAcrossARestartAndTheFlatMapIsUsed()
