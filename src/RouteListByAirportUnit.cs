@@ -447,6 +447,14 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 
 	public void Click()
 	{
+		// Over the airport, the airport leaves its view so that the route opens on the map.
+		if (SceneLoader.AirportScene != null && gl.IsAirportView)
+		{
+			g.airport_ui_manager.BackForRouteOpen();
+			SceneLoader.AirportScene.SetAirportObject(false);
+			g.airport_ui_manager.gameObject.SetActive(false);
+			SceneLoader.GameMainScene.SetGameMainObject(true, false);
+		}
 		route_list_by_airport.TabList(main_idx);
 	}
 

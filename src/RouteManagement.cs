@@ -16,6 +16,8 @@ public class RouteManagement : NetworkObject
 
     // Set when an edit screen is opened, so the list this view returns to is built again.
     static bool routes_changed;
+    // Set while the route was opened from the airport's route list, the airport set aside.
+    static bool from_airport;
 
     public Text textTitle;
     public Text textRoute;
@@ -53,6 +55,8 @@ public class RouteManagement : NetworkObject
                     break;
                 }
             }
+            // Opened from the airport, which stepped aside for the route (RouteListByAirportUnit).
+            from_airport = SceneLoader.AirportScene != null && !SceneLoader.AirportScene.gameObject.activeSelf;
         }
 
         // The edit screens read these while they start.
@@ -247,6 +251,14 @@ public class RouteManagement : NetworkObject
             }
             else if (g.route_list_by_airport != null && !g.route_list_by_airport.gameObject.activeSelf)
             {
+                if (from_airport)
+                {
+                    from_airport = false;
+                    gl.IsAirportView = true;
+                    SceneLoader.GameMainScene.SetGameMainObject(false, false);
+                    SceneLoader.AirportScene.SetAirportObject(true);
+                    g.airport_ui_manager.gameObject.SetActive(true);
+                }
                 g.route_list_by_airport.gameObject.SetActive(true);
                 if (routes_changed)
                 {

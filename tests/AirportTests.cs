@@ -173,6 +173,14 @@ public class AirportTests : Harness
         var screen = Screen();
         Assert.Contains("1 Routes", screen);
         Assert.Contains("[RouteListByAirportVC(Clone)/scrollView/rectTrScrollLayer/RouteListByAirportUnit(Clone)[0]]\n  New York\n  Boston", screen.Replace("\r", ""));
+
+        // A row opens the route over the map; closing it returns to the airport's list.
+        Do("click RouteListByAirportVC(Clone)/scrollView/rectTrScrollLayer/RouteListByAirportUnit(Clone)[0]");
+        Assert.Equal(0, gl.SelectedRoute);
+        Assert.NotNull(Player.Find("GameMain/RouteManagementVC(Clone)"));
+        Do("click GameMain/RouteManagementVC(Clone)/ButtonClose");
+        Assert.True(gl.IsAirportView);
+        Assert.NotNull(Player.Find("AirportUI"));
         Do("click RouteListByAirportVC(Clone)/ButtonBack");
         Assert.DoesNotContain("RouteListByAirportVC", Screen());
     }
