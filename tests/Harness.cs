@@ -19,6 +19,7 @@ public abstract class Harness : IDisposable
         data_path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data_path);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data_path);
+        Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "1960");
         player = new Player(output);
     }
 

@@ -41,6 +41,8 @@ namespace UnityPlayer
         public void Start(string scene = "Title")
         {
             Engine.Reset();
+            // A fresh start with the same seed repeats itself.
+            if (int.TryParse(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
             PlayerPrefs.Reload();
             ResetGameStatics();
             SceneManager.Load(scene, LoadSceneMode.Single);
