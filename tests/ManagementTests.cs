@@ -117,8 +117,11 @@ public class ManagementTests : Harness
     {
         NewGamePastTutorial(1);
         var gl = g.gl;
-        // One tank rented at the main hub holds 80 Mℓ.
-        gl.UserAirport[0, City("New York")].fuel_tank = 1;
+        // One tank rented at the main hub's airport holds 80 Mℓ.
+        Do("call PlanetManager.TouchCity " + City("New York"), "click GameMain/CityInfo/buttonGoAirport",
+           "click AirportUI/_ButtonFrame/FuelTank", "click RequestSubVC(Clone)/buttonPlus",
+           "click RequestSubVC(Clone)/buttonRequest", "click AirportUI/buttonBack");
+        Assert.Equal(1, gl.UserAirport[0, City("New York")].fuel_tank);
         Do("click GameMain/GameMainVC/buttonManage", "click " + Manage + "/TabInvestment",
            "click " + Investment + "/fuelTradeButton");
         const string trade = "FuelTradeVC(Clone)";
