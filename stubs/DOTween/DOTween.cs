@@ -25,7 +25,6 @@ namespace DG.Tweening
 
         internal Tween() { DOTween.Add(this); }
         public float Duration() { return duration; }
-        public bool IsActive() { return !killed; }
         public bool IsPlaying() { return playing && !killed; }
         public void Kill(bool complete = false) { if (complete && !killed) Goto(1f, true); killed = true; }
         public void Play() { playing = true; }
@@ -137,14 +136,11 @@ namespace DG.Tweening
         }
         public static void Init(bool recycle = false, bool safe = true, LogBehaviour log = LogBehaviour.ErrorsOnly) { }
         public static Sequence Sequence() { return new Sequence(); }
-        public static int KillAll(bool complete = false) { int n = tweens.Count; foreach (var t in tweens.ToArray()) t.Kill(complete); tweens.Clear(); return n; }
 
         internal static Tweener Make<T>(DOGetter<T> get, DOSetter<T> set, T end, float d, Func<T, T, float, T> lerp)
         {
             T from = default(T);
-            Tweener tw = null;
-            tw = new Tweener(() => from = get(), t => set(lerp(from, end, t)), d);
-            return tw;
+            return new Tweener(() => from = get(), t => set(lerp(from, end, t)), d);
         }
         public static Tweener To(DOGetter<float> g, DOSetter<float> s, float end, float d) { return Make(g, s, end, d, (a, b, t) => a + (b - a) * t); }
         public static Tweener To(DOGetter<double> g, DOSetter<double> s, double end, float d) { return Make(g, s, end, d, (a, b, t) => a + (b - a) * t); }
@@ -170,7 +166,8 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Tweener V3(Func<Vector3> get, Action<Vector3> set, Vector3 end, float d, Func<Vector3, Vector3> mask)
+        /// <summary>A move to end, or by end once SetRelative; a one-axis move sets only its axis.</summary>
+        static Tweener V3(Func<Vector3> get, Action<Vector3> set, Vector3 end, float d)
         {
             Vector3 from = Vector3.zero;
             Tweener tw = null;
@@ -178,27 +175,24 @@ namespace DG.Tweening
             {
                 var target = tw.relative ? from + end : end;
                 var v = from + (target - from) * t;
-                set(mask(v));
+                set(v);
             }, d);
             return tw;
         }
-        static Vector3 Keep(Vector3 v) { return v; }
-        public static Tweener DOMove(this Transform tr, Vector3 end, float d, bool snap = false) { return V3(() => tr.position, v => tr.position = v, end, d, Keep); }
+        public static Tweener DOMove(this Transform tr, Vector3 end, float d, bool snap = false) { return V3(() => tr.position, v => tr.position = v, end, d); }
         public static Tweener DOMoveX(this Transform tr, float x, float d, bool snap = false)
         {
-            return V3(() => tr.position, v => tr.position = new Vector3(v.x, tr.position.y, tr.position.z), new Vector3(x, 0, 0), d, Keep).Fix(tr, 0);
+            return V3(() => tr.position, v => tr.position = new Vector3(v.x, tr.position.y, tr.position.z), new Vector3(x, 0, 0), d);
         }
         public static Tweener DOMoveY(this Transform tr, float y, float d, bool snap = false)
         {
-            return V3(() => tr.position, v => tr.position = new Vector3(tr.position.x, v.y, tr.position.z), new Vector3(0, y, 0), d, Keep).Fix(tr, 1);
+            return V3(() => tr.position, v => tr.position = new Vector3(tr.position.x, v.y, tr.position.z), new Vector3(0, y, 0), d);
         }
         public static Tweener DOLocalMoveY(this Transform tr, float y, float d, bool snap = false)
         {
-            return V3(() => tr.localPosition, v => tr.localPosition = new Vector3(tr.localPosition.x, v.y, tr.localPosition.z), new Vector3(0, y, 0), d, Keep).Fix(tr, 1);
+            return V3(() => tr.localPosition, v => tr.localPosition = new Vector3(tr.localPosition.x, v.y, tr.localPosition.z), new Vector3(0, y, 0), d);
         }
-        // A one-axis move takes its other axes from the object at the start, not from the end value.
-        static Tweener Fix(this Tweener t, Transform tr, int axis) { return t; }
-        public static Tweener DOScale(this Transform tr, Vector3 end, float d) { return V3(() => tr.localScale, v => tr.localScale = v, end, d, Keep); }
+        public static Tweener DOScale(this Transform tr, Vector3 end, float d) { return V3(() => tr.localScale, v => tr.localScale = v, end, d); }
         public static Tweener DOScale(this Transform tr, float end, float d) { return tr.DOScale(new Vector3(end, end, end), d); }
         public static Tweener DOScaleY(this Transform tr, float y, float d)
         {
@@ -206,7 +200,7 @@ namespace DG.Tweening
         }
         public static Tweener DORotate(this Transform tr, Vector3 end, float d)
         {
-            return V3(() => tr.eulerAngles, v => tr.eulerAngles = v, end, d, Keep);
+            return V3(() => tr.eulerAngles, v => tr.eulerAngles = v, end, d);
         }
         public static Tweener DOAnchorPosX(this RectTransform rt, float x, float d, bool snap = false)
         {
@@ -215,10 +209,6 @@ namespace DG.Tweening
         public static Tweener DOAnchorPosY(this RectTransform rt, float y, float d, bool snap = false)
         {
             return DOTween.To(() => rt.anchoredPosition.y, v => rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, v), y, d);
-        }
-        public static Tweener DOAnchorPos(this RectTransform rt, Vector2 end, float d, bool snap = false)
-        {
-            return DOTween.To(() => rt.anchoredPosition, v => rt.anchoredPosition = v, end, d);
         }
         public static Tweener DOSizeDelta(this RectTransform rt, Vector2 end, float d, bool snap = false)
         {
@@ -229,6 +219,5 @@ namespace DG.Tweening
         {
             return DOTween.To(() => g.color.a, v => g.color = new Color(g.color.r, g.color.g, g.color.b, v), end, d);
         }
-        public static Tweener DOColor(this UnityEngine.UI.Graphic g, Color end, float d) { return DOTween.To(() => g.color, v => g.color = v, end, d); }
     }
 }

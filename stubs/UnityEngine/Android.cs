@@ -22,7 +22,6 @@ namespace UnityEngine
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(field);
             return default(T);
         }
-        public void CallStatic(string method, params object[] args) { Device.Handle(method, args ?? new object[0]); }
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }

@@ -7,15 +7,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+        public float fieldOfView = 60f, orthographicSize = 5f, depth;
         public bool orthographic;
-        public Color backgroundColor;
-        public CameraClearFlags clearFlags;
-        public int cullingMask = -1;
         public static Camera main
         {
             get
@@ -40,22 +36,8 @@ namespace UnityEngine
             return new Vector3(0.5f + local.x / (2 * w), 0.5f + local.y / (2 * h), local.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return transform.position + transform.rotation * new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z); }
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(transform.position, (ScreenToWorldPoint(new Vector3(p.x, p.y, 1f)) - transform.position).normalized); }
     }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 o, Vector3 d) { origin = o; direction = d; }
-        public Vector3 GetPoint(float d) { return origin + direction * d; }
-    }
-    public struct RaycastHit { public Vector3 point; public Collider collider; public Transform transform; public float distance; }
-    public static class Physics
-    {
-        // Nothing is touched on a screen that is not drawn.
-        public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float max) { hit = default(RaycastHit); return false; }
-    }
 
     public class Renderer : Component
     {
@@ -64,15 +46,11 @@ namespace UnityEngine
         Material[] _materials, _shared;
         // Reading materials gives the renderer its own copies of the shared ones, named as Unity names them.
         public Material[] materials { get { return _materials ?? (_materials = _shared == null ? new[] { material } : Array.ConvertAll(_shared, m => new Material(m) { name = m.name + " (Instance)" })); } set { _materials = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] sharedMaterials { get { return _shared ?? materials; } set { _shared = value; _materials = null; } }
         public Bounds bounds;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder;
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
     public class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
     public enum LightType { Spot, Directional, Point }
@@ -82,7 +60,6 @@ namespace UnityEngine
 
     public class Collider : Component { public bool enabled = true, isTrigger; }
     public class SphereCollider : Collider { public float radius = 0.5f; public Vector3 center; }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one, center; }
 
     public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
     public class AnimationState { public float time, speed = 1f, normalizedTime; public string name; public WrapMode wrapMode; }
@@ -90,7 +67,6 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         public bool isPlaying { get; private set; }
@@ -109,9 +85,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public readonly List<string> Played = new List<string>();
         public void SetBool(string n, bool v) { parameters[n] = v; }
-        public bool GetBool(string n) { return parameters.TryGetValue(n, out var v) && (bool)v; }
-        public void SetInteger(string n, int v) { parameters[n] = v; }
-        public int GetInteger(string n) { return parameters.TryGetValue(n, out var v) ? (int)v : 0; }
         public void SetFloat(string n, float v) { parameters[n] = v; }
         public void SetTrigger(string n) { parameters[n] = true; }
         public void ResetTrigger(string n) { parameters.Remove(n); }
@@ -123,7 +96,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f, time;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; time = 0; }
         public void Stop() { isPlaying = false; }
@@ -132,5 +105,4 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float v) { }
     }
-    public class AudioListener : Behaviour { public static float volume = 1f; }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public static event Action AfterUpdate;
         /// <summary>Runs when the player starts afresh (the tween engines drop their tweens).</summary>
         public static event Action OnReset;
-        public static int ExitCode;
 
         class InvokeEntry { public MonoBehaviour mb; public string method; public float at, rate; }
 
@@ -145,8 +144,7 @@ namespace UnityEngine
         {
             WWW.Settle();
             // What a scene's Awake destroyed (a second copy of a kept object) is gone before Start.
-            foreach (var d in to_destroy.ToArray())
-                if (d.at <= Time) { to_destroy.Remove(d); DestroyNow(d.obj); }
+            DestroyDue();
             foreach (var mb in live.ToArray())
                 if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start", null, false); }
             foreach (var mb in live.ToArray())
@@ -166,8 +164,7 @@ namespace UnityEngine
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate", null, false);
             FrameCount++;
             Time += FrameStep;
-            foreach (var d in to_destroy.ToArray())
-                if (d.at <= Time) { to_destroy.Remove(d); DestroyNow(d.obj); }
+            DestroyDue();
             live.RemoveAll(m => m.destroyed);
             SceneManagement.SceneManager.EndOfFrame();
         }
@@ -225,6 +222,12 @@ namespace UnityEngine
 
         // ---- destruction ----------------------------------------------------------------
         internal static void Destroy(Object o, float t) { to_destroy.Add((o, Time + t)); }
+
+        static void DestroyDue()
+        {
+            foreach (var d in to_destroy.ToArray())
+                if (d.at <= Time) { to_destroy.Remove(d); DestroyNow(d.obj); }
+        }
 
         internal static void DestroyNow(Object o) { DestroyNow(o, true); }
         static void DestroyNow(Object o, bool messages)
@@ -395,7 +398,6 @@ namespace UnityEngine
         internal float seconds; public WaitForSecondsRealtime(float s) { seconds = s; }
         public override bool keepWaiting { get { return false; } }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }

@@ -175,7 +175,6 @@ namespace UnityEngine
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color blue { get { return new Color(0, 0, 1); } }
         public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
-        public static Color cyan { get { return new Color(0, 1, 1); } }
         public static Color magenta { get { return new Color(1, 0, 1); } }
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color Lerp(Color a, Color b, float t)
@@ -231,7 +230,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
         public const float Epsilon = float.Epsilon;
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
@@ -251,8 +249,6 @@ namespace UnityEngine
         public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         // Unity rounds half to even, as Math.Round does.
         public static float Round(float f) { return (float)Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Min(float a, float b) { return a < b ? a : b; }
@@ -266,7 +262,6 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
         public static float InverseLerp(float a, float b, float v) { return a != b ? Clamp01((v - a) / (b - a)) : 0f; }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
         public static float DeltaAngle(float current, float target)
@@ -274,8 +269,6 @@ namespace UnityEngine
             float d = Repeat(target - current, 360f);
             return d > 180f ? d - 360f : d;
         }
-        public static float MoveTowards(float c, float t, float d) { return Math.Abs(t - c) <= d ? t : c + Sign(t - c) * d; }
-        public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-45f * 8); }
     }
 
     /// <summary>Seeded from the setting UNITY_RANDOM_SEED when it is set, so a run repeats itself.</summary>

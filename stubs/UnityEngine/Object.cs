@@ -17,7 +17,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get { return _name; } set { _name = value ?? ""; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return id; }
         public override string ToString() { return name; }
 
@@ -34,7 +33,6 @@ namespace UnityEngine
 
         public static void Destroy(Object o) { Destroy(o, 0f); }
         public static void Destroy(Object o, float t) { if (!IsNull(o)) Engine.Destroy(o, t); }
-        public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
         public static void DontDestroyOnLoad(Object o)
         {
             var go = o as GameObject ?? (o as Component)?.gameObject;
@@ -65,17 +63,10 @@ namespace UnityEngine
                 if (go.activeInHierarchy) { var c = go.GetComponent(t); if (c != null) return c; }
             return null;
         }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (var go in Engine.AllObjects())
-                if (go.activeInHierarchy) { var c = go.GetComponent<T>(); if (c != null) return c; }
-            return null;
-        }
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }
 
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public class GameObject : Object
     {
@@ -109,7 +100,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -219,7 +209,6 @@ namespace UnityEngine
         {
             return Engine.AllObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
         }
-        public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString(), typeof(MeshFilter), typeof(MeshRenderer)); }
     }
 
     public class Component : Object
@@ -266,7 +255,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
@@ -279,14 +267,11 @@ namespace UnityEngine
         public void StopCoroutine(string method) { Engine.StopCoroutines(this, c => c.method == method); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time, -1f); }
-        public void InvokeRepeating(string method, float time, float rate) { Engine.AddInvoke(this, method, time, rate); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
         public bool IsInvoking(string method) { return Engine.IsInvoking(this, method); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
@@ -295,5 +280,4 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
     [AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 }

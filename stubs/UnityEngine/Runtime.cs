@@ -17,19 +17,13 @@ namespace UnityEngine
         public static void LogWarning(object m) { Console.Error.WriteLine("Warning: " + m); }
         public static void LogWarning(object m, Object context) { LogWarning(m); }
         public static void LogError(object m) { Console.Error.WriteLine("Error: " + m); }
-        public static void LogFormat(string f, params object[] a) { Log(string.Format(f, a)); }
         public static void LogException(Exception e) { Engine.LogException(e); }
     }
 
     public static class Time
     {
         public static float time { get { return Engine.Time; } }
-        public static float realtimeSinceStartup { get { return Engine.Time; } }
-        public static float unscaledTime { get { return Engine.Time; } }
         public static float deltaTime { get { return Engine.FrameStep; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
-        public static int frameCount { get { return Engine.FrameCount; } }
-        public static float timeScale { get; set; } = 1f;
     }
 
     public enum RuntimePlatform { WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
@@ -47,14 +41,11 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static int targetFrameRate { get; set; }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string version { get { return "1.0.4"; } }
-        public static bool runInBackground { get; set; }
         public static readonly List<string> OpenedUrls = new List<string>();
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
         /// <summary>Ends the player: the host stops and exits with code 0.</summary>
@@ -83,8 +74,6 @@ namespace UnityEngine
         /// <summary>Drops the in-memory copy, as a new run of the program would.</summary>
         public static void Reload() { data = null; }
         public static void Save() { File.WriteAllLines(FilePath, Data.Select(kv => kv.Key + "\t" + Uri.EscapeDataString(kv.Value))); }
-        public static bool HasKey(string k) { return Data.ContainsKey(k); }
-        public static void DeleteKey(string k) { Data.Remove(k); Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
         public static int GetInt(string k) { return GetInt(k, 0); }
         public static int GetInt(string k, int d) { return Data.TryGetValue(k, out var v) && int.TryParse(v, out var i) ? i : d; }
@@ -185,9 +174,7 @@ namespace UnityEngine
         public Material(Material m) { color = m.color; mainTexture = m.mainTexture; shader = m.shader; }
         public Material(Shader s) { shader = s; }
         public void SetTexture(string n, Texture t) { props[n] = t; }
-        public Texture GetTexture(string n) { return props.TryGetValue(n, out var v) ? v as Texture : null; }
         public void SetColor(string n, Color c) { props[n] = c; if (n == "_Color") color = c; }
-        public Color GetColor(string n) { return props.TryGetValue(n, out var v) ? (Color)v : color; }
         public void SetFloat(string n, float f) { props[n] = f; }
     }
     public class Mesh : Object { public Vector3[] vertices = new Vector3[0]; public Bounds bounds; }
@@ -208,17 +195,11 @@ namespace UnityEngine
         static int down_frame = -1;
         public static void PressKey(KeyCode k) { down.Add(k); down_frame = Engine.FrameCount; }
         public static bool GetKeyDown(KeyCode k) { return down_frame == Engine.FrameCount && down.Contains(k); }
-        public static bool GetKey(KeyCode k) { return GetKeyDown(k); }
-        public static bool GetKeyUp(KeyCode k) { return false; }
-        public static bool GetMouseButtonDown(int b) { return false; }
-        public static bool GetMouseButton(int b) { return false; }
-        public static bool GetMouseButtonUp(int b) { return false; }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static Touch GetTouch(int i) { throw new ArgumentException("Index out of bounds."); }
         public static bool multiTouchEnabled { get; set; }
-        public static float GetAxis(string a) { return 0f; }
     }
 
     public static class Screen
@@ -226,21 +207,15 @@ namespace UnityEngine
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
         public static float dpi { get { return 160f; } }
-        public static int sleepTimeout { get; set; }
     }
-    public static class SleepTimeout { public const int NeverSleep = -1; }
     public static class SystemInfo
     {
         public static int systemMemorySize { get { return 4096; } }
-        public static string deviceUniqueIdentifier { get { return "0000"; } }
-        public static string deviceModel { get { return "Stand-in device"; } }
-        public static string operatingSystem { get { return "Android"; } }
     }
     public static class QualitySettings
     {
         static int level = 2;
         public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int l) { level = l; }
     }
     public static class LayerMask
     {

@@ -16,8 +16,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData d) { data = d; }
         public string name { get { return data?.name ?? ""; } }
         public int buildIndex { get { return data?.buildIndex ?? -1; } }
-        public bool isLoaded { get { return data != null; } }
-        public bool IsValid() { return data != null; }
     }
 
     public static class SceneManager
@@ -32,7 +30,6 @@ namespace UnityEngine.SceneManagement
         internal static void ResetState() { pending.Clear(); loaded.Clear(); sceneLoaded = null; next_index = 0; }
 
         public static Scene GetActiveScene() { return new Scene(Engine.ActiveSceneInternal); }
-        public static int sceneCount { get { return loaded.Count; } }
         public static Scene GetSceneByName(string n) { return new Scene(loaded.FirstOrDefault(s => s.name == n)); }
         public static bool SetActiveScene(Scene s) { if (s.data == null) return false; Engine.ActiveSceneInternal = s.data; return true; }
 

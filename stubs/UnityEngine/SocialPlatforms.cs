@@ -2,5 +2,4 @@
 namespace UnityEngine.SocialPlatforms
 {
     public interface ILeaderboard { string id { get; set; } }
-    public interface ILocalUser { bool authenticated { get; } string id { get; } string userName { get; } }
 }

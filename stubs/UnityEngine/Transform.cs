@@ -37,9 +37,7 @@ namespace UnityEngine
             bool now = gameObject.activeInHierarchy;
             if (was != now && !Engine.Building) Engine.ActiveChanged(gameObject, now);
         }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
         public void SetSiblingIndex(int i)
         {
             if (_parent == null) return;
@@ -47,7 +45,6 @@ namespace UnityEngine
             _parent.children.Insert(Math.Max(0, Math.Min(i, _parent.children.Count)), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public Transform Find(string path)
         {
@@ -61,8 +58,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
         public Vector3 lossyScale
         {
@@ -127,8 +122,6 @@ namespace UnityEngine
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
 
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
@@ -142,12 +135,6 @@ namespace UnityEngine
         {
             get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
             set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            if (edge == Edge.Left || edge == Edge.Right) { sizeDelta.x = size; anchoredPosition = new Vector2(inset, anchoredPosition.y); }
-            else { sizeDelta.y = size; anchoredPosition = new Vector2(anchoredPosition.x, inset); }
         }
         public void GetWorldCorners(Vector3[] corners)
         {

@@ -31,8 +31,6 @@ namespace UnityEngine.Events
     {
         internal List<PersistentCall> persistent = new List<PersistentCall>();
         internal void AddPersistent(PersistentCall c) { persistent.Add(c); }
-        public int GetPersistentEventCount() { return persistent.Count; }
-        public string GetPersistentMethodName(int i) { return persistent[i].method.Name; }
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
         {
             var e = (UnityEventBase)Activator.CreateInstance(GetType(), true);
@@ -109,24 +107,14 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem es) : base(es) { }
         public Vector2 position, delta, pressPosition;
-        public int pointerId, clickCount;
-        public GameObject pointerPress, pointerEnter;
     }
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData e); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData e); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData e); }
 
-    public class EventTrigger : MonoBehaviour
-    {
-        public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
-        public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
-        public List<Entry> triggers = new List<Entry>();
-    }
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll }
 }
 
 namespace UnityEngine.UI
@@ -139,11 +127,7 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public virtual void SetAllDirty() { }
-        public void CrossFadeAlpha(float a, float d, bool i) { color.a = a; }
-        public void CrossFadeColor(Color c, float d, bool i, bool a) { color = c; }
     }
     public class MaskableGraphic : Graphic { public bool maskable = true; }
 
@@ -153,12 +137,8 @@ namespace UnityEngine.UI
         public string text { get { return _text; } set { _text = value ?? ""; } }
         public Font font;
         public int fontSize = 14;
-        public FontStyle fontStyle;
         public TextAnchor alignment;
-        public bool supportRichText = true, resizeTextForBestFit;
         public float lineSpacing = 1f;
-        public HorizontalWrapMode horizontalOverflow;
-        public VerticalWrapMode verticalOverflow;
         // No layout runs: a line of text is taken as half a font size wide per character.
         public float preferredWidth { get { return _text.Split('\n').Max(l => l.Length) * fontSize * 0.5f; } }
         public float preferredHeight { get { return _text.Split('\n').Length * fontSize * lineSpacing; } }
@@ -169,20 +149,15 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public Sprite sprite, overrideSprite;
+        public Sprite sprite;
         public Type type;
-        public FillMethod fillMethod;
         public float fillAmount = 1f;
-        public bool preserveAspect, fillClockwise = true;
-        public int fillOrigin;
-        public void SetNativeSize() { }
     }
-    public class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect; }
 
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
+        public Color normalColor, highlightedColor, pressedColor;
+        public float colorMultiplier;
     }
     public struct SpriteState { public Sprite highlightedSprite, pressedSprite, disabledSprite; }
 
@@ -219,7 +194,6 @@ namespace UnityEngine.UI
         public class ToggleEvent : Events.UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         public ToggleGroup group;
-        public Graphic graphic;
         bool _isOn;
         public bool isOn
         {
@@ -235,14 +209,11 @@ namespace UnityEngine.UI
     }
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         internal void TurnOffOthers(Toggle on)
         {
             foreach (var t in FindToggles()) if (t != on && t.group == this) t.isOn = false;
         }
         IEnumerable<Toggle> FindToggles() { return transform.root.GetComponentsInChildren<Toggle>(true); }
-        public void SetAllTogglesOff() { foreach (var t in FindToggles()) if (t.group == this) t.isOn = false; }
-        public bool AnyTogglesOn() { return FindToggles().Any(t => t.group == this && t.isOn); }
     }
 
     public class Slider : Selectable
@@ -253,7 +224,6 @@ namespace UnityEngine.UI
         public float minValue = 0f, maxValue = 1f;
         public bool wholeNumbers;
         public Direction direction;
-        public RectTransform fillRect, handleRect;
         float _value;
         public float value
         {
@@ -292,9 +262,7 @@ namespace UnityEngine.UI
         public Text textComponent;
         public Graphic placeholder;
         public int characterLimit;
-        public ContentType contentType;
         public LineType lineType;
-        public bool readOnly;
         public bool isFocused { get; private set; }
         string _text = "";
         public string text
@@ -311,7 +279,6 @@ namespace UnityEngine.UI
             }
         }
         public void ActivateInputField() { isFocused = true; }
-        public void DeactivateInputField() { isFocused = false; }
         /// <summary>The player types into the field and ends the edit.</summary>
         public void Type(string v) { ActivateInputField(); text = v; isFocused = false; onEndEdit.Invoke(_text); }
     }
@@ -320,44 +287,21 @@ namespace UnityEngine.UI
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
         public class ScrollRectEvent : Events.UnityEvent<Vector2> { }
-        public RectTransform content, viewport;
-        public bool horizontal = true, vertical = true, inertia = true;
-        public MovementType movementType = MovementType.Elastic;
-        public float decelerationRate = 0.135f, scrollSensitivity = 1f;
-        public Scrollbar horizontalScrollbar, verticalScrollbar;
+        public RectTransform content;
+        public bool vertical = true;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public Vector2 velocity;
         public Vector2 normalizedPosition;
-        public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition.y = value; onValueChanged.Invoke(normalizedPosition); } }
-        public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition.x = value; onValueChanged.Invoke(normalizedPosition); } }
-        public void StopMovement() { velocity = Vector2.zero; }
     }
 
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-    public class RectMask2D : UIBehaviour { }
     public class Shadow : UIBehaviour { public Color effectColor = Color.black; public Vector2 effectDistance = new Vector2(1, -1); }
     public class Outline : Shadow { }
-    public class LayoutElement : UIBehaviour { public float minWidth, minHeight, preferredWidth, preferredHeight, flexibleWidth, flexibleHeight; public bool ignoreLayout; }
-    public class ContentSizeFitter : UIBehaviour { public enum FitMode { Unconstrained, MinSize, PreferredSize } public FitMode horizontalFit, verticalFit; }
-    public class LayoutGroup : UIBehaviour { public RectOffset padding = new RectOffset(); public TextAnchor childAlignment; }
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing; public bool childForceExpandWidth, childForceExpandHeight, childControlWidth, childControlHeight; }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize, spacing; public int constraintCount; }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution; public float matchWidthOrHeight; }
-    public class GraphicRaycaster : UIBehaviour { }
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform r) { }
-        public static void MarkLayoutForRebuild(RectTransform r) { }
-    }
 }
 
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public class RectOffset { public int left, right, top, bottom; }
     public struct TextGenerationSettings { public Vector2 generationExtents; public int fontSize; }
     /// <summary>Fits text to a width, a character being half a font size wide.</summary>
     public class TextGenerator
@@ -376,27 +320,18 @@ namespace UnityEngine
         public RenderMode renderMode;
         public Camera worldCamera;
         public int sortingOrder;
-        public bool overrideSorting;
-        public float planeDistance = 100f, scaleFactor = 1f;
-        public string sortingLayerName = "Default";
-        public static void ForceUpdateCanvases() { }
     }
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+        public bool interactable = true;
     }
-    public class CanvasRenderer : Component { }
 
     public static class RectTransformUtility
     {
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 world)
         {
             return cam != null ? (Vector2)cam.WorldToScreenPoint(world) : (Vector2)world;
-        }
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform r, Vector2 p, Camera cam, out Vector2 local)
-        {
-            local = r.InverseTransformPoint(p); return true;
         }
     }
 }

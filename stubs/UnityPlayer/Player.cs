@@ -217,7 +217,7 @@ namespace UnityPlayer
                 player.Do(line);
                 Console.Out.Flush();
             }
-            return Engine.ExitCode;
+            return 0;
         }
     }
 }

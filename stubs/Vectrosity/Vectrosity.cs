@@ -70,7 +70,6 @@ namespace Vectrosity
             }
         }
         public static void SetCamera3D(Camera c) { camera3d = c; }
-        public static void SetCanvasCamera(Camera c) { }
         public static void Destroy(ref VectorLine line) { if (line != null) line.Drop(); line = null; }
         public static void Destroy(List<VectorLine> lines)
         {
@@ -80,7 +79,6 @@ namespace Vectrosity
         }
         void Drop() { if (rect_transform != null) Object.Destroy(rect_transform.gameObject); }
 
-        public int pointCount { get { return points3 != null ? points3.Count : points2.Count; } }
         public void SetColor(Color c) { color = c; colors.Clear(); }
         public void SetColor(Color c, int index) { color = c; }
         public void SetWidth(float w) { lineWidth = w; }
