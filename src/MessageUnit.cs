@@ -86,5 +86,4 @@ public class MessageUnit : ScrollViewUnit
     public void Accept() { vc.confirmAllianceMessage(main_idx); }
     public void Decline() { vc.cancelAllianceMessage(main_idx); }
     public void CheckRoute() { vc.checkRoute(main_idx); }
-    public void CopyMessage() { vc.OnCopyMessage(); }
 }

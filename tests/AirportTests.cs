@@ -22,7 +22,7 @@ public class AirportTests : Harness
     /// <summary>The airport of a city, opened as a player does from the city's panel on the globe.</summary>
     void VisitAirport(int city)
     {
-        Do("call PlanetManager.TouchCity " + city, "click GameMain/CityInfo/buttonGoAirport");
+        Do("city " + city, "click GameMain/CityInfo/buttonGoAirport");
         Assert.Equal("Airport", SceneManager.GetActiveScene().name);
     }
 

@@ -36,10 +36,10 @@ public class NewGameTests : Harness
            "click SeatConfigurationVC(Clone)/buttonNext",
            "click UpgradePlaneVC(Clone)/buttonNextOrUpgrade",
            "click ConfirmBuyPlaneVC(Clone)/buttonNormalOrder",
-           "call PlanetManager.TouchCity " + gl.MainCity[0]);
+           "city " + gl.MainCity[0]);
         Assert.Equal(TutorialStep.TOUCH_END_CITY, gl.TutorialIdx);
         Assert.Contains(gl.City[SceneLoader.tutorialMgr.EndIdx].name, Screen());
-        Do("call PlanetManager.TouchCity " + SceneLoader.tutorialMgr.EndIdx,
+        Do("city " + SceneLoader.tutorialMgr.EndIdx,
            "click GameMain/RouteTypeSelect/buttonPassenger",
            "click MakeRouteVC(Clone)/Airport1/buttonGoAirport", "wait 1",
            "click AirportUI/buttonSlot",
@@ -84,12 +84,17 @@ public class NewGameTests : Harness
     }
 
     [Fact]
-    public void TrialKeepsModeAndPeriodLocked()
+    public void TrialKeepsModeAndPeriodStartLocked()
     {
         player.Start();
         Do("click TitleVC/buttonNewGame");
         Assert.Equal(0, g.gl.FullVersion);
         Assert.False(player.Do("click GameSettingCanvas/GameSettingVC/buttonGameModePlus"));
-        Assert.False(player.Do("click GameSettingCanvas/GameSettingVC/buttonLeftGamePeriod"));
+        // Two decades later on each handle: only the end moves.
+        Do("drag GameSettingCanvas/GameSettingVC/GamePeriod/LeftHandle 160 0",
+           "drag GameSettingCanvas/GameSettingVC/GamePeriod/RightHandle -160 0");
+        Assert.Equal(0, g.gl.StartTurnNum);
+        Assert.Equal(600, g.gl.EndTurnNum);
+        Assert.Contains("1960 - 2010", Screen());
     }
 }

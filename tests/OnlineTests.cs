@@ -105,6 +105,8 @@ public class OnlineTests : Harness
         Assert.Contains("[" + row + "buttonReply]", Screen());
         Assert.Contains(bob, Screen());
         Assert.Contains("See you in Paris", Screen());
+        Do("touch " + row + "Panel/TextMessage 1");
+        Assert.Equal("See you in Paris", Device.Clipboard);
         Do("click " + row + "buttonReply");
         Assert.Contains("<SendMessageVC(Clone)/Nickname> " + bob, Screen());
         Do("click SendMessageVC(Clone)/ButtonCancel", "click " + row + "buttonReport", "click MessageBoxVC(Clone)/buttonYes", "wait 1");
@@ -199,20 +201,21 @@ public class OnlineTests : Harness
     }
 
     [Fact]
-    public void PromotionStartsWithACardAndShowsAmongTheRunningOnes()
+    public void NoScreenStartsAPromotionAndTheRunningOnesAreListed()
     {
         LoginPastTutorial("Promo Air");
         int hub = g.gl.MainCity[0];
-        Do("call PlanetManager.TouchCitySymbol " + hub, "call PlanetManager.OnStartPromotion 0");
-        Assert.Contains("You need flights at this airport to promote it.", Screen());
-        Do("click PromotionVC(Clone)/ButtonClose");
-
         g.gl.UserAirport[0, hub].used_slot = 4; // a route flies from the hub
-        Do("call PlanetManager.OnStartPromotion 0", "click PromotionVC(Clone)/buttonStart");
-        Assert.Equal(0, g.gl.PromotionCard);
-        Assert.Equal(g.gl.TurnNum, g.gl.UserAirport[0, hub].promotion_start_turn);
-        Assert.Contains("A promotion is already running in this city.", Screen());
-        Do("click PromotionVC(Clone)/ButtonClose", "click GameMain/GameMainVC/rectTrMenuGroup/ButtonPromotion");
+        // The city panel and the airport keep their promotion buttons hidden.
+        Do("city " + hub);
+        Assert.DoesNotContain("buttonStartPromotion", Screen());
+        Do("click GameMain/CityInfo/buttonGoAirport", "wait 1");
+        Assert.DoesNotContain("buttonPromo", Screen());
+
+        // A promotion the account's data brings in is listed from the menu.
+        g.gl.UserAirport[0, hub].promotion = 1;
+        g.gl.UserAirport[0, hub].promotion_start_turn = 0;
+        Do("click AirportUI/buttonBack", "wait 1", "click GameMain/GameMainVC/rectTrMenuGroup/ButtonPromotion");
         Assert.Contains(g.gl.City[hub].name + ": since 1960.1", Screen());
     }
 

@@ -108,6 +108,25 @@ public class PlaneTests : Harness
     }
 
     [Fact]
+    public void HoldingThePitchArrowRepeatsItsStepAndThePriceFollows()
+    {
+        var gl = NewGamePastTutorial();
+        Do("click GameMain/GameMainVC/buttonOrderPlane",
+           "click OrderPlaneVC(Clone)/buy_plane/Models/Layer/" + Model("B707-320"),
+           "click PlaneDetailVC(Clone)/overlay/buttonNext",
+           "click SeatConfigurationVC(Clone)/buttonSeatDetail_0");
+        int pitch = gl.BuyPlanePitch[0], seats = gl.BuyPlaneSeatNum[0], price = gl.BuyPlanePrice;
+        Do("touch SeatConfigurationVC(Clone)/SeatDetailVC/buttonPitchPlus");
+        Assert.Equal(pitch + 1, gl.BuyPlanePitch[0]);
+        Do("touch SeatConfigurationVC(Clone)/SeatDetailVC/buttonPitchPlus 1");
+        Assert.True(gl.BuyPlanePitch[0] > pitch + 3, "pitch " + gl.BuyPlanePitch[0]);
+        // Wider seats: fewer of them, and a lower price.
+        Assert.True(gl.BuyPlaneSeatNum[0] < seats && gl.BuyPlanePrice < price);
+        Do("click SeatConfigurationVC(Clone)/SeatDetailVC/ButtonOK");
+        Assert.Contains(Currency.currencyDollorK(gl.BuyPlanePrice), Screen());
+    }
+
+    [Fact]
     public void SellingAPlaneFromItsDetailPaysSixtyPercentOfItsValue()
     {
         var gl = NewGamePastTutorial();
@@ -145,7 +164,7 @@ public class PlaneTests : Harness
         Assert.Equal(3, gl.Plane[0, 0].engine);
         Assert.Contains("Weekly Flights: +10%", Screen());
 
-        Do("click " + Detail + "buttonRenovation", "call Slider.set_value 0.35");
+        Do("click " + Detail + "buttonRenovation", "touch SeatConfigurationVC(Clone)/buttonMoveBarRight 1");
         int price = gl.BuyPlanePrice;
         Assert.Contains(Currency.currencyDollorK(price), Screen());
         Do("click SeatConfigurationVC(Clone)/buttonNext",
@@ -174,7 +193,7 @@ public class PlaneTests : Harness
            "click PlaneListVC(Clone)/scrollView/rectTrScrollLayer/PlaneListUnit(Clone)[0]",
            "click PlaneListDetailVC(Clone)/buttonRenovation");
         Assert.Contains("Planes", Screen());
-        Do("click SetRenovationVC(Clone)/buttonOK", "call Slider.set_value 0.35");
+        Do("click SetRenovationVC(Clone)/buttonOK", "touch SeatConfigurationVC(Clone)/buttonMoveBarRight 1");
         // A plane with more than 1800 months left pays 40% of the refit.
         int price = gl.BuyPlanePrice;
         Assert.Equal(gl.BuyModelPrice + (int)(gl.BuyModelPrice * 0.4f), price);

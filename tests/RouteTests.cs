@@ -45,7 +45,7 @@ public class RouteTests : Harness
 
     void Touch(params string[] cities)
     {
-        foreach (var c in cities) Do("call PlanetManager.TouchCity " + City(c));
+        foreach (var c in cities) Do("city " + City(c));
     }
 
     /// <summary>Presses OK on a notice if one is open, and lets a delayed box come up.</summary>

@@ -188,18 +188,46 @@ namespace UnityEngine
         public int fingerId; public Vector2 position, deltaPosition; public TouchPhase phase; public int tapCount;
     }
 
-    /// <summary>No finger touches the screen; keys are pressed by the host for one frame.</summary>
+    /// <summary>One finger at most, laid on an object by the host, and keys pressed for one frame.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static int down_frame = -1;
+        static Touch? finger;
         public static void PressKey(KeyCode k) { down.Add(k); down_frame = Engine.FrameCount; }
         public static bool GetKeyDown(KeyCode k) { return down_frame == Engine.FrameCount && down.Contains(k); }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static Touch GetTouch(int i) { throw new ArgumentException("Index out of bounds."); }
+        public static int touchCount { get { return finger.HasValue ? 1 : 0; } }
+        public static Touch[] touches { get { return finger.HasValue ? new[] { finger.Value } : new Touch[0]; } }
+        public static Touch GetTouch(int i)
+        {
+            if (i != 0 || !finger.HasValue) throw new ArgumentException("Index out of bounds.");
+            return finger.Value;
+        }
         public static bool multiTouchEnabled { get; set; }
+
+        /// <summary>A one-finger touch that begins on an object (the event system takes it), moves
+        /// by the given pixels over a few frames, stays for the given seconds, then ends: a frame
+        /// runs for each phase, as Unity reports them.</summary>
+        public static void TouchObject(GameObject on, Vector2 move, float seconds)
+        {
+            var es = EventSystems.EventSystem.current;
+            es.PointerDown(on);
+            Vector2 pos = on.transform.position;
+            Frame(TouchPhase.Began, pos, Vector2.zero);
+            const int steps = 5;
+            if (move != Vector2.zero)
+                for (int i = 0; i < steps; i++) { pos += move / steps; Frame(TouchPhase.Moved, pos, move / steps); }
+            for (int n = (int)Math.Ceiling(seconds / Engine.FrameStep); n > 0; n--) Frame(TouchPhase.Stationary, pos, Vector2.zero);
+            Frame(TouchPhase.Ended, pos, Vector2.zero);
+            finger = null;
+            es.PointerDown(null);
+        }
+        static void Frame(TouchPhase phase, Vector2 pos, Vector2 delta)
+        {
+            finger = new Touch { phase = phase, position = pos, deltaPosition = delta, tapCount = 1 };
+            if (!Engine.QuitRequested) Engine.Step();
+        }
     }
 
     public static class Screen

@@ -123,8 +123,19 @@ namespace UnityEngine
         public Vector2 sizeDelta = new Vector2(100, 100);
 
 
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+        /// <summary>The pivot's position from the anchors' reference point in the parent's rect.</summary>
+        public Vector2 anchoredPosition
+        {
+            get { return (Vector2)localPosition - AnchorPoint(); }
+            set { var a = AnchorPoint(); localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z); }
+        }
+        Vector2 AnchorPoint()
+        {
+            if (!(_parent is RectTransform p)) return Vector2.zero;
+            var r = p.rect;
+            return new Vector2(r.xMin + (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x) * r.width,
+                               r.yMin + (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y) * r.height);
+        }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
         public Vector2 offsetMin
         {

@@ -97,9 +97,19 @@ namespace UnityEngine.EventSystems
         }
         public GameObject currentSelectedGameObject { get; private set; }
         public int pixelDragThreshold = 10;
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int id) { return false; }
+        GameObject touched;
+        /// <summary>Whether the touch began on the UI (an object under a canvas).</summary>
+        public bool IsPointerOverGameObject(int id) { return touched != null && touched.GetComponentInParent<Canvas>() != null; }
         public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
+        /// <summary>A touch begins on an object (null: it ended): the selectable it is on is
+        /// selected when it can be pressed, else nothing is.</summary>
+        internal void PointerDown(GameObject go)
+        {
+            touched = go;
+            if (go == null) return;
+            var s = go.GetComponentInParent<UI.Selectable>();
+            currentSelectedGameObject = s != null && s.IsInteractable() ? s.gameObject : null;
+        }
     }
 
     public class BaseEventData { public BaseEventData(EventSystem es) { } public GameObject selectedObject; }

@@ -1,6 +1,6 @@
 // The host: plays the Unity player's part. It opens the first scene ("Title"), runs frames, and
-// carries out one command a line (click, call, type, key, wait, frames, show, scene, quit), the
-// way a player drives the game; the tests drive it the same way.
+// carries out one command a line (click, touch, drag, city, slide, type, key, wait, frames, show,
+// scene, quit): a player's gestures and no more; the tests drive it the same way.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -86,7 +86,33 @@ namespace UnityPlayer
                     field.Type(s < 0 ? "" : rest.Substring(s + 1));
                     return Settle(true);
                 }
-                case "call": return Settle(Call(rest));
+                case "touch":
+                case "drag":
+                {
+                    var parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    var go = parts.Length > 0 ? Find(parts[0]) : null;
+                    if (go == null) return Fail("no object " + rest);
+                    float Number(int i) { return parts.Length > i ? float.Parse(parts[i], CultureInfo.InvariantCulture) : 0f; }
+                    if (cmd == "touch") Input.TouchObject(go, Vector2.zero, Number(1));
+                    else Input.TouchObject(go, new Vector2(Number(1), Number(2)), 0f);
+                    return Settle(true);
+                }
+                case "city":
+                {
+                    // A touch on a city of the globe or the flat map, as the map's touch hands it on.
+                    var map = UnityEngine.Object.FindObjectOfType<PlanetManager>();
+                    if (map == null || !int.TryParse(rest, out int city)) return Fail("no map to touch " + rest);
+                    map.TouchCity(city);
+                    return Settle(true);
+                }
+                case "slide":
+                {
+                    int s = rest.LastIndexOf(' ');
+                    var slider = s < 0 ? null : Find(rest.Substring(0, s))?.GetComponent<Slider>();
+                    if (slider == null || !slider.IsInteractable()) return Fail("no slider to move " + rest);
+                    slider.value = float.Parse(rest.Substring(s + 1), CultureInfo.InvariantCulture);
+                    return Settle(true);
+                }
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
                     Engine.Step();
@@ -116,25 +142,6 @@ namespace UnityPlayer
                 toggle.isOn = !toggle.isOn;
             }
             if (b != null && !b.Press()) return Fail("button disabled " + path);
-            return true;
-        }
-
-        bool Call(string rest)
-        {
-            var parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            int dot = parts[0].LastIndexOf('.');
-            string type = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1);
-            var target = Engine.AllObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.GetComponents<Component>())
-                .Where(c => c.GetType().Name == type).OrderByDescending(c => c.GetInstanceID()).FirstOrDefault();
-            if (target == null) return Fail("no active " + type);
-            var args = parts.Skip(1).ToArray();
-            var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-            if (m == null) return Fail("no method " + parts[0] + " with " + args.Length + " arguments");
-            var values = m.GetParameters().Select((p, i) => Description.Parse(args[i], p.ParameterType)).ToArray();
-            try { m.Invoke(target, values); }
-            catch (TargetInvocationException e) { Engine.LogException(e); }
             return true;
         }
 
