@@ -30,6 +30,7 @@ public class TitleManager : BaseObject
         buttonCopyAccount.GetComponentInChildren<Text>().text = lang.getString("copy_account");
         buttonMail.GetComponentInChildren<Text>(true).text = lang.getString("mail");
         gl.PlayMusic();
+        ShowFullButton(gl.FullVersion == 0);
         updateView();
     }
 

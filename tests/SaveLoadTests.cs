@@ -200,6 +200,7 @@ public class SaveLoadTests : Harness
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
         Assert.True(File.Exists(Path.Combine(data_path, "savedgame_6.dat")));
         Assert.False(g.gl.IsGamePlaying);
+        Assert.Contains("[TitleVC/buttonFullVersion]", Screen());
         // The title works as at the start: a new game can be set up again.
         Do("click TitleVC/buttonNewGame");
         Assert.Equal("GameSetting", SceneManager.GetActiveScene().name);
