@@ -115,6 +115,7 @@ public class TutorialManager : MonoBehaviour
         gl.TutorialOn = false;
         gl.TutorialDone = 1;
         objPanel.SetActive(false);
+        SceneLoader.Pmgr.EnableButtonsAfterTutorial();
         if (g.game_main_vc != null)
         {
             g.game_main_vc.enableAllButton(true);

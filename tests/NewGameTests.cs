@@ -65,6 +65,8 @@ public class NewGameTests : Harness
            "click TutorialCanvas/Tutorial/objPanel/ButtonNext");
         Assert.False(gl.TutorialOn);
         Assert.Equal(1, gl.TutorialDone);
+        Do("type GameMain/CitySearch/InputSearch Boston", "click GameMain/CitySearch/ResultList/Layer/ButtonCity0");
+        Assert.Contains("[GameMain/RouteTypeSelect/buttonCargo]\n[GameMain/RouteTypeSelect/buttonStopover]\n", Screen());
         Assert.DoesNotContain("(disabled)", Screen().Split('\n').First(l => l.Contains("buttonManage")));
     }
 
