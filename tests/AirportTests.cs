@@ -22,7 +22,7 @@ public class AirportTests : Harness
     /// <summary>The airport of a city, opened as a player does from the city's panel on the globe.</summary>
     void VisitAirport(int city)
     {
-        Do("call PlanetManager.TouchCity " + city, "click GameMain/CityInfo/buttonGoAirport");
+        Do("call PlanetManager.TouchCity " + city, "click GameMain/CityInfo/imageAirportInfoBg/buttonGoAirport");
         Assert.Equal("Airport", SceneManager.GetActiveScene().name);
     }
 
@@ -37,17 +37,17 @@ public class AirportTests : Harness
     public void CityPanelOpensTheAirportAndBackShowsTheMapAgain()
     {
         NewGamePastTutorial();
-        int billund = City("Billund");
-        VisitAirport(billund);
+        int basel = City("Basel");
+        VisitAirport(basel);
         var screen = Screen();
-        Assert.Contains(g.gl.AirportInfo[billund].name + "(" + g.gl.AirportInfo[billund].code + ")", screen);
+        Assert.Contains(g.gl.AirportInfo[basel].name + "(" + g.gl.AirportInfo[basel].code + ")", screen);
         Assert.DoesNotContain("GameMain/GameMainVC", screen);
         Assert.DoesNotContain("Blue Sky Air", screen);
 
         Do("click AirportUI/buttonBack");
         Assert.Equal("GameMain_3D", SceneManager.GetActiveScene().name);
         screen = Screen();
-        Assert.Contains("[GameMain/CityInfo/buttonGoAirport]", screen);
+        Assert.Contains("[GameMain/CityInfo/imageAirportInfoBg/buttonGoAirport]", screen);
         Assert.Contains("Blue Sky Air", screen);
         Assert.DoesNotContain("AirportUI", screen);
         Assert.Null(GameObject.FindWithTag("UICanvas"));
@@ -59,21 +59,21 @@ public class AirportTests : Harness
     {
         NewGamePastTutorial();
         var gl = g.gl;
-        int billund = City("Billund");
-        int airport_used = gl.AirportInfo[billund].used_slot;
+        int basel = City("Basel");
+        int airport_used = gl.AirportInfo[basel].used_slot;
         long cash = gl.CompanyCash[0];
-        VisitAirport(billund);
+        VisitAirport(basel);
         RequestSlots(10);
 
-        Assert.Equal(10, gl.UserAirport[0, billund].owned_slot);
-        Assert.Equal(airport_used + 10, gl.AirportInfo[billund].used_slot);
-        Assert.Equal(1, gl.UserAirport[0, billund].counter);
-        Assert.Equal(1, gl.UserAirport[0, billund].office);
+        Assert.Equal(10, gl.UserAirport[0, basel].owned_slot);
+        Assert.Equal(airport_used + 10, gl.AirportInfo[basel].used_slot);
+        Assert.Equal(1, gl.UserAirport[0, basel].counter);
+        Assert.Equal(1, gl.UserAirport[0, basel].office);
         // Slots are paid month by month, not at the request.
         Assert.Equal(cash, gl.CompanyCash[0]);
         var screen = Screen();
         Assert.Contains("/10", screen);
-        Assert.Contains(gl.AirportInfo[billund].slot_cost + "K/month", screen);
+        Assert.Contains(gl.AirportInfo[basel].slot_cost + "K/month", screen);
         Assert.DoesNotContain(SlotView, screen);
 
         // Slots are given back through the same view, down to those in use; the starter
@@ -82,8 +82,8 @@ public class AirportTests : Harness
         Assert.DoesNotContain("imageRequestSubFrame", Screen());
         for (int i = 0; i < 4; i++) Do("click " + SlotView + "/buttonMinus");
         Do("click " + SlotView + "/buttonRequest");
-        Assert.Equal(6, gl.UserAirport[0, billund].owned_slot);
-        Assert.Equal(airport_used + 6, gl.AirportInfo[billund].used_slot);
+        Assert.Equal(6, gl.UserAirport[0, basel].owned_slot);
+        Assert.Equal(airport_used + 6, gl.AirportInfo[basel].used_slot);
     }
 
     [Fact]
@@ -91,15 +91,15 @@ public class AirportTests : Harness
     {
         NewGamePastTutorial();
         var gl = g.gl;
-        int billund = City("Billund");
-        gl.AirportInfo[billund].used_slot = gl.AirportInfo[billund].total_slot - 3;
-        VisitAirport(billund);
+        int basel = City("Basel");
+        gl.AirportInfo[basel].used_slot = gl.AirportInfo[basel].total_slot - 3;
+        VisitAirport(basel);
         Do("click AirportUI/buttonSlot", "click " + SlotView + "/buttonMax");
         Assert.Contains("[" + SlotView + "/buttonPlus] (disabled)", Screen());
         Do("click " + SlotView + "/buttonRequest");
-        Assert.Equal(3, gl.UserAirport[0, billund].owned_slot);
+        Assert.Equal(3, gl.UserAirport[0, basel].owned_slot);
 
-        gl.UserAirport[0, billund].owned_slot = gl.AirportInfo[billund].total_slot;
+        gl.UserAirport[0, basel].owned_slot = gl.AirportInfo[basel].total_slot;
         Do("click AirportUI/buttonSlot");
         Assert.Contains("Message: " + gl.MessageContent[215], Screen());
         Assert.DoesNotContain(SlotView, Screen());
@@ -110,16 +110,16 @@ public class AirportTests : Harness
     {
         NewGamePastTutorial();
         var gl = g.gl;
-        int billund = City("Billund");
-        VisitAirport(billund);
+        int basel = City("Basel");
+        VisitAirport(basel);
         RequestSlots(5);
         Do("click AirportUI/_ButtonFrame/Counter", "click RequestSubVC(Clone)/buttonPlus", "click RequestSubVC(Clone)/buttonPlus",
            "click RequestSubVC(Clone)/buttonRequest");
         Do("click AirportUI/_ButtonFrame/Office", "click RequestSubVC(Clone)/buttonMinus", "click RequestSubVC(Clone)/buttonRequest");
         Do("click AirportUI/_ButtonFrame/FuelTank", "click RequestSubVC(Clone)/buttonPlus", "click RequestSubVC(Clone)/buttonRequest");
-        Assert.Equal(3, gl.UserAirport[0, billund].counter);
-        Assert.Equal(0, gl.UserAirport[0, billund].office);
-        Assert.Equal(1, gl.UserAirport[0, billund].fuel_tank);
+        Assert.Equal(3, gl.UserAirport[0, basel].counter);
+        Assert.Equal(0, gl.UserAirport[0, basel].office);
+        Assert.Equal(1, gl.UserAirport[0, basel].fuel_tank);
         Assert.DoesNotContain("RequestSubVC", Screen());
     }
 
@@ -128,20 +128,20 @@ public class AirportTests : Harness
     {
         NewGamePastTutorial();
         var gl = g.gl;
-        int billund = City("Billund");
-        VisitAirport(billund);
+        int basel = City("Basel");
+        VisitAirport(basel);
         RequestSlots(5);
         Do("click AirportUI/_ButtonFrame/Warehouse", "click BuildSubVC(Clone)/buttonBuild");
         Do("click AirportUI/_ButtonFrame/Maintenance", "click BuildSubVC(Clone)/buttonBuild");
         Do("click AirportUI/_ButtonFrame/Lounge", "click BuildSubVC(Clone)/buttonBuild");
-        Assert.Equal(1, gl.UserAirport[0, billund].warehouse);
-        Assert.Equal(1, gl.UserAirport[0, billund].mnt_depot);
-        Assert.Equal(1, gl.UserAirport[0, billund].lounge);
+        Assert.Equal(1, gl.UserAirport[0, basel].warehouse);
+        Assert.Equal(1, gl.UserAirport[0, basel].mnt_depot);
+        Assert.Equal(1, gl.UserAirport[0, basel].lounge);
 
         Do("click AirportUI/_ButtonFrame/Lounge");
         Assert.Contains("Remove", Screen());
         Do("click BuildSubVC(Clone)/buttonBuild");
-        Assert.Equal(0, gl.UserAirport[0, billund].lounge);
+        Assert.Equal(0, gl.UserAirport[0, basel].lounge);
     }
 
     [Fact]
@@ -190,24 +190,24 @@ public class AirportTests : Harness
     {
         NewGamePastTutorial();
         var gl = g.gl;
-        int billund = City("Billund");
+        int basel = City("Basel");
         gl.CompanyCash[0] = 10000000;
-        int price = gl.getAirportBuyCost(billund);
-        VisitAirport(billund);
+        int price = gl.getAirportBuyCost(basel);
+        VisitAirport(basel);
         Do("click AirportUI/AirportInfo/buttonBuyAirport");
-        if (gl.City[billund].hub == 0) Do("click MessageBoxVC(Clone)/buttonOK");
+        if (gl.City[basel].hub == 0) Do("click MessageBoxVC(Clone)/buttonOK");
         Assert.Contains(Currency.currency(price) + "K", Screen());
         Do("click BuyAirportVC(Clone)/buttonBuy", "click MessageBoxVC(Clone)/buttonYes");
-        Assert.Equal(1, gl.AirportInfo[billund].own);
+        Assert.Equal(1, gl.AirportInfo[basel].own);
         Assert.Equal(10000000 - price, gl.CompanyCash[0]);
         Assert.Contains("Blue Sky Air", Screen());
 
-        int level = gl.AirportInfo[billund].level;
+        int level = gl.AirportInfo[basel].level;
         int cost = gl.AirportValueByLevel[level + 1] - gl.AirportValueByLevel[level];
         Do("click AirportUI/AirportInfo/buttonUpgradeAirport");
         Assert.Contains(Currency.currency(cost) + "K", Screen());
         Do("click UpgradeAirportVC(Clone)/buttonUpgrade", "click MessageBoxVC(Clone)/buttonYes");
-        Assert.Equal(level + 1, gl.AirportInfo[billund].level);
+        Assert.Equal(level + 1, gl.AirportInfo[basel].level);
         Assert.True(SceneLoader.AirportScene._AirportUIManager._AirportManager.Airport[level + 1].activeSelf);
         Assert.Equal(10000000 - price - cost, gl.CompanyCash[0]);
 
@@ -216,15 +216,15 @@ public class AirportTests : Harness
         Do("click AirportUI/AirportInfo/buttonAirportSetting", "click AirportManagementVC(Clone)/buttonAirportName",
            "type AirportManagementVC(Clone)/_AirportManagementSub/AirportName Blue Field", "type AirportManagementVC(Clone)/_AirportManagementSub/AirportCode bfx",
            "click AirportManagementVC(Clone)/_AirportManagementSub/ButtonOk", "click MessageBoxVC(Clone)/buttonOK");
-        Assert.Equal("Blue Field", gl.AirportInfo[billund].name);
-        Assert.Equal("BFX", gl.AirportInfo[billund].code);
+        Assert.Equal("Blue Field", gl.AirportInfo[basel].name);
+        Assert.Equal("BFX", gl.AirportInfo[basel].code);
 
         long cash = gl.CompanyCash[0];
-        int value = gl.getAirportBuyCost(billund);
+        int value = gl.getAirportBuyCost(basel);
         Do("click AirportManagementVC(Clone)/buttonSellAirport");
         Assert.Contains(Currency.currency((int)(value * 0.9)) + "K", Screen());
         Do("click MessageBoxVC(Clone)/buttonYes", "wait 1", "click MessageBoxVC(Clone)/buttonOK");
-        Assert.Equal(0, gl.AirportInfo[billund].own);
+        Assert.Equal(0, gl.AirportInfo[basel].own);
         Assert.Equal(cash + (int)(value * 0.9), gl.CompanyCash[0]);
         Assert.DoesNotContain("AirportManagementVC", Screen());
     }
@@ -234,17 +234,17 @@ public class AirportTests : Harness
     {
         NewGamePastTutorial();
         var gl = g.gl;
-        int billund = City("Billund");
-        VisitAirport(billund);
+        int basel = City("Basel");
+        VisitAirport(basel);
         RequestSlots(5);
         long cash = gl.CompanyCash[0];
-        int price = gl.City[billund].hotel_price;
+        int price = gl.City[basel].hotel_price;
         Do("click AirportUI/AirportInfo/buttonSubBusiness_0", "click SubBusinessVC(Clone)/buttonBusiness", "click MessageBoxVC(Clone)/buttonYes");
-        Assert.Equal(1, gl.UserAirport[0, billund].hotel);
+        Assert.Equal(1, gl.UserAirport[0, basel].hotel);
         Assert.Equal(cash - price, gl.CompanyCash[0]);
 
         Do("click SubBusinessVC(Clone)/buttonBusiness", "click MessageBoxVC(Clone)/buttonYes", "click SubBusinessVC(Clone)/ButtonClose");
-        Assert.Equal(0, gl.UserAirport[0, billund].hotel);
+        Assert.Equal(0, gl.UserAirport[0, basel].hotel);
         Assert.Equal(cash - price + (int)(price * 0.9f), gl.CompanyCash[0]);
     }
 
@@ -253,9 +253,9 @@ public class AirportTests : Harness
     {
         NewGamePastTutorial();
         var gl = g.gl;
-        int billund = City("Billund");
-        gl.UserAirport[1, billund].owned_slot = 20;
-        VisitAirport(billund);
+        int basel = City("Basel");
+        gl.UserAirport[1, basel].owned_slot = 20;
+        VisitAirport(basel);
         RequestSlots(5);
         Do("click AirportUI/AirportInfo/buttonCompanyList");
         var screen = Screen();
@@ -275,25 +275,25 @@ public class AirportTests : Harness
     {
         NewGamePastTutorial();
         var gl = g.gl;
-        int billund = City("Billund");
-        VisitAirport(billund);
+        int basel = City("Basel");
+        VisitAirport(basel);
         RequestSlots(10);
         Do("click AirportUI/buttonBack", "click GameMain/GameMainVC/buttonAirportList");
         const string list = "GameMain/AirportListManager(Clone)/Frames/FrameAirportList/";
-        // Sorted by city name by default: Billund before New York.
-        Assert.Contains("[" + list + "scrollView/rectTrScrollLayer/AirportListUnit(Clone)[0]]\n  Billund\n", Screen().Replace("\r", ""));
+        // Sorted by city name by default: Basel before New York.
+        Assert.Contains("[" + list + "scrollView/rectTrScrollLayer/AirportListUnit(Clone)[0]]\n  Basel\n", Screen().Replace("\r", ""));
         // The same column again turns the order round.
         Do("click " + list + "buttonSorts_0");
         Assert.Contains("[" + list + "scrollView/rectTrScrollLayer/AirportListUnit(Clone)[0]]\n  New York\n", Screen().Replace("\r", ""));
 
         Do("click " + list + "scrollView/rectTrScrollLayer/AirportListUnit(Clone)[1]");
         Assert.Equal("Airport", SceneManager.GetActiveScene().name);
-        Assert.Equal(billund, gl.SelectedCityforAirport);
+        Assert.Equal(basel, gl.SelectedCityforAirport);
         Do("click AirportUI/buttonBack");
         Assert.Contains("[" + list + "scrollView/rectTrScrollLayer/AirportListUnit(Clone)[1]]", Screen());
 
         // The owned-airport tab lists the airports the company bought.
-        gl.AirportInfo[billund].own = 1;
+        gl.AirportInfo[basel].own = 1;
         Do("click GameMain/AirportListManager(Clone)/Tab1");
         Do("click GameMain/AirportListManager(Clone)/Frames/FrameUserAirportList/scrollView/rectTrScrollLayer/UserAirportListUnit(Clone)[0]");
         Assert.Equal("Airport", SceneManager.GetActiveScene().name);

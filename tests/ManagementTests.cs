@@ -118,7 +118,7 @@ public class ManagementTests : Harness
         NewGamePastTutorial(1);
         var gl = g.gl;
         // One tank rented at the main hub's airport holds 80 Mℓ.
-        Do("call PlanetManager.TouchCity " + City("New York"), "click GameMain/CityInfo/buttonGoAirport",
+        Do("call PlanetManager.TouchCity " + City("New York"), "click GameMain/CityInfo/imageAirportInfoBg/buttonGoAirport",
            "click AirportUI/_ButtonFrame/FuelTank", "click RequestSubVC(Clone)/buttonPlus",
            "click RequestSubVC(Clone)/buttonRequest", "click AirportUI/buttonBack");
         Assert.Equal(1, gl.UserAirport[0, City("New York")].fuel_tank);

@@ -87,6 +87,13 @@ public class RouteTests : Harness
         Assert.Contains("Your new route is open!", Screen());
         Do("click EndMakeRouteVC(Clone)/ButtonOK", "click GameMain/GameMainVC/buttonRouteList");
         Assert.Contains("New York\n  Boston\n  306km\n  B707-120\n  20\n", Screen().Replace("\r", ""));
+        // Orlando has no airport yet in 1960: its panel says so and offers none of an airport's buttons.
+        Do("click RouteListVC(Clone)/ButtonBack", "type GameMain/CitySearch/InputSearch Orlando",
+           "click GameMain/CitySearch/ResultList/Layer/ButtonCity0");
+        var screen = Screen();
+        Assert.Contains("No Airport", screen);
+        Assert.DoesNotContain("buttonGoAirport", screen);
+        Assert.DoesNotContain("buttonRequestSlot", screen);
     }
 
     [Fact]
