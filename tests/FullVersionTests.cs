@@ -71,7 +71,7 @@ public class FullVersionTests : Harness
         g.gl.FullVersion = 1;
         Device.Bought = true;
         long cash = g.gl.CompanyCash[0];
-        Do("click GameMain/GameMainVC/buttonInApp", "call InApp.OnBuyCredit 0");
+        Do("click GameMain/GameMainVC/buttonInApp", "click InAppVC/BuyItem0");
         Assert.Contains("Message: " + g.gl.MessageContent[214], Screen());
         Do("click MessageBoxVC(Clone)/buttonNo");
         Assert.Equal(cash, g.gl.CompanyCash[0]);

@@ -71,7 +71,7 @@ namespace UnityEngine
                     if (Bought) Reply("FullVerMgr", "PurchasedTransaction", "standin-signed-data` standin-signature` standin-receipt");
                     else Reply("FullVerMgr", "FailedTransaction", null);
                     break;
-                case "javaInAppInfo": Reply("AndroidInApp", "unityInAppInfo", "$1.99` $4.99"); break;
+                case "javaInAppInfo": Reply("AndroidInApp", "unityInAppInfo", "2` $1.99` $4.99"); break;
                 case "javaInAppPurchase":
                     if (Bought) Reply("AndroidInApp", "unityInAppPurchase", "standin-signature` standin-signed-data` standin-payload");
                     else Reply("AndroidInApp", "unityInAppPurchaseFail", null);
