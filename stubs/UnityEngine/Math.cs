@@ -271,7 +271,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Seeded from the setting UNITY_RANDOM_SEED when it is set, so a run repeats itself.</summary>
+    /// <summary>Seeded from the setting UNITY_RANDOM_SEED when it is set, so its draws repeat.</summary>
     public static class Random
     {
         static System.Random rng = Make();

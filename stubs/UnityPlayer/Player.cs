@@ -41,7 +41,7 @@ namespace UnityPlayer
         public void Start(string scene = "Title")
         {
             Engine.Reset();
-            // A fresh start with the same seed repeats itself.
+            // A fresh start with the same seed repeats UnityEngine.Random's draws.
             if (int.TryParse(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
             PlayerPrefs.Reload();
             ResetGameStatics();
