@@ -209,7 +209,7 @@ public class OnlineTests : Harness
         // The city panel and the airport keep their promotion buttons hidden.
         Do("city " + hub);
         Assert.DoesNotContain("buttonStartPromotion", Screen());
-        Do("click GameMain/CityInfo/buttonGoAirport", "wait 1");
+        Do("click GameMain/CityInfo/imageAirportInfoBg/buttonGoAirport", "wait 1");
         Assert.DoesNotContain("buttonPromo", Screen());
 
         // A promotion the account's data brings in is listed from the menu.
