@@ -48,10 +48,10 @@ public class AirportList : MonoBehaviour {
 		updateView();
 
 		Canvas main_canvas = this.transform.parent.parent.GetComponent<Canvas> ();
-		// GetOrder sets total_item_num as it runs, yet that field is read first as an argument
-		// here. It therefore still holds its value from before this call, which on a first open is
-		// 0.
-		scrollView.Init (main_canvas, this, 18, total_item_num, GetOrder(sort_by));
+		// GetOrder sets total_item_num as it runs, so it is called before that field is read as an
+		// argument here.
+		int[] order = GetOrder(sort_by);
+		scrollView.Init (main_canvas, this, 18, total_item_num, order);
 
 	}
 
