@@ -352,11 +352,11 @@ public class CabinServiceVC : BaseObject {
 
             gl.UserCabinService[gl.CompanyIndex, set_idx].point = gl.UserCabinService[gl.CompanyIndex, set_idx].cost[0] + 15;
 
-            for (int i = 0; i < gl.RouteNum[0]; i++)
+            for (int i = 0; i < gl.RouteNum[gl.CompanyIndex]; i++)
             {
-                if(gl.Route[0, i].cabin_service_set == set_idx)
+                if(gl.Route[gl.CompanyIndex, i].cabin_service_set == set_idx)
                 {
-                    gl.Route[0, i].service_satisfaction = gl.getServiceSatisfaction(gl.Route[0, i].city[0], gl.Route[0, i].city[1], gl.CompanyIndex, set_idx);
+                    gl.Route[gl.CompanyIndex, i].service_satisfaction = gl.getServiceSatisfaction(gl.Route[gl.CompanyIndex, i].city[0], gl.Route[gl.CompanyIndex, i].city[1], gl.CompanyIndex, set_idx);
                 }
             }
 
