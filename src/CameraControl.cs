@@ -72,6 +72,11 @@ public class CameraControl : MonoBehaviour
         pinchRatio = 5.0f;
     }
 
+    void OnEnable()
+    {
+        g.airport_camera_control = this;
+    }
+
     void OnDisable()
     {
         g.airport_camera_control = null;
