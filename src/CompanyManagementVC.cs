@@ -67,12 +67,11 @@ public class CompanyManagementVC : MonoBehaviour
 
     public void changeTab()
     {
-        // A value of -1 set by OnClose means the pending save is followed by closing the screen
+        // A value of -1 set by OnClose means the pending saves are followed by closing the screen
         // rather than switching tabs.
         if (selected_tab == -1)
         {
-            g.gl.PlaySound_ClosingPage();
-            Destroy(this.gameObject);
+            OnClose();
         }
         else
         {
@@ -122,7 +121,7 @@ public class CompanyManagementVC : MonoBehaviour
     {
 		if( SvcInvestChanged )
 		{
-			// Marks that the screen should close once the pending save finishes. Both flags are
+			// Marks that the screen should close once the pending saves finish. Each flag is
 			// cleared so a save is requested only once.
 			selected_tab = -1;
 			SvcInvestChanged = false;
