@@ -455,12 +455,12 @@ public class FuelTradeVC : BaseObject
         }
         else if (request_idx == REQUEST.SELL_FUEL)        
         {
-            gl.HoldingFuel[0] -= fuel_count;
+            gl.HoldingFuel[gl.CompanyIndex] -= fuel_count;
             gl.CompanyCash[0] += fuel_price;
             // Records the loss against the average cost. 10 Mℓ with an average of 3 sold at 2.94
             // adds (3 - 2.94) * 10 + 0.5, which truncates to 1. A sale above the average adds a
             // negative amount.
-            gl.User[0].asset_sales_loss += (int)(fuel_count * (gl.AveFuelPrice[0] - (gl.FuelPriceHistory[0] * discountRate * 0.98f)) + 0.5f);
+            gl.User[0].asset_sales_loss += (int)(fuel_count * (gl.AveFuelPrice[gl.CompanyIndex] - (gl.FuelPriceHistory[0] * discountRate * 0.98f)) + 0.5f);
             FuelInfoUpdate();
             fuel_count = 0;
             UpdateView();
