@@ -156,9 +156,9 @@ public class GameMainVC : BaseObject
 
 		// Buying, plane orders, next turn and alarms are disabled while the rival company is
 		// viewed.
-		SetGui.SetButton(buttonInApp, main_company);
-		SetGui.SetButton(buttonOrderPlane, main_company);
-		SetGui.SetButton(buttonTurnOver, main_company);
+		SetGui.SetButton(buttonInApp, main_company && gl.IsEndTurn == false);
+		SetGui.SetButton(buttonOrderPlane, main_company && gl.IsEndTurn == false);
+		SetGui.SetButton(buttonTurnOver, main_company && gl.IsEndTurn == false);
 		SetGui.SetButton(buttonAlarm, main_company);
 		SetGui.SetButton(buttonAlarmInstant, main_company);	// 뉴스 버튼은 바로가기 버튼이니 상대 회사로 바뀌어도 뜰 수 있도록 하자.
 

@@ -360,6 +360,12 @@ public class SaveLoadTests : Harness
         Assert.False(gl.IsEnding);
         Assert.Equal("GameMain_3D", SceneManager.GetActiveScene().name);
         Assert.Contains("[" + Menu + "buttonTurnOver] (disabled)", Screen());
+        // Nor after a rival is viewed and left.
+        Do("click " + Menu + "buttonRank",
+           "click RankVC(Clone)/scrollView/rectTrScrollLayer/RankUnit(Clone)[" + (gl.UserHistory[0, 4, 0] == 1 ? 1 : 0) + "]/buttonView",
+           "click " + Menu + "buttonChangeCompany");
+        Assert.Equal(0, gl.CompanyIndex);
+        Assert.Contains("[" + Menu + "buttonTurnOver] (disabled)", Screen());
         Do("click " + Menu + "buttonAlarm", "wait 0.5");
         Assert.Contains("[GameMain/AlarmVC(Clone)/ButtonClose]", Screen());
     }
