@@ -3,6 +3,7 @@ using Etc.Classes.Lang;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -1516,10 +1517,10 @@ public class Global : MonoBehaviour
             City[i].country = int.Parse(value2[idx++]);
             // The second column is skipped and never read.
             idx++;
-            City[i].location[0] = float.Parse(value2[idx++]);
-            City[i].location[1] = float.Parse(value2[idx++]);
-            City[i].position[0] = float.Parse(value2[idx++]);
-            City[i].position[1] = float.Parse(value2[idx++]);
+            City[i].location[0] = float.Parse(value2[idx++], CultureInfo.InvariantCulture);
+            City[i].location[1] = float.Parse(value2[idx++], CultureInfo.InvariantCulture);
+            City[i].position[0] = float.Parse(value2[idx++], CultureInfo.InvariantCulture);
+            City[i].position[1] = float.Parse(value2[idx++], CultureInfo.InvariantCulture);
             AirportInfo[i].background_img = int.Parse(value2[idx++]);
             AirportInfo[i].owner = value2[idx++];
             AirportInfo[i].name = value2[idx++];
@@ -1529,9 +1530,9 @@ public class Global : MonoBehaviour
             // Base business and tourism levels are scaled to 75%. The live level is that value
             // times the development rate, truncated. Example: 40 becomes 30, and at rate 1.1 that
             // gives 33.
-            City[i].busi_level_pre = float.Parse(value2[idx++]) * 0.75f;
-            City[i].tour_level_pre = float.Parse(value2[idx++]) * 0.75f;
-            City[i].development_rate = float.Parse(value2[idx++]);
+            City[i].busi_level_pre = float.Parse(value2[idx++], CultureInfo.InvariantCulture) * 0.75f;
+            City[i].tour_level_pre = float.Parse(value2[idx++], CultureInfo.InvariantCulture) * 0.75f;
+            City[i].development_rate = float.Parse(value2[idx++], CultureInfo.InvariantCulture);
             City[i].busi_level = (int)(City[i].busi_level_pre * City[i].development_rate);
             City[i].tour_level = (int)(City[i].tour_level_pre * City[i].development_rate);
             City[i].hotel_price = int.Parse(value2[idx++]);
@@ -1785,15 +1786,15 @@ public class Global : MonoBehaviour
             PlaneInfo[i].price = int.Parse(value6[idx++]);
             // Any positive value in the leasing column counts as true.
             PlaneInfo[i].leasing = int.Parse(value6[idx++]) > 0 ? true : false;
-            PlaneInfo[i].fuel_efficiency = float.Parse(value6[idx++]);
+            PlaneInfo[i].fuel_efficiency = float.Parse(value6[idx++], CultureInfo.InvariantCulture);
             PlaneInfo[i].max_payload = int.Parse(value6[idx++]);
             PlaneInfo[i].classnum = int.Parse(value6[idx++]);
             PlaneInfo[i].engine_num = int.Parse(value6[idx++]);
             PlaneInfo[i].flight_range = int.Parse(value6[idx++]);
-            PlaneInfo[i].speed = float.Parse(value6[idx++]);
-            PlaneInfo[i].wing_span = float.Parse(value6[idx++]);
-            PlaneInfo[i].length = float.Parse(value6[idx++]);
-            PlaneInfo[i].height = float.Parse(value6[idx++]);
+            PlaneInfo[i].speed = float.Parse(value6[idx++], CultureInfo.InvariantCulture);
+            PlaneInfo[i].wing_span = float.Parse(value6[idx++], CultureInfo.InvariantCulture);
+            PlaneInfo[i].length = float.Parse(value6[idx++], CultureInfo.InvariantCulture);
+            PlaneInfo[i].height = float.Parse(value6[idx++], CultureInfo.InvariantCulture);
             PlaneInfo[i].preference = int.Parse(value6[idx++]);
 
             // Crew is derived from payload. For classnum 0 it is one per 3 units; otherwise one
