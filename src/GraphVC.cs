@@ -45,7 +45,7 @@ public class GraphVC : MonoBehaviour
 				gl.GraphData[0,GraphDataNum-1-i] = (long)gl.TravelerHistory[i];
 
 			}else if(gl.GraphIndex == 4){
-				gl.GraphData[0,GraphDataNum-1-i] = (long)gl.FuelPriceHistory[i] * 1000L;
+				gl.GraphData[0,GraphDataNum-1-i] = (long)(gl.FuelPriceHistory[i] * 1000L);
 
 			} else if(gl.GraphIndex == 5){
 				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex, 4+g.rank_vc.rank_category ,i] ;
