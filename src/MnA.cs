@@ -212,8 +212,9 @@ public class MnA : BaseObject
             }
 
             Canvas canvas = this.transform.parent.parent.GetComponent<Canvas>();
-            // total_item_num is never assigned in this class, so it stays 0 here. GetOrder also
+            // total_item_num is set to the number of listed companies here. GetOrder also
             // sorts mna_company, so it must run before any unit reads the list.
+            total_item_num = mna_company.Count;
             scrollView.Init(canvas, this, 18, total_item_num, GetOrder());
         }
         else if (request_idx == REQUEST.TAKEOVER_COMPANY)
