@@ -359,7 +359,7 @@ public class Passenger : MonoBehaviour
 
                             // Floor keeps the score positive. Later code divides by score, so zero
                             // must not occur.
-                            if (score[p] < 0.01f)
+                            if (score[p] < 0.01f || cost >= 2.2f)
                             {
                                 score[p] = 0.01f;
                             }
@@ -431,6 +431,7 @@ public class Passenger : MonoBehaviour
                             }
 
                             float left = 0;
+                            calc_num = 0;
                             for (int p = 0; p < gl.TotalPlayerNum; p++)
                             {
                                 if (companyPlaneNum[p] == 1)
@@ -463,6 +464,7 @@ public class Passenger : MonoBehaviour
                                     {
 
                                         gl.Route[p, value1].passenger_class[k] = (int)(value3);
+                                        calc_num = 1;
                                     }
                                 }
                             }
@@ -470,7 +472,7 @@ public class Passenger : MonoBehaviour
                             // The final adjustments run only once the spilled demand is below 5.
                             // If 20 passes end without reaching that, they are skipped for this
                             // class.
-                            if (left < 5)
+                            if (left < 5 || calc_num == 0)
                             {
                                 for (int p = 0; p < gl.TotalPlayerNum; p++)
                                 {
