@@ -446,12 +446,12 @@ public class Plane : MonoBehaviour {
 							if(gl.Route[i,arr_route_idx].stop_over==0)
 								total_ava_schedule+=gl.GetMaxSchedule(	gl.Route[i,arr_route_idx].city[0],
 																	gl.Route[i,arr_route_idx].city[1],
-																	gl.PlaneInfo[ gl.Plane[i,j].model ].speed)+1;
+																	gl.PlaneInfo[ gl.Plane[i,gl.PlaneArrayIndex[i][gl.Route[i,arr_route_idx].plane_idx[k]]].model ].speed)+1;
 							else if(gl.Route[i,arr_route_idx].stop_over==1)
 								total_ava_schedule+=gl.GetMaxScheduleStopOver(	gl.Route[i,arr_route_idx].city[0],
 																			gl.Route[i,arr_route_idx].city[1],
 																			gl.Route[i,arr_route_idx+1].city[1],
-																			gl.PlaneInfo[ gl.Plane[i,j].model ].speed)+1;
+																			gl.PlaneInfo[ gl.Plane[i,gl.PlaneArrayIndex[i][gl.Route[i,arr_route_idx].plane_idx[k]]].model ].speed)+1;
 						}
 						else
 							break;
