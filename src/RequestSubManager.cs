@@ -264,9 +264,9 @@ public class RequestSubManager : BaseObject
         if (gl.SelectedFacility == 3) {
             // Projected fuel usage scales the old rate by old total over new total tanks. Example:
             // 50% at 4 tanks, with 1 of 2 local tanks removed, gives 50 * 4/3 = 66.7%.
-            if (preUsageRate * ((float)preNum/(float)(preNum - gl.UserAirport[gl.CompanyIndex, gl.SelectedCityforAirport].fuel_tank + setNum)) > 0) {
-                textUsingRate.text = string.Format("{0:f1}",preUsageRate * ((float)preNum/(float)(preNum-gl.UserAirport[gl.CompanyIndex, gl.SelectedCityforAirport].fuel_tank + setNum))) + "%";
-                newUsageRate = preUsageRate * ((float)preNum/(float)(preNum-gl.UserAirport[gl.CompanyIndex, gl.SelectedCityforAirport].fuel_tank + setNum));
+            if (preUsageRate * ((float)totalFuelTank/(float)(totalFuelTank - gl.UserAirport[gl.CompanyIndex, gl.SelectedCityforAirport].fuel_tank + setNum)) > 0) {
+                textUsingRate.text = string.Format("{0:f1}",preUsageRate * ((float)totalFuelTank/(float)(totalFuelTank-gl.UserAirport[gl.CompanyIndex, gl.SelectedCityforAirport].fuel_tank + setNum))) + "%";
+                newUsageRate = preUsageRate * ((float)totalFuelTank/(float)(totalFuelTank-gl.UserAirport[gl.CompanyIndex, gl.SelectedCityforAirport].fuel_tank + setNum));
             } else {
                 textUsingRate.text = "0%";
                 newUsageRate = 0;
