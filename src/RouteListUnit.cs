@@ -322,7 +322,6 @@ public class RouteListUnit : ScrollViewUnit {
 		imageProfitVariation.enabled = true;
 
 		// 최근 만들어진 노선
-		textSatisfaction.color = ImageColor._Gray;
 		// This must stay after the stats and arrows are filled in, because a route started this
 		// turn blanks them and shows "New".
 		if (gl.Route[gl.CompanyIndex, route_list.route[main_idx]].start_turn == gl.TurnNum) {
