@@ -227,7 +227,7 @@ public class SelectChannel : NetworkObject
                 total_channel += int.Parse(server_results[data_idx++]);
 
                 // Capped so writes stay inside channel_info; data for channels past the cap is
-                // left unread, so user_star is read from the next unread field.
+                // left unread, so user_star is read from the field before the marker.
                 if (total_channel > MaxChannelShowNum) {
                     total_channel = MaxChannelShowNum;
                 }
@@ -240,7 +240,7 @@ public class SelectChannel : NetworkObject
                     channel_info[i].star_ch = int.Parse(server_results[data_idx++]);
                 }
 
-                user_star = int.Parse(server_results[data_idx++]);
+                user_star = int.Parse(server_results[server_results.Length - 2]);
 
                 updateView();
             } else {
