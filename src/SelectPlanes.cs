@@ -1147,6 +1147,7 @@ public class SelectPlanes : BaseObject
                 if (changed_schedule != gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule)
                 {
                     integer loop = 1;
+                    integer leg = gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over > 1 ? 1 : 0;
                     if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1)
                     {
                         loop = 2;
@@ -1157,15 +1158,15 @@ public class SelectPlanes : BaseObject
                         // Each leg's route-sum count moves by the schedule delta, in both
                         // directions. The delta is read from the route before line 1097 overwrites
                         // it, so it is the same value on every pass.
-                        gl.RouteSum[gl.CityForRoute[i], gl.CityForRoute[i + 1]].schedule_num[gl.IsCargo] += changed_schedule - tmp;
-                        gl.RouteSum[gl.CityForRoute[i + 1], gl.CityForRoute[i]].schedule_num[gl.IsCargo] += changed_schedule - tmp;
+                        gl.RouteSum[gl.CityForRoute[leg + i], gl.CityForRoute[leg + i + 1]].schedule_num[gl.IsCargo] += changed_schedule - tmp;
+                        gl.RouteSum[gl.CityForRoute[leg + i + 1], gl.CityForRoute[leg + i]].schedule_num[gl.IsCargo] += changed_schedule - tmp;
                     }
 
                     // The slot delta must be applied before the schedule is overwritten, because
                     // it is computed from the old value. For example, an old schedule of 6 and a
                     // new one of 4 frees 2 slots at each end.
-                    gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[0]].used_slot -= gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule - changed_schedule;
-                    gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[1]].used_slot -= gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule - changed_schedule;
+                    gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[leg]].used_slot -= gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule - changed_schedule;
+                    gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[leg + 1]].used_slot -= gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule - changed_schedule;
                     gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule = changed_schedule;
 
                     if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1)
