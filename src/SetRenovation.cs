@@ -119,7 +119,7 @@ public class SetRenovation : BaseObject
 		int totalCost = 0;
 		// With SelectedModelIndex -1 every model counts; otherwise only that model. Planes on
 		// order are never counted.
-		for(int i=0; i<gl.PlaneNum[0]; i++){
+		for(int i=0; i<gl.PlaneNum[gl.CompanyIndex]; i++){
 			if(gl.SelectedModelIndex == -1){
 				if(gl.Plane [gl.CompanyIndex, i].order_status == 0 && gl.checkRenovationPlane(i)){
 					totalPlane++;
@@ -193,7 +193,7 @@ public class SetRenovation : BaseObject
 				temp_value += (int)((float)gl.Plane [gl.CompanyIndex, plane_idx].seat_num [i]*each_classify[i,j]*seat_price_per_idx[i,j]);
 			}
 		}
-		if(gl.Plane[0,plane_idx].lifetime_left > 1800){
+		if(gl.Plane[gl.CompanyIndex,plane_idx].lifetime_left > 1800){
 			temp_value = (int)(temp_value*0.4f);
 		}
 		
