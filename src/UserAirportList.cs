@@ -42,9 +42,9 @@ public class UserAirportList : MonoBehaviour {
 		updateView();
 
 		Canvas main_canvas = this.transform.parent.parent.GetComponent<Canvas> ();
-		// This passes total_item_num before GetOrder recomputes it on this same line, so the count
-		// comes from the previous pass.
-		scrollView.Init (main_canvas, this, 18, total_item_num, GetOrder(sort_by));
+		// GetOrder runs first so that total_item_num holds the current count.
+		int[] order = GetOrder(sort_by);
+		scrollView.Init (main_canvas, this, 18, total_item_num, order);
 		Debug.Log ("gogogo :");
 	}
 
