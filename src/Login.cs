@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 /// <summary>
 /// Drives the title-screen flow: version check, social account link or copy, sign-in, then seven
@@ -126,8 +127,8 @@ public class Login : NetworkObject
         int idx = 0;
         // All response parsing is positional: idx advances one field per read, so adding, removing
         // or reordering a read here must match the server's output exactly or every later field is
-        // misread. int.Parse and float.Parse use the current culture and throw on malformed text
-        // rather than returning false.
+        // misread. Floats are read with the invariant culture, as the server writes them. int.Parse
+        // and float.Parse throw on malformed text rather than returning false.
         string[] temp = Regex.Split(content, "` ");
 
         // The last field is the status token; anything else is handed to the network error
@@ -163,12 +164,12 @@ public class Login : NetworkObject
                     gl.CompanyPlaneColor[0, i, 2] = rgb % 256;
                 }
 
-                gl.ServiceLevel[0] = float.Parse(temp[idx++]);
+                gl.ServiceLevel[0] = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
                 gl.InvestService[0] = int.Parse(temp[idx++]);
                 gl.User[gl.CompanyIndex].salary_basis = int.Parse(temp[idx++]);
                 gl.SalaryRate[gl.CompanyIndex] = int.Parse(temp[idx++]);
                 gl.EmployeeRate[gl.CompanyIndex] = int.Parse(temp[idx++]);
-                gl.HoldingFuel[gl.CompanyIndex] = float.Parse(temp[idx++]);
+                gl.HoldingFuel[gl.CompanyIndex] = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
                 gl.AveFuelPrice[gl.CompanyIndex] = int.Parse(temp[idx++]);
                 gl.User[gl.CompanyIndex].fuel_exp_save = int.Parse(temp[idx++]);
                 gl.User[gl.CompanyIndex].maintenance_exp_save = int.Parse(temp[idx++]);
@@ -196,8 +197,8 @@ public class Login : NetworkObject
                 int history_count = int.Parse(temp[idx++]);
                 for (int i = 0; i < history_count; ++i)
                 {
-                    gl.TravelerHistory[i] = float.Parse(temp[idx++]);
-                    gl.FuelPriceHistory[i] = float.Parse(temp[idx++]);
+                    gl.TravelerHistory[i] = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
+                    gl.FuelPriceHistory[i] = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
                 }
                 for (int i = history_count; i < 60; ++i)
                 {
@@ -285,8 +286,8 @@ public class Login : NetworkObject
                 gl.BranchOpenCost = int.Parse(temp[idx++]);
                 gl.RouteNumForBranchOpen = int.Parse(temp[idx++]);
                 gl.NameValueForBranchOpen = int.Parse(temp[idx++]);
-                gl.InvestmentConstValue = float.Parse(temp[idx++]);
-                gl.NameValueConstValue = float.Parse(temp[idx++]);                       
+                gl.InvestmentConstValue = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
+                gl.NameValueConstValue = float.Parse(temp[idx++], CultureInfo.InvariantCulture);                       
             }
             else if (req_idx == REQUEST.LOAD_USER_DATA_2)
             {
@@ -339,9 +340,9 @@ public class Login : NetworkObject
                     gl.UserAirport[gl.CompanyIndex, city_idx].used_slot = int.Parse(temp[idx++]);
                     gl.UserAirport[gl.CompanyIndex, city_idx].request_slot = int.Parse(temp[idx++]);
                     gl.UserAirport[gl.CompanyIndex, city_idx].counter = int.Parse(temp[idx++]);
-                    gl.UserAirport[gl.CompanyIndex, city_idx].counter_usage = float.Parse(temp[idx++]);
+                    gl.UserAirport[gl.CompanyIndex, city_idx].counter_usage = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
                     gl.UserAirport[gl.CompanyIndex, city_idx].office = int.Parse(temp[idx++]);
-                    gl.UserAirport[gl.CompanyIndex, city_idx].office_usage = float.Parse(temp[idx++]);
+                    gl.UserAirport[gl.CompanyIndex, city_idx].office_usage = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
                     gl.UserAirport[gl.CompanyIndex, city_idx].lounge = int.Parse(temp[idx++]);
                     gl.UserAirport[gl.CompanyIndex, city_idx].fuel_tank = int.Parse(temp[idx++]);
                     gl.UserAirport[gl.CompanyIndex, city_idx].mnt_depot = int.Parse(temp[idx++]);
@@ -371,7 +372,7 @@ public class Login : NetworkObject
                 {
                     int city_idx = int.Parse(temp[idx++]);
                     gl.UserCity[0, city_idx].branch = int.Parse(temp[idx++]);
-                    gl.UserCity[0, city_idx].name_value = float.Parse(temp[idx++]);                    
+                    gl.UserCity[0, city_idx].name_value = float.Parse(temp[idx++], CultureInfo.InvariantCulture);                    
                     gl.UserCity[0, city_idx].invest_level = int.Parse(temp[idx++]);
                     gl.UserCity[0, city_idx].branch_exp = int.Parse(temp[idx++]);
                     gl.UserCity[0, city_idx].invest_cost = int.Parse(temp[idx++]);                    
@@ -399,9 +400,9 @@ public class Login : NetworkObject
                     gl.Plane[0, i].satisfaction = int.Parse(temp[idx++]);     // 비행기 서비스 레벨
                     gl.Plane[0, i].engine = int.Parse(temp[idx++]);
                     gl.Plane[0, i].coating = int.Parse(temp[idx++]);
-                    gl.Plane[0, i].speed = float.Parse(temp[idx++]);			// 속도
+                    gl.Plane[0, i].speed = float.Parse(temp[idx++], CultureInfo.InvariantCulture);			// 속도
                     gl.Plane[0, i].flight_range = int.Parse(temp[idx++]);		// 거리
-                    gl.Plane[0, i].fuel_efficiency = float.Parse(temp[idx++]); // 연비
+                    gl.Plane[0, i].fuel_efficiency = float.Parse(temp[idx++], CultureInfo.InvariantCulture); // 연비
 
                     for (int j = 0; j < 3; ++j)
                     {
@@ -538,9 +539,9 @@ public class Login : NetworkObject
                 {
                     gl.City[i].exist = int.Parse(temp[idx++]);
                     gl.City[i].hub = int.Parse(temp[idx++]);
-                    float level1 = float.Parse(temp[idx++]);
-                    float level2 = float.Parse(temp[idx++]);
-                    float level3 = float.Parse(temp[idx++]);
+                    float level1 = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
+                    float level2 = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
+                    float level3 = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
                     // Business and tour levels are each scaled by the third value and truncated
                     // toward zero: 0.5 * 30 gives 15.
                     gl.City[i].busi_level = (int)(level1 * level3);
@@ -688,8 +689,8 @@ public class Login : NetworkObject
                     gl.PlaneInfo[model].leasing = int.Parse(temp[idx++]) > 0 ? true : false;
                     gl.PlaneInfo[model].max_payload = int.Parse(temp[idx++]);
                     gl.PlaneInfo[model].flight_range = int.Parse(temp[idx++]);
-                    gl.PlaneInfo[model].speed = float.Parse(temp[idx++]);
-                    gl.PlaneInfo[model].fuel_efficiency = float.Parse(temp[idx++]);
+                    gl.PlaneInfo[model].speed = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
+                    gl.PlaneInfo[model].fuel_efficiency = float.Parse(temp[idx++], CultureInfo.InvariantCulture);
                     gl.PlaneInfo[model].preference = int.Parse(temp[idx++]);
                 }
 
