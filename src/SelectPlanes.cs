@@ -8,10 +8,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 
-
-using Real = System.Double;
-using integer = System.Int32;
-
 public class SelectPlanes : BaseObject
 {
     private Etc.Classes.Lang.Lang lang_mgr;
@@ -81,11 +77,11 @@ public class SelectPlanes : BaseObject
     public PlaneModel plane_model;
 
     [HideInInspector]
-    public integer total_item_num = 0;
+    public int total_item_num = 0;
 
     public int[] available_plane_list = new int[500];
 
-    integer plane_type = 0;
+    int plane_type = 0;
     int available_planes = 0;
     bool selected_concorde = false;
     bool check_plane = false;
@@ -299,7 +295,7 @@ public class SelectPlanes : BaseObject
         }
 
         // The required range is the longer of the two legs when there is a stop-over.
-        integer distance = gl.GetDistance(gl.CityForRoute[0], gl.CityForRoute[1]);
+        int distance = gl.GetDistance(gl.CityForRoute[0], gl.CityForRoute[1]);
         if (gl.CityForRoute[2] > -1)
         {
             if (distance < gl.GetDistance(gl.CityForRoute[1], gl.CityForRoute[2]))
@@ -365,8 +361,8 @@ public class SelectPlanes : BaseObject
         }
         rectFrameRoute.sizeDelta = new Vector2(textRoute.preferredWidth + 40f, 70f);
 
-        integer[] tmp_slot = new integer[3];
-        integer slot_val = 0;
+        int[] tmp_slot = new int[3];
+        int slot_val = 0;
 
         tmp_slot[0] = gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[0]].owned_slot - gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[0]].used_slot;
         tmp_slot[1] = gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[1]].owned_slot - gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[1]].used_slot;
@@ -453,7 +449,7 @@ public class SelectPlanes : BaseObject
             SetGui.SetButtonDisable(buttonNext);
         }
 
-        integer[] tmp_selected_planes = new integer[5];
+        int[] tmp_selected_planes = new int[5];
         for (int i = 0; i < 5; i++)
         {
             if (gl.SelectedPlanes[i] >= 0)
@@ -495,7 +491,7 @@ public class SelectPlanes : BaseObject
             // lifetime_left counts in tenths of a month, so 120 is one year. For example, 275
             // shows 2 years and 3 months.
             int lifetime_year = l / 120;
-            integer lifetime_month = (l / 10) % 12;
+            int lifetime_month = (l / 10) % 12;
             StringBuilder lifetime = new StringBuilder();
             // The sign is taken from the raw value, because the figures above are built from its
             // absolute value.
@@ -549,7 +545,7 @@ public class SelectPlanes : BaseObject
 
             if (gl.IsCargo == 0)
             {
-                integer total_seats = gl.Plane[0, available_plane_list[idx]].seat_num[0] + gl.Plane[0, available_plane_list[idx]].seat_num[1] + gl.Plane[0, available_plane_list[idx]].seat_num[2];
+                int total_seats = gl.Plane[0, available_plane_list[idx]].seat_num[0] + gl.Plane[0, available_plane_list[idx]].seat_num[1] + gl.Plane[0, available_plane_list[idx]].seat_num[2];
                 textTotalSeatsValue.text = "" + total_seats;
                 textEconomyValue.text = "" + gl.Plane[0, available_plane_list[idx]].seat_num[0];
                 textBusinessValue.text = "" + gl.Plane[0, available_plane_list[idx]].seat_num[1];
@@ -596,7 +592,7 @@ public class SelectPlanes : BaseObject
         }
     }
 
-    public bool CheckPlaneSelected(integer list_idx)
+    public bool CheckPlaneSelected(int list_idx)
     {
         bool selected = false;
         for (int i = 0; i < 5; i++)
@@ -611,7 +607,7 @@ public class SelectPlanes : BaseObject
         return selected;
     }
 
-    void RemoveSelectPlanes(integer list_idx)
+    void RemoveSelectPlanes(int list_idx)
     {
         int idx = 0;
         for (int i = 0; i < 5; i++)
@@ -633,7 +629,7 @@ public class SelectPlanes : BaseObject
         gl.SelectedPlanes[4] = -1;
     }
 
-    public void CheckPlane(integer btn_idx)
+    public void CheckPlane(int btn_idx)
     {
         // During the tutorial, picks are accepted only at tutorial step 22.
         if (!gl.TutorialOn || gl.TutorialIdx == 22)
@@ -731,7 +727,7 @@ public class SelectPlanes : BaseObject
     {
         gl.IsSeatConfigurationFromPlaneDetail = false;
 
-        integer[] tmp_selected_planes = new integer[5];
+        int[] tmp_selected_planes = new int[5];
         for (int i = 0; i < 5; i++)
         {
             if (gl.SelectedPlanes[i] >= 0)
@@ -748,8 +744,8 @@ public class SelectPlanes : BaseObject
         int avg_schedule_by_slot = 0;
 
 
-        integer[] tmp_slot = new integer[3];
-        integer slot_val = 0;
+        int[] tmp_slot = new int[3];
+        int slot_val = 0;
 
         tmp_slot[0] = gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[0]].owned_slot - gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[0]].used_slot;
         tmp_slot[1] = gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[1]].owned_slot - gl.UserAirport[gl.CompanyIndex, gl.CityForRoute[1]].used_slot;
@@ -845,7 +841,7 @@ public class SelectPlanes : BaseObject
 
         // fare setting
 
-        integer tmp_idx = 0;
+        int tmp_idx = 0;
 
         // Only a "FROM" route (stop_over 1) owns the second leg's fares. tmp_idx stays 0
         // otherwise.
@@ -853,8 +849,8 @@ public class SelectPlanes : BaseObject
             tmp_idx = gl.SelectedRoute + 1;
 
         bool[] class_exists = new bool[3];
-        integer fare_base = gl.GetBasicFare(gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.IsCargo);
-        integer fare_base_so = 0;
+        int fare_base = gl.GetBasicFare(gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.IsCargo);
+        int fare_base_so = 0;
 
         if (tmp_idx > 0)
             fare_base_so = gl.GetBasicFare(gl.Route[gl.CompanyIndex, tmp_idx].city[0], gl.Route[gl.CompanyIndex, tmp_idx].city[1], gl.IsCargo);
@@ -1068,7 +1064,7 @@ public class SelectPlanes : BaseObject
         Destroy(gameObject);
     }
 
-    public void TabList(integer btn_idx)
+    public void TabList(int btn_idx)
     {
         gl.PlaySound_ClickButton();
         touched_idx = btn_idx;
@@ -1080,7 +1076,7 @@ public class SelectPlanes : BaseObject
     /// <summary>
     /// When the message box is closed with "yes", this screen is also destroyed.
     /// </summary>
-    protected override void closeMessageYes(integer message_index)
+    protected override void closeMessageYes(int message_index)
     {
         base.closeMessageYes(message_index);
         Destroy(gameObject);
@@ -1092,7 +1088,7 @@ public class SelectPlanes : BaseObject
         {
             case REQUEST.CHANGE_PLANE:
 
-                integer tmp_idx = 0;
+                int tmp_idx = 0;
 
                 if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1)
                     tmp_idx = gl.SelectedRoute + 1;
@@ -1146,15 +1142,15 @@ public class SelectPlanes : BaseObject
 
                 if (changed_schedule != gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule)
                 {
-                    integer loop = 1;
-                    integer leg = gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over > 1 ? 1 : 0;
+                    int loop = 1;
+                    int leg = gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over > 1 ? 1 : 0;
                     if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1)
                     {
                         loop = 2;
                     }
                     for (int i = 0; i < loop; i++)
                     {
-                        integer tmp = gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule;
+                        int tmp = gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule;
                         // Each leg's route-sum count moves by the schedule delta, in both
                         // directions. The delta is read from the route before line 1097 overwrites
                         // it, so it is the same value on every pass.
