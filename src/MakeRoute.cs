@@ -460,7 +460,7 @@ public class MakeRoute : BaseObject
 		
 		gl.IsSeatConfigurationFromPlaneDetail = true;
 
-		gl.SaveSelectPlanesScrollStartIndex = 0; // #111) For Grid View
+		gl.SaveSelectPlanesScrollStartIndex = 0; // For Grid View
 		gl.SaveSelectPlanesScrollOffset = Vector3.zero;
 
 		// Selection starts from the first route leg.

@@ -233,8 +233,8 @@ public class SelectPlanes : BaseObject
             else
             {
                 // A new route's idx is one past the last route's idx, or 1 for the first route.
-                // The ownership test on line 1041 treats only an idx above 0 as a real plane
-                // assignment.
+                // The test that lists this route's planes compares route_idx with it, so only an
+                // idx above 0 is a real plane assignment.
                 gl.Route[0, gl.RouteNum[0]].idx = gl.Route[0, gl.RouteNum[0] - 1].idx + 1;
             }
 
@@ -1152,8 +1152,8 @@ public class SelectPlanes : BaseObject
                     {
                         int tmp = gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule;
                         // Each leg's route-sum count moves by the schedule delta, in both
-                        // directions. The delta is read from the route before line 1097 overwrites
-                        // it, so it is the same value on every pass.
+                        // directions. The delta is read from the route before the schedule is
+                        // overwritten below, so it is the same value on every pass.
                         gl.RouteSum[gl.CityForRoute[leg + i], gl.CityForRoute[leg + i + 1]].schedule_num[gl.IsCargo] += changed_schedule - tmp;
                         gl.RouteSum[gl.CityForRoute[leg + i + 1], gl.CityForRoute[leg + i]].schedule_num[gl.IsCargo] += changed_schedule - tmp;
                     }
