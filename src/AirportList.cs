@@ -51,7 +51,7 @@ public class AirportList : MonoBehaviour {
 		// GetOrder sets total_item_num as it runs, so it is called before that field is read as an
 		// argument here.
 		int[] order = GetOrder(sort_by);
-		scrollView.Init (main_canvas, this, 18, total_item_num, order);
+		scrollView.Init (main_canvas, this, (int)ScrollViewController.COLUMN.ONE, total_item_num, order);
 
 	}
 

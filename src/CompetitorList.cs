@@ -219,7 +219,7 @@ public class CompetitorList : BaseObject
 				Canvas pop_up = transform.root.GetComponent<Canvas> ();
 				// The row count passed to the scroll view is the number of slots filled, so stale
 				// entries beyond it are never shown.
-				scrollView.Init (pop_up, this, 18, gl.CompetitorRouteNum [gl.MakeRouteIdx]);
+				scrollView.Init (pop_up, this, (int)ScrollViewController.COLUMN.ONE, gl.CompetitorRouteNum [gl.MakeRouteIdx]);
 			}
 			break;
 		}

@@ -215,7 +215,7 @@ public class MnA : BaseObject
             // total_item_num is set to the number of listed companies here. GetOrder also
             // sorts mna_company, so it must run before any unit reads the list.
             total_item_num = mna_company.Count;
-            scrollView.Init(canvas, this, 18, total_item_num, GetOrder());
+            scrollView.Init(canvas, this, (int)ScrollViewController.COLUMN.ONE, total_item_num, GetOrder());
         }
         else if (request_idx == REQUEST.TAKEOVER_COMPANY)
         {

@@ -54,7 +54,7 @@ public class Rank : BaseObject
 		updateView();
 
 		// SCROLL VIEW
-		this.scrollView.Init(GetComponent<Canvas>(), this, 18, total_item_num);
+		this.scrollView.Init(GetComponent<Canvas>(), this, (int)ScrollViewController.COLUMN.ONE, total_item_num);
 	}
 	#endregion
 

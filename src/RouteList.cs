@@ -130,7 +130,7 @@ public class RouteList : BaseObject
 
         // LoopScrollView 초기화
         Canvas root_canvas = transform.root.GetComponent<Canvas>();
-        scrollView.Init(root_canvas, this, 18, total_item_num, GetOrder(gl.RouteListSortBy));
+        scrollView.Init(root_canvas, this, (int)ScrollViewController.COLUMN.ONE, total_item_num, GetOrder(gl.RouteListSortBy));
 
         // 복항 마킹 창 표시 레이어 위치 수정
         FrameRouteMarking.transform.SetAsLastSibling();

@@ -110,7 +110,7 @@ public class RouteListByAirport : BaseObject
         Canvas canvas = transform.root.GetComponent<Canvas>();
         // The list is built and the view updated before Init, so the scroll view gets the final
         // item count and order.
-        scrollView.Init(canvas, this, 18, total_item_num, GetOrder(gl.RouteListSortBy));
+        scrollView.Init(canvas, this, (int)ScrollViewController.COLUMN.ONE, total_item_num, GetOrder(gl.RouteListSortBy));
         // Keeps the marking popup drawn above the scroll view items.
         FrameRouteMarking.transform.SetAsLastSibling();
     }

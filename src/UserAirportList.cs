@@ -44,7 +44,7 @@ public class UserAirportList : MonoBehaviour {
 		Canvas main_canvas = this.transform.parent.parent.GetComponent<Canvas> ();
 		// GetOrder runs first so that total_item_num holds the current count.
 		int[] order = GetOrder(sort_by);
-		scrollView.Init (main_canvas, this, 18, total_item_num, order);
+		scrollView.Init (main_canvas, this, (int)ScrollViewController.COLUMN.ONE, total_item_num, order);
 		Debug.Log ("gogogo :");
 	}
 
