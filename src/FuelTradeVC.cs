@@ -171,10 +171,10 @@ public class FuelTradeVC : BaseObject
     {
         totalFuel.text = total_oil_storage.ToString();
         holdingCapacity.text = Currency.currency((int)gl.HoldingFuel[gl.CompanyIndex]) + " Mℓ";
-        fuelStorageCapacity.text = Currency.currency(80 * total_oil_storage) + " Mℓ";
+        fuelStorageCapacity.text = Currency.currency(Global.FuelCapacityPerTank * total_oil_storage) + " Mℓ";
         // Capacity as a 0 to 1 fraction for the slider. Holding 120 Mℓ with 3 tanks (240 Mℓ) gives
         // 0.5.
-        fuelCapacity.value = gl.HoldingFuel[gl.CompanyIndex] / (80 * total_oil_storage);
+        fuelCapacity.value = gl.HoldingFuel[gl.CompanyIndex] / (Global.FuelCapacityPerTank * total_oil_storage);
         fuelAveragePrice.text = "$" + Currency.currencyL(gl.AveFuelPrice[gl.CompanyIndex]) + "/Mℓ ";
         // Shows the discounted purchase rate, not the raw history price.
         currentWholesalePrice.text = CustomCurrency("$ ", gl.FuelPriceHistory[0] * discountRate, "K/Mℓ");
@@ -218,7 +218,7 @@ public class FuelTradeVC : BaseObject
                 SetGui.SetButtonDisable(fuelPurchasePlus);
                 SetGui.SetButtonDisable(fuelPurchaseFull);
             }
-            else if (gl.HoldingFuel[gl.CompanyIndex] + fuel_count >= (total_oil_storage * 80))
+            else if (gl.HoldingFuel[gl.CompanyIndex] + fuel_count >= (total_oil_storage * Global.FuelCapacityPerTank))
             {
                 SetGui.SetButtonDisable(fuelPurchasePlus);
                 SetGui.SetButtonDisable(fuelPurchaseFull);
@@ -309,7 +309,7 @@ public class FuelTradeVC : BaseObject
             {
                 return;
             }
-            if (gl.HoldingFuel[gl.CompanyIndex] + fuel_count >= (total_oil_storage * 80))
+            if (gl.HoldingFuel[gl.CompanyIndex] + fuel_count >= (total_oil_storage * Global.FuelCapacityPerTank))
             {
                 return;
             }
@@ -340,7 +340,7 @@ public class FuelTradeVC : BaseObject
             // capacity is reached, whichever comes first.
             for (int i = 0; (int)((i + 1) * (gl.FuelPriceHistory[0] * discountRate)) <= gl.CompanyCash[0]; i++)
             {
-                if (gl.HoldingFuel[gl.CompanyIndex] + fuel_count >= (total_oil_storage * 80))
+                if (gl.HoldingFuel[gl.CompanyIndex] + fuel_count >= (total_oil_storage * Global.FuelCapacityPerTank))
                 {
                     UpdateView();
                     return;

@@ -112,7 +112,7 @@ public class RequestSubManager : BaseObject
             if (gl.SelectedFacility == 3) {
                 // A tank may be removed only if the tanks left across all airports still hold the
                 // fuel at 80 units per tank. Example: 250 fuel needs Ceil(250/80) = 4 tanks.
-                if (Mathf.Ceil(gl.HoldingFuel[0]/80f) <= totalFuelTank-gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (setNum-1)) {
+                if (Mathf.Ceil(gl.HoldingFuel[0]/Global.FuelCapacityPerTank) <= totalFuelTank-gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (setNum-1)) {
                     gl.PlaySound_PlusMinus();
                     setNum--;
 
@@ -223,13 +223,13 @@ public class RequestSubManager : BaseObject
             // Fuel usage is holding fuel over a capacity of 80 per tank across all airports.
             // Example: 160 fuel and 4 tanks gives 160/320 = 50.0%.
             if (totalFuelTank > 0) {
-                textUsingRate.text = string.Format("{0:f1}",((gl.HoldingFuel[gl.CompanyIndex]/(80*totalFuelTank))*100.0f)) + "%";
+                textUsingRate.text = string.Format("{0:f1}",((gl.HoldingFuel[gl.CompanyIndex]/(Global.FuelCapacityPerTank*totalFuelTank))*100.0f)) + "%";
             } else {
                 textUsingRate.text = "0%";
             }
             preNum = gl.UserAirport[gl.CompanyIndex, gl.SelectedCityforAirport].fuel_tank;
             // This divides by 80*totalFuelTank without the zero check used just above.
-            preUsageRate = (gl.HoldingFuel[gl.CompanyIndex]/(80*totalFuelTank))*100.0f;
+            preUsageRate = (gl.HoldingFuel[gl.CompanyIndex]/(Global.FuelCapacityPerTank*totalFuelTank))*100.0f;
             
             textTotalMonthlyCostText.text = lang.getString("totalcost");
         }
@@ -280,7 +280,7 @@ public class RequestSubManager : BaseObject
 
             // This mirrors the fuel check in OnMinus, without Ceil, so the button state matches
             // what a press would allow.
-            if (setNum <= 0 || (gl.HoldingFuel[0]/80f > totalFuelTank - gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (setNum-1))) {
+            if (setNum <= 0 || (gl.HoldingFuel[0]/Global.FuelCapacityPerTank > totalFuelTank - gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (setNum-1))) {
                 SetGui.SetButtonDisable(buttonMinus);
             } else {
                 SetGui.SetButtonEnable(buttonMinus);
