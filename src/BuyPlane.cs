@@ -345,7 +345,7 @@ public class BuyPlane : BaseObject
         {
             showMessageBox(2, 44);
         }
-        else if (gl.PlaneNum[0] >= 6000)
+        else if (gl.PlaneNum[0] >= Global.MaxUserPlaneNum)
         {
             showMessageBox(2, 73);
         }

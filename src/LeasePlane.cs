@@ -92,7 +92,7 @@ public class LeasePlane : BaseObject {
 		else if (available_max <= lease_plane_num + 1) {
 			showMessageBox(2, 104);
 		}
-		else if (gl.PlaneNum[0] >= 6000) {
+		else if (gl.PlaneNum[0] >= Global.MaxUserPlaneNum) {
 			showMessageBox(2, 73);
 		}
 		else {

@@ -42,7 +42,7 @@ public class RouteList : BaseObject
 
     //  loop scrollview 레이어 배열 크기
     [HideInInspector]
-    public int[] route = new int[4000];               // 이 배열의 인덱스를 가지고 아이템을 삽입함
+    public int[] route = new int[Global.MaxRouteNumber];               // 이 배열의 인덱스를 가지고 아이템을 삽입함
     private int total_item_num;                       // loop 스크롤뷰에 이용되는 아이템 개수
     private int font_size;
 
@@ -451,7 +451,7 @@ public class RouteList : BaseObject
         }
         else if (sort_by == 2) // distance
         {
-            int[] distance = new int[4000];
+            int[] distance = new int[Global.MaxRouteNumber];
 
             int flag = 0;
             for (int i = 0; i < total_item_num - 1; i++)

@@ -54,7 +54,7 @@ public class SaveLoadVC : BaseObject {
 			lang_mgr.getString("hard")
 		};
 
-		for(int slotIdx = 0; slotIdx < 6; slotIdx++)
+		for(int slotIdx = 0; slotIdx < Global.SaveSlotNum; slotIdx++)
 		{
 			int tempTurn = gl.TurnNum;
 			int tempGameLevel = gl.GameLevel;
@@ -100,7 +100,7 @@ public class SaveLoadVC : BaseObject {
         }
 
 		int side_btn_idx = bug_report_on ? 1 : 0;
-		for(int slotIdx = 0; slotIdx < 6; slotIdx++)
+		for(int slotIdx = 0; slotIdx < Global.SaveSlotNum; slotIdx++)
 		{
 			slots[slotIdx].imageDeleteOrSendMail.sprite = spriteSlotSideBtn[side_btn_idx];
 		}
