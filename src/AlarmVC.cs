@@ -186,7 +186,7 @@ public class AlarmVC : BaseObject
             alarm_unit unit = new alarm_unit();
             unit.idx = gl.Alarm[i].idx = i;
             unit.msg_idx = gl.Alarm[i].msg_index;
-            unit.date = (1960 + gl.Alarm[i].turn / 12) * 100 + (gl.Alarm[i].turn % 12 + 1);
+            unit.date = ((int)Global.Year_Range.BASE_YEAR + gl.Alarm[i].turn / 12) * 100 + (gl.Alarm[i].turn % 12 + 1);
             if(gl.Alarm[i].msg_index == 0 || gl.Alarm[i].msg_index == 1 ||
                 gl.Alarm[i].msg_index == 2 || gl.Alarm[i].msg_index == 3 ||
                 gl.Alarm[i].msg_index == 4 || gl.Alarm[i].msg_index == 5 ||

@@ -24,7 +24,7 @@ public class CurrentPromotionVC : BaseObject
             if (gl.UserAirport[0, i].promotion > 0)
             {
                 int turn = gl.UserAirport[0, i].promotion_start_turn;
-                sb.AppendLine(string.Format(lang_mgr.getString("running"), gl.City[i].name, 1960 + turn / 12, turn % 12 + 1));
+                sb.AppendLine(string.Format(lang_mgr.getString("running"), gl.City[i].name, (int)Global.Year_Range.BASE_YEAR + turn / 12, turn % 12 + 1));
             }
         }
         textList.text = gl.PromotionCityNum > 0 ? sb.ToString().TrimEnd() : lang_mgr.getString("none");

@@ -32,7 +32,7 @@ public class DateListUnit : ScrollViewUnit
 			// Turn 1 is January 1960, so a remainder of 0 means December of the year before: turn
 			// 12 gives 1960.12.
 			_month 			= (gl.TurnNum-main_idx)%12;
-			_year			= 1960+(gl.TurnNum-main_idx)/12;
+			_year			= (int)Global.Year_Range.BASE_YEAR+(gl.TurnNum-main_idx)/12;
 
 			if(_month == 0)
 			{
@@ -54,7 +54,7 @@ public class DateListUnit : ScrollViewUnit
 			}
 
 			_quarter		= _quarter/3;
-			_year			= 1960+(gl.TurnNum-1-g.report_vc.gap_month-main_idx*3)/12;
+			_year			= (int)Global.Year_Range.BASE_YEAR+(gl.TurnNum-1-g.report_vc.gap_month-main_idx*3)/12;
 
 			if(_quarter == 0)
 			{
@@ -67,7 +67,7 @@ public class DateListUnit : ScrollViewUnit
 		else
 		{
 			// Steps back one year per row; turns 1 to 12 map to 1960.
-			_year 			= 1960+(gl.TurnNum-1-g.report_vc.gap_month-main_idx*12)/12;
+			_year 			= (int)Global.Year_Range.BASE_YEAR+(gl.TurnNum-1-g.report_vc.gap_month-main_idx*12)/12;
 
 			textDate.text	= string.Format("{0}",_year);
 		}

@@ -195,7 +195,7 @@ public class GameManager : NetworkObject {
             SceneLoader.MoneyVCmgr.UpdateMoneyVC ();
             // The date starts in 1960 and months run from 1 to 12. For example, TurnNum 25 shows
             // "1962.2".
-            SceneLoader.MoneyVCmgr.textDate.text = string.Format ("{0}.{1}", 1960 + gl.TurnNum / 12, gl.TurnNum % 12 + 1);
+            SceneLoader.MoneyVCmgr.textDate.text = string.Format ("{0}.{1}", (int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12, gl.TurnNum % 12 + 1);
         }
 
         if (gl.CityInfoOn && gl.SelectedCity >= 0) {
@@ -300,7 +300,7 @@ public class GameManager : NetworkObject {
 
         TurnOverMgr.TurnOver (0);
 
-        SceneLoader.MoneyVCmgr.textDate.text = string.Format ("{0}.{1}", 1960 + gl.TurnNum / 12, gl.TurnNum % 12 + 1);
+        SceneLoader.MoneyVCmgr.textDate.text = string.Format ("{0}.{1}", (int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12, gl.TurnNum % 12 + 1);
         UpdateMoneyView ();
 
         Instantiate (Resources.Load<GameObject>("SubView/Misc/TurnOverInfoVC"));

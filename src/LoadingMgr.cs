@@ -29,6 +29,6 @@ public class LoadingMgr : MonoBehaviour
     public void updateDate()
     {
         Global gl = g.gl;
-        textDate.text = string.Format("{0}.{1}", 1960 + gl.TurnNum / 12, gl.TurnNum % 12 + 1);
+        textDate.text = string.Format("{0}.{1}", (int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12, gl.TurnNum % 12 + 1);
     }
 }

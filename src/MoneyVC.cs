@@ -22,7 +22,7 @@ public class MoneyVC : BaseObject
 
     void Start()
     {
-        textDate.text = string.Format("{0}.{1}", 1960 + gl.TurnNum / 12, gl.TurnNum % 12 + 1);
+        textDate.text = string.Format("{0}.{1}", (int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12, gl.TurnNum % 12 + 1);
         DirectUpdateMoneyVC();
     }
 

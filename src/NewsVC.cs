@@ -25,7 +25,7 @@ public class NewsVC : MonoBehaviour
             Global.news news = gl.News[i];
             GameObject unit = Instantiate(prefabNewsUnit, rectTrScrollLayer, false);
             Text[] texts = unit.GetComponentsInChildren<Text>();
-            texts[0].text = string.Format("{0}.{1}  {2}", 1960 + news.turn / 12, news.turn % 12 + 1, gl.NewsTitle[news.msg_index]);
+            texts[0].text = string.Format("{0}.{1}  {2}", (int)Global.Year_Range.BASE_YEAR + news.turn / 12, news.turn % 12 + 1, gl.NewsTitle[news.msg_index]);
             texts[1].text = string.Format(gl.NewsContent[news.msg_index], Arguments(gl, news));
         }
         gl.NewNewsCount = 0;
@@ -46,7 +46,7 @@ public class NewsVC : MonoBehaviour
         }
         if (msg <= 15)
         {
-            return new object[] { gl.City[a[0]].name, string.Format("{0}.{1}", 1960 + a[1] / 12, a[1] % 12 + 1), a[2] };
+            return new object[] { gl.City[a[0]].name, string.Format("{0}.{1}", (int)Global.Year_Range.BASE_YEAR + a[1] / 12, a[1] % 12 + 1), a[2] };
         }
         if (msg <= 17)
         {

@@ -158,7 +158,7 @@ public class ReportVC : BaseObject
     string dateText(int idx)
     {
         int last_month = gl.TurnNum - 1 - gap_month - idx * months;
-        int year = 1960 + last_month / 12;
+        int year = (int)Global.Year_Range.BASE_YEAR + last_month / 12;
 
         if (reportType == 0)
             return string.Format("{0}.{1}", year, last_month % 12 + 1);

@@ -62,7 +62,7 @@ public class SaveLoadVC : BaseObject {
 			if(GameSlotManager.CheckFileSaved(slotIdx))
             {
 				slots[slotIdx].textEmpty.text = string.Empty;
-				slots[slotIdx].textGameDate.text = string.Format("{0}.{1:00}", (gl.GameSlotTurnNum/12+1960), (gl.GameSlotTurnNum % 12 + 1));
+				slots[slotIdx].textGameDate.text = string.Format("{0}.{1:00}", (gl.GameSlotTurnNum/12+(int)Global.Year_Range.BASE_YEAR), (gl.GameSlotTurnNum % 12 + 1));
 				slots[slotIdx].textCompanyName.text = gl.GameSlotCompanyName.ToString();
 
 				slots[slotIdx].textGameLevel.text = levelText[gl.GameSlotLevel];

@@ -76,7 +76,7 @@ public class SeatDetail : BaseObject
 
         // One turn is one month from 1960, so turn 120 gives 1970. Later decades unlock more
         // option buttons and seat styles; from 1990 all four options are active.
-        int year = 1960 + gl.TurnNum / 12;
+        int year = (int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12;
         if (year < 1970) {
             active_option = 0;
             max_seat_style = 1;

@@ -73,7 +73,7 @@ public class TurnOverVC : BaseObject
 
         // Each turn is one month counted from January 1960. For example, TurnNum 25 gives 1962 and
         // month 2.
-        int year = 1960 + gl.TurnNum / 12;
+        int year = (int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12;
         int month = gl.TurnNum % 12 + 1;
         text_date[0].text = year.ToString();
         text_date[1].text = month.ToString();
