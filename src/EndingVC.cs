@@ -23,7 +23,7 @@ public class EndingVC : BaseObject
         textTitle.text = lang.getString("title");
         // The years run from the first to the last turn; the rank is the one GameCompleteVC shows.
         textMessage.text = string.Format(lang.getString("message"), gl.CompanyName[0],
-            (int)Global.Year_Range.BASE_YEAR + gl.StartTurnNum / 12, (int)Global.Year_Range.BASE_YEAR + gl.EndTurnNum / 12, gl.UserHistory[0, 4, 0]);
+            (int)Global.Year_Range.BASE_YEAR + gl.StartTurnNum / 12, (int)Global.Year_Range.BASE_YEAR + gl.EndTurnNum / 12, gl.UserHistory[0, History.CompanyValueRank, 0]);
         buttonContinue.GetComponentInChildren<Text>().text = lang.getString("continue");
     }
 
