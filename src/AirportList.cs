@@ -99,7 +99,7 @@ public class AirportList : MonoBehaviour {
 		// Only the first airport of each city is stored, which is i*3, so the index modulo 3 is
 		// always 0.
 		for (int i = 0; i < 487; i++) {
-			if (gl.UserAirport [ (int)gl.CompanyIndex, i].owned_slot > 0 || gl.UserAirport [ (int)gl.CompanyIndex, i].request_slot > 0 || gl.UserAirport [ (int)gl.CompanyIndex, i].counter > 0 || gl.UserAirport [ (int)gl.CompanyIndex, i].office > 0) {
+			if (gl.UserAirport [ gl.CompanyIndex, i].owned_slot > 0 || gl.UserAirport [ gl.CompanyIndex, i].request_slot > 0 || gl.UserAirport [ gl.CompanyIndex, i].counter > 0 || gl.UserAirport [ gl.CompanyIndex, i].office > 0) {
 				ary_idx [total_item_num] = i * 3;
 				total_item_num++;
 			}
@@ -122,7 +122,7 @@ public class AirportList : MonoBehaviour {
 		} else if (sort_by == (int)SortBy.Owned) {
 			for (int i = 0; i < total_item_num - 1; i++) {
 				for (int j = i + 1; j < total_item_num; j++) {
-					if (gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [i] / 3].owned_slot > gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [j] / 3].owned_slot) {
+					if (gl.UserAirport [ gl.CompanyIndex, ary_idx [i] / 3].owned_slot > gl.UserAirport [ gl.CompanyIndex, ary_idx [j] / 3].owned_slot) {
 						order [i]++;
 					} else {
 						order [j]++;
@@ -132,7 +132,7 @@ public class AirportList : MonoBehaviour {
 		} else if (sort_by == (int)SortBy.Used) {
 			for (int i = 0; i < total_item_num - 1; i++) {
 				for (int j = i + 1; j < total_item_num; j++) {
-					if (gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [i] / 3].used_slot > gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [j] / 3].used_slot) {
+					if (gl.UserAirport [ gl.CompanyIndex, ary_idx [i] / 3].used_slot > gl.UserAirport [ gl.CompanyIndex, ary_idx [j] / 3].used_slot) {
 						order [i]++;
 					} else {
 						order [j]++;
@@ -142,7 +142,7 @@ public class AirportList : MonoBehaviour {
 		} else if (sort_by == (int)SortBy.Unused) {
 			for (int i = 0; i < total_item_num - 1; i++) {
 				for (int j = i + 1; j < total_item_num; j++) {
-					if (gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [i] / 3].owned_slot - gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [i] / 3].used_slot > gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [j] / 3].owned_slot - gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [j] / 3].used_slot) {
+					if (gl.UserAirport [ gl.CompanyIndex, ary_idx [i] / 3].owned_slot - gl.UserAirport [ gl.CompanyIndex, ary_idx [i] / 3].used_slot > gl.UserAirport [ gl.CompanyIndex, ary_idx [j] / 3].owned_slot - gl.UserAirport [ gl.CompanyIndex, ary_idx [j] / 3].used_slot) {
 						order [i]++;
 					} else {
 						order [j]++;
@@ -152,7 +152,7 @@ public class AirportList : MonoBehaviour {
 		} else if (sort_by == (int)SortBy.Request) {
 			for (int i = 0; i < total_item_num - 1; i++) {
 				for (int j = i + 1; j < total_item_num; j++) {
-					if (gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [i] / 3].request_slot > gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [j] / 3].request_slot) {
+					if (gl.UserAirport [ gl.CompanyIndex, ary_idx [i] / 3].request_slot > gl.UserAirport [ gl.CompanyIndex, ary_idx [j] / 3].request_slot) {
 						order [i]++;
 					} else {
 						order [j]++;
@@ -162,7 +162,7 @@ public class AirportList : MonoBehaviour {
 		} else if (sort_by == (int)SortBy.Counter) {
 			for (int i = 0; i < total_item_num - 1; i++) {
 				for (int j = i + 1; j < total_item_num; j++) {
-					if (gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [i] / 3].counter_usage > gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [j] / 3].counter_usage) {
+					if (gl.UserAirport [ gl.CompanyIndex, ary_idx [i] / 3].counter_usage > gl.UserAirport [ gl.CompanyIndex, ary_idx [j] / 3].counter_usage) {
 						order [i]++;
 					} else {
 						order [j]++;
@@ -172,7 +172,7 @@ public class AirportList : MonoBehaviour {
 		} else if (sort_by == (int)SortBy.Office) {
 			for (int i = 0; i < total_item_num - 1; i++) {
 				for (int j = i + 1; j < total_item_num; j++) {
-					if (gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [i] / 3].office_usage > gl.UserAirport [ (int)gl.CompanyIndex, ary_idx [j] / 3].office_usage) {
+					if (gl.UserAirport [ gl.CompanyIndex, ary_idx [i] / 3].office_usage > gl.UserAirport [ gl.CompanyIndex, ary_idx [j] / 3].office_usage) {
 						order [i]++;
 					} else {
 						order [j]++;
@@ -182,7 +182,7 @@ public class AirportList : MonoBehaviour {
 		} else if (sort_by == (int)SortBy.CityId) {
 			for (int i = 0; i < total_item_num - 1; i++) {
 				for (int j = i + 1; j < total_item_num; j++) {
-					if (gl.UserCity [ (int)gl.CompanyIndex, ary_idx [i] / 3].name_value > gl.UserCity [ (int)gl.CompanyIndex, ary_idx [j] / 3].name_value) {
+					if (gl.UserCity [ gl.CompanyIndex, ary_idx [i] / 3].name_value > gl.UserCity [ gl.CompanyIndex, ary_idx [j] / 3].name_value) {
 						order [i]++;
 					} else {
 						order [j]++;
@@ -223,7 +223,7 @@ public class AirportList : MonoBehaviour {
 	public void SelectUnit(int main_idx)
 	{
 		// Only company 0 can open an airport, and only while the turn is not ending.
-		if ((int)gl.CompanyIndex == 0 && !gl.IsEndTurn)
+		if (gl.CompanyIndex == 0 && !gl.IsEndTurn)
 		{
 			gl.SelectedCityforAirport = ary_idx [main_idx] / 3;
 			gl.SelectedAirportforAirport = ary_idx [main_idx] % 3;

@@ -38,57 +38,57 @@ public class AirportListUnit : ScrollViewUnit {
 		int b = airport_list.ary_idx [main_idx] % 3;
 
 		textCity.text = gl.City [a].name;
-		if (gl.UserCity [(int)gl.CompanyIndex, a].branch > 0) {
+		if (gl.UserCity [gl.CompanyIndex, a].branch > 0) {
 			textCity.color = ImageColor._SkyBlue;
 		} else {
 			textCity.color = ImageColor._Gray;
 		}
 		textAirport.text = gl.AirportInfo [a].name;
 
-		if (gl.UserAirport [(int)gl.CompanyIndex, a].owned_slot == 0) {
+		if (gl.UserAirport [gl.CompanyIndex, a].owned_slot == 0) {
 			textOwned.text = "-";
 		} else {
-			textOwned.text = string.Format ("{0}", gl.UserAirport [(int)gl.CompanyIndex, a].owned_slot);
+			textOwned.text = string.Format ("{0}", gl.UserAirport [gl.CompanyIndex, a].owned_slot);
 		}
-		if (gl.UserAirport [(int)gl.CompanyIndex, a].used_slot == 0) {
+		if (gl.UserAirport [gl.CompanyIndex, a].used_slot == 0) {
 			textUsed.text = "-";
 		} else {
-			textUsed.text = string.Format ("{0}", gl.UserAirport [(int)gl.CompanyIndex, a].used_slot);
+			textUsed.text = string.Format ("{0}", gl.UserAirport [gl.CompanyIndex, a].used_slot);
 		}
 
-		if (gl.UserAirport [(int)gl.CompanyIndex, a].owned_slot - gl.UserAirport [(int)gl.CompanyIndex, a].used_slot == 0) {
+		if (gl.UserAirport [gl.CompanyIndex, a].owned_slot - gl.UserAirport [gl.CompanyIndex, a].used_slot == 0) {
 			textUnused.text = "-";
 		} else {
-			textUnused.text = (gl.UserAirport [(int)gl.CompanyIndex, a].owned_slot - gl.UserAirport [(int)gl.CompanyIndex, a].used_slot).ToString ();
+			textUnused.text = (gl.UserAirport [gl.CompanyIndex, a].owned_slot - gl.UserAirport [gl.CompanyIndex, a].used_slot).ToString ();
 		}
 
-		if (gl.UserAirport [(int)gl.CompanyIndex, a].request_slot == 0) {
+		if (gl.UserAirport [gl.CompanyIndex, a].request_slot == 0) {
 			textRequest.text = "-";
 		} else {
-			textRequest.text = gl.UserAirport [(int)gl.CompanyIndex, a].request_slot.ToString ();
+			textRequest.text = gl.UserAirport [gl.CompanyIndex, a].request_slot.ToString ();
 		}
 
 		// The limit rises with the employee rate. At a rate of 2 it is 2*5+80=90, so any usage
 		// above 90 turns red.
-		if (gl.UserAirport[(int)gl.CompanyIndex, a].counter_usage > gl.EmployeeRate[(int)gl.CompanyIndex] * 5 + 80)
+		if (gl.UserAirport[gl.CompanyIndex, a].counter_usage > gl.EmployeeRate[gl.CompanyIndex] * 5 + 80)
         {
 			textCounter.color = ImageColor._Red;
 		} else {
 			textCounter.color = ImageColor._Gray;
 		}
-		textCounter.text = ((int)gl.UserAirport [(int)gl.CompanyIndex, a].counter_usage).ToString () + "% (" + gl.UserAirport [(int)gl.CompanyIndex, a].counter.ToString () + ")";
+		textCounter.text = ((int)gl.UserAirport [gl.CompanyIndex, a].counter_usage).ToString () + "% (" + gl.UserAirport [gl.CompanyIndex, a].counter.ToString () + ")";
 
-		if (gl.UserAirport[(int)gl.CompanyIndex, a].office_usage > gl.EmployeeRate[(int)gl.CompanyIndex] * 5 + 80)
+		if (gl.UserAirport[gl.CompanyIndex, a].office_usage > gl.EmployeeRate[gl.CompanyIndex] * 5 + 80)
         {
 			textOffice.color = ImageColor._Red;
 		} else {
 			textOffice.color = ImageColor._Gray;
 		}
-		textOffice.text = ((int)gl.UserAirport [(int)gl.CompanyIndex, a].office_usage).ToString () + "% (" + gl.UserAirport [(int)gl.CompanyIndex, a].office.ToString () + ")";
+		textOffice.text = ((int)gl.UserAirport [gl.CompanyIndex, a].office_usage).ToString () + "% (" + gl.UserAirport [gl.CompanyIndex, a].office.ToString () + ")";
 
 		// The value is rounded down to one decimal place before formatting, so 3.99 shows as 3.9,
 		// not 4.0.
-		float au = Mathf.Floor(gl.UserCity[(int)gl.CompanyIndex, a].name_value * 10f) / 10f;
+		float au = Mathf.Floor(gl.UserCity[gl.CompanyIndex, a].name_value * 10f) / 10f;
 		textCityAwareness.text = string.Format("{0:0.0}", au);
 
 		// Rows are reused, so every icon is reset to dim and the tank badge is hidden before the
@@ -102,19 +102,19 @@ public class AirportListUnit : ScrollViewUnit {
 				imageIcons [i].sprite = airport_list.spriteBusinessTab1Icons [i];
 			}
 
-			if (gl.UserAirport [(int)gl.CompanyIndex, a].fuel_tank > 0) {
+			if (gl.UserAirport [gl.CompanyIndex, a].fuel_tank > 0) {
 				imageIcons [0].color = new Color (1, 1, 1, 1);
 				// A count badge appears only when there are two or more tanks. A single tank just
 				// lights the icon.
-				if (gl.UserAirport [(int)gl.CompanyIndex, a].fuel_tank > 1) {
+				if (gl.UserAirport [gl.CompanyIndex, a].fuel_tank > 1) {
 					imageTankNum.gameObject.SetActive (true);
-					textTankNum.text = gl.UserAirport [(int)gl.CompanyIndex, a].fuel_tank.ToString ();
+					textTankNum.text = gl.UserAirport [gl.CompanyIndex, a].fuel_tank.ToString ();
 				}
 			}
-			if (gl.UserAirport [(int)gl.CompanyIndex, a].mnt_depot == 1) {
+			if (gl.UserAirport [gl.CompanyIndex, a].mnt_depot == 1) {
 				imageIcons [1].color = new Color (1, 1, 1, 1);
 			}
-			if (gl.UserAirport [(int)gl.CompanyIndex, a].lounge == 1) {
+			if (gl.UserAirport [gl.CompanyIndex, a].lounge == 1) {
 				imageIcons [2].color = new Color (1, 1, 1, 1);
 			}
 		} else {
@@ -122,13 +122,13 @@ public class AirportListUnit : ScrollViewUnit {
 				imageIcons [i].sprite = airport_list.spriteBusinessTab2Icons [i];
 			}
 
-			if (gl.UserAirport [(int)gl.CompanyIndex, a].hotel > 0) {
+			if (gl.UserAirport [gl.CompanyIndex, a].hotel > 0) {
 				imageIcons [0].color = new Color (1, 1, 1, 1);
 			}
-			if (gl.UserAirport [(int)gl.CompanyIndex, a].limousine == 1) {
+			if (gl.UserAirport [gl.CompanyIndex, a].limousine == 1) {
 				imageIcons [1].color = new Color (1, 1, 1, 1);
 			}
-			if (gl.UserAirport [(int)gl.CompanyIndex, a].travel_agency == 1) {
+			if (gl.UserAirport [gl.CompanyIndex, a].travel_agency == 1) {
 				imageIcons [2].color = new Color (1, 1, 1, 1);
 			}
 		}

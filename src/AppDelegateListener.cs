@@ -16,7 +16,7 @@ public class AppDelegateListener : MonoBehaviour {
 		// Back key toggles the quit view: first press opens it, a second press closes it.
 		if(Input.GetKeyDown(KeyCode.Escape) && quit_vc_prefab != null){
 			if(quit_vc == null){
-				quit_vc = (GameObject)Instantiate(quit_vc_prefab);
+				quit_vc = Instantiate(quit_vc_prefab);
 			}else{
 				Destroy(quit_vc);
 			}

@@ -391,20 +391,20 @@ public class ConfirmBuyPlane : BaseObject {
 						// boosted one. For example, engine 3 plus coating 1 on a 10000 km model
 						// gives 12000 km.
 						gl.Plane[0, gl.PlaneNum[0]].flight_range += (int)((float)gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].flight_range * 0.1f);
-						gl.Plane[0, gl.PlaneNum[0]].fuel_efficiency += (float)gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].fuel_efficiency * 0.1f;
+						gl.Plane[0, gl.PlaneNum[0]].fuel_efficiency += gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].fuel_efficiency * 0.1f;
 					}
 					else if (gl.Plane[0, gl.PlaneNum[0]].engine == 2) {
 						gl.Plane[0, gl.PlaneNum[0]].speed += gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].speed * 0.1f;
 					}
 					else if (gl.Plane[0, gl.PlaneNum[0]].engine == 3) {
 						gl.Plane[0, gl.PlaneNum[0]].flight_range += (int)((float)gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].flight_range * 0.1f);
-						gl.Plane[0, gl.PlaneNum[0]].fuel_efficiency += (float)gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].fuel_efficiency * 0.1f;
+						gl.Plane[0, gl.PlaneNum[0]].fuel_efficiency += gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].fuel_efficiency * 0.1f;
 						gl.Plane[0, gl.PlaneNum[0]].speed += gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].speed * 0.1f;
 					}
 
 					if (gl.Plane[0, gl.PlaneNum[0]].coating == 1) {
 						gl.Plane[0, gl.PlaneNum[0]].flight_range += (int)((float)gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].flight_range * 0.1f);
-						gl.Plane[0, gl.PlaneNum[0]].fuel_efficiency += (float)gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].fuel_efficiency * 0.1f;
+						gl.Plane[0, gl.PlaneNum[0]].fuel_efficiency += gl.PlaneInfo[gl.Plane[0, gl.PlaneNum[0]].model].fuel_efficiency * 0.1f;
 					}
 
 					gl.Plane[0, gl.PlaneNum[0]].renovated_turn = 0;

@@ -74,7 +74,7 @@ public class EndMakeRoute : BaseObject
         // gl.CompanyIndex.
         int planeIdx = gl.Plane[0, gl.SelectedPlanes[0]].model;
 
-        GameObject temp = Instantiate(Resources.Load<GameObject>("AirplaneNew/Prefab/" + gl.PlaneInfo[planeIdx].name)) as GameObject;
+        GameObject temp = Instantiate(Resources.Load<GameObject>("AirplaneNew/Prefab/" + gl.PlaneInfo[planeIdx].name));
 
         Transform aircraft = temp.transform;
         aircraft.SetParent(trPlane, false);

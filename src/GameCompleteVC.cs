@@ -39,7 +39,7 @@ public class GameCompleteVC : MonoBehaviour {
 		textRank.text = rank.ToString();
 	}
 	void initModel() {
-		GameObject airplane_prefab = Instantiate(Resources.Load<GameObject>("AirplaneNew/Prefab/B707-120")) as GameObject;
+		GameObject airplane_prefab = Instantiate(Resources.Load<GameObject>("AirplaneNew/Prefab/B707-120"));
 		Transform airplane = airplane_prefab.transform;
 		airplane.SetParent(planeModel.transform, false);
 		airplane.localPosition = Vector3.zero;

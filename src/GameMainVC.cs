@@ -139,7 +139,7 @@ public class GameMainVC : BaseObject
 			// never duplicated.
 			if (this.other_company_airplane_painting_vc == null)
 			{
-				this.other_company_airplane_painting_vc = Instantiate(Resources.Load<GameObject>("Prefabs/GameMain/OtherCompanyAirplanePainting")) as GameObject;
+				this.other_company_airplane_painting_vc = Instantiate(Resources.Load<GameObject>("Prefabs/GameMain/OtherCompanyAirplanePainting"));
 			}
 		}
 		else if (gl.CompanyIndex > 0)
@@ -395,7 +395,7 @@ public class GameMainVC : BaseObject
 		gl.PlaySound_OpeningPage();
 		gl.IsMapView = false;
 
-		GameObject obj = Instantiate(Resources.Load<GameObject>("SubView/AirportListManager")) as GameObject;
+		GameObject obj = Instantiate(Resources.Load<GameObject>("SubView/AirportListManager"));
 		obj.transform.SetParent(SceneLoader.GameMainScene.transform);
 	}
 
@@ -566,7 +566,7 @@ public class GameMainVC : BaseObject
 	//------------------------------------------------------------
 	public GameObject loadSubView(string path, int ui_type)
 	{
-		GameObject obj = Instantiate(Resources.Load<GameObject>(path)) as GameObject;
+		GameObject obj = Instantiate(Resources.Load<GameObject>(path));
 		this.addSubViewId(obj.GetInstanceID(), ui_type);
 
 		return obj;

@@ -749,7 +749,7 @@ public class GameManager : NetworkObject {
     private void loadLoadingVC() {
         // This makes at most one loading view; a call while one exists does nothing.
         if (loading_vc == null) {
-            GameObject obj = Instantiate (Resources.Load<GameObject> ("Prefabs/Misc/LoadingVC")) as GameObject;
+            GameObject obj = Instantiate (Resources.Load<GameObject> ("Prefabs/Misc/LoadingVC"));
             loading_vc = obj.GetComponent<LoadingMgr> ();
         }
     }

@@ -2065,7 +2065,7 @@ public class Global : MonoBehaviour
         // halved, and +0.5 before the int cast rounds it to the nearest whole number. Example:
         // 5000 km at speed 0.8 gives 126 / (5.106 + 1.5) = 19.07, halved to 9.54, plus 0.5 is
         // 10.04, so 10.
-        float max_schedule = (float)(126.0f / (GetDistance(idx0, idx1) / (speed * 1224.0f) + 1.5f)) / 2.0f + 0.5f;
+        float max_schedule = (126.0f / (GetDistance(idx0, idx1) / (speed * 1224.0f) + 1.5f)) / 2.0f + 0.5f;
         return (int)max_schedule;
     }
 
@@ -2073,7 +2073,7 @@ public class Global : MonoBehaviour
     {
         // This is the same formula as GetMaxSchedule, but the flight time covers both legs through
         // the stop-over city idx1. The direct distance idx0→idx2 is never used.
-        float max_schedule = (float)(126.0f / ((GetDistance(idx0, idx1) + GetDistance(idx1, idx2)) / (speed * 1224.0f) + 1.5f)) / 2.0f + 0.5f;
+        float max_schedule = (126.0f / ((GetDistance(idx0, idx1) + GetDistance(idx1, idx2)) / (speed * 1224.0f) + 1.5f)) / 2.0f + 0.5f;
         return (int)max_schedule;
     }
     

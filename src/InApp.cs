@@ -307,7 +307,7 @@ public class InApp : NetworkObject
     {
         if(local_connecting_vc == null)
         {
-            local_connecting_vc = Instantiate(Resources.Load<GameObject>("Prefabs/Misc/ConnectingVC")) as GameObject;
+            local_connecting_vc = Instantiate(Resources.Load<GameObject>("Prefabs/Misc/ConnectingVC"));
         }
     }
 

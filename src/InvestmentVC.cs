@@ -361,7 +361,7 @@ public class InvestmentVC : BaseObject
     {
         gl.PlaySound_OpeningPage();
 
-        GameObject adv = Instantiate(Resources.Load<GameObject>("SubView/Investment/AdvertisementVC")) as GameObject;
+        GameObject adv = Instantiate(Resources.Load<GameObject>("SubView/Investment/AdvertisementVC"));
         adv.SendMessage("SetParentVC", this.gameObject, SendMessageOptions.DontRequireReceiver);
     }
 
@@ -386,7 +386,7 @@ public class InvestmentVC : BaseObject
     public void OnTouchTrade()
     {
         gl.PlaySound_OpeningPage();
-        GameObject fuelTrade = Instantiate(Resources.Load<GameObject>("SubView/Investment/FuelTradeVC")) as GameObject;
+        GameObject fuelTrade = Instantiate(Resources.Load<GameObject>("SubView/Investment/FuelTradeVC"));
         fuelTrade.SendMessage("SetParentVC", this.gameObject, SendMessageOptions.DontRequireReceiver);
     }
     #endregion

@@ -150,7 +150,7 @@ public class MapManager3D : MonoBehaviour, IMapManager {
 
         for (int idx = 0; idx < labels.Length; idx++)
         {
-            GameObject label = Instantiate(label_prefab) as GameObject;
+            GameObject label = Instantiate(label_prefab);
             labels[idx] = label.GetComponent<LabelPointer>();
             labels[idx].rectTr.SetParent(label_canvas.transform);
             labels[idx].rectTr.localScale = new Vector3(0.0009f, 0.0009f, 0.0015f);
@@ -160,7 +160,7 @@ public class MapManager3D : MonoBehaviour, IMapManager {
 
         for (int idx = 0; idx < cities.Length; idx++)
         {
-            GameObject city = Instantiate(dot_prefab) as GameObject;
+            GameObject city = Instantiate(dot_prefab);
             cities[idx] = city.GetComponent<CityDotPointer3D>();
             cities[idx].name = idx.ToString();
             cities[idx].tr.SetParent(tr);

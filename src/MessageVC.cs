@@ -571,7 +571,7 @@ public class MessageVC : NetworkObject
 
         RouteManagement.FromView = RouteManagement.FromViewType.Mail;
         
-        GameObject route_management_vc = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC")) as GameObject;
+        GameObject route_management_vc = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC"));
         route_management_vc.transform.SetParent(SceneLoader.GameMainScene.transform, false);
     }
 
@@ -628,7 +628,7 @@ public class MessageVC : NetworkObject
     {
 		gl.PlaySound_OpeningPage();
 
-		GameObject send_message_vc = Instantiate(Resources.Load<GameObject>("SubView/Message/SendMessageVC")) as GameObject;
+		GameObject send_message_vc = Instantiate(Resources.Load<GameObject>("SubView/Message/SendMessageVC"));
 		send_message_vc.SendMessage("SetParentVC", gameObject);
 
 		string[] messageInfo = new string[2];

@@ -161,23 +161,23 @@ public class OrderPlaneVC : BaseObject
 
                 // Turns are months from 1960, so turn 240 is 1980, which allows two options and
                 // three seat levels.
-                if ((int)Global.Year_Range.BASE_YEAR + (int)gl.TurnNum / 12 < 1970) {
+                if ((int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12 < 1970) {
                     available_type = 0;
                     max_level = 1;
 
-                } else if ((int)Global.Year_Range.BASE_YEAR + (int)gl.TurnNum / 12 >= 1970 && (int)Global.Year_Range.BASE_YEAR + (int)gl.TurnNum / 12 < 1980) {
+                } else if ((int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12 >= 1970 && (int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12 < 1980) {
                     available_type = 1;
                     max_level = 2;
 
-                } else if ((int)Global.Year_Range.BASE_YEAR + (int)gl.TurnNum / 12 >= 1980 && (int)Global.Year_Range.BASE_YEAR + (int)gl.TurnNum / 12 < 1990) {
+                } else if ((int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12 >= 1980 && (int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12 < 1990) {
                     available_type = 2;
                     max_level = 3;
 
-                } else if ((int)Global.Year_Range.BASE_YEAR + (int)gl.TurnNum / 12 >= 1990) {
+                } else if ((int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12 >= 1990) {
                     // From 1990 on every option is allowed, and all five seat levels from 2000.
                     available_type = 4;
 
-                    if ((int)Global.Year_Range.BASE_YEAR + (int)gl.TurnNum / 12 < 2000) {
+                    if ((int)Global.Year_Range.BASE_YEAR + gl.TurnNum / 12 < 2000) {
                         max_level = 4;
                     } else {
                         max_level = 5;

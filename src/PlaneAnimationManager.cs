@@ -24,11 +24,11 @@ public class PlaneAnimationManager : MonoBehaviour
 		// prefs, which defaults to on.
 		if(g.gl.CityTime == 0 || PlayerPrefs.GetInt("NIGHT_BLEND", 1) == 0)
 		{
-			plane = Instantiate(Resources.Load<GameObject> ("AirplaneNew/Prefab/" + g.gl.PlaneInfo[g.gl.CurrentRunningPlaneModelIdx[random_idx]].name)) as GameObject;
+			plane = Instantiate(Resources.Load<GameObject> ("AirplaneNew/Prefab/" + g.gl.PlaneInfo[g.gl.CurrentRunningPlaneModelIdx[random_idx]].name));
 		}
 		else
 		{
-			plane = Instantiate(Resources.Load<GameObject> ("AirplaneNew/NightPrefab/" + g.gl.PlaneInfo[g.gl.CurrentRunningPlaneModelIdx[random_idx]].name)) as GameObject;
+			plane = Instantiate(Resources.Load<GameObject> ("AirplaneNew/NightPrefab/" + g.gl.PlaneInfo[g.gl.CurrentRunningPlaneModelIdx[random_idx]].name));
 			plane.AddComponent<NightPlane>();
 		}
 

@@ -15,7 +15,7 @@ public class PlaneModel : MonoBehaviour {
         
 		Global gl = SceneLoader.gl;
 
-        obj = Instantiate (Resources.Load<GameObject>("AirplaneNew/Prefab/" + gl.PlaneInfo[model].name)) as GameObject;
+        obj = Instantiate (Resources.Load<GameObject>("AirplaneNew/Prefab/" + gl.PlaneInfo[model].name));
 		Transform obj_trans = obj.transform;		
 		obj_trans.SetParent(transform, false);
         obj_trans.localPosition = Vector3.zero;

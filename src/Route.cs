@@ -325,7 +325,7 @@ public class Route : MonoBehaviour
 			}
 			// Fleet-size maintenance multiplier. With 160 planes it is 1 + 80^0.83/80, about 1.48,
 			// and it is capped at 5.
-			mnt_rate = 1.0f + (float)Mathf.Pow((float)G.PlaneNum[player_index] / 2 , 0.83f) / 80.0f;
+			mnt_rate = 1.0f + Mathf.Pow((float)G.PlaneNum[player_index] / 2 , 0.83f) / 80.0f;
 			if (mnt_rate > 5.0f)
 			{
 				mnt_rate = 5.0f;
@@ -447,12 +447,12 @@ public class Route : MonoBehaviour
 							// Fuel scales with payload, flights and distance in thousands, divided
 							// by efficiency. Cargo routes use five times this rate. Model 106 has
 							// its efficiency cut to 80%, which raises its fuel use.
-							fuel += 0.00033f * maxload * cursch * ((float)G.GetDistance(G.Route[player_index, route_index].city[0], G.Route[player_index, route_index].city[1]) * 0.001f) / (float)efficiency;
+							fuel += 0.00033f * maxload * cursch * ((float)G.GetDistance(G.Route[player_index, route_index].city[0], G.Route[player_index, route_index].city[1]) * 0.001f) / efficiency;
 						}
 						else
 						{
 							G.Route[player_index, route_index].flight_exp += (int)(maxload * 0.005f * 5 * cursch);
-							fuel += 0.00165f * maxload * cursch * ((float)G.GetDistance(G.Route[player_index, route_index].city[0], G.Route[player_index, route_index].city[1]) * 0.001f) / (float)efficiency;
+							fuel += 0.00165f * maxload * cursch * ((float)G.GetDistance(G.Route[player_index, route_index].city[0], G.Route[player_index, route_index].city[1]) * 0.001f) / efficiency;
 						}
 						if (fuel < 0)
 						{

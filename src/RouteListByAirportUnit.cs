@@ -245,8 +245,8 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 		// 300/500/1000, the display is 1.50/1.00/1.00. A basic_fare of 0 gives a float division
 		// result, not an exception.
 		float fare_f1 = (float)fare1 / (float)basic_fare;
-		float fare_f2 = (float)fare2 / (float)(basic_fare * 2.5f);
-		float fare_f3 = (float)fare3 / (float)(basic_fare * 5f);
+		float fare_f2 = (float)fare2 / (basic_fare * 2.5f);
+		float fare_f3 = (float)fare3 / (basic_fare * 5f);
 
 		if( route_list_by_airport.FareType == 1)
 		{// %

@@ -168,7 +168,7 @@ public class ScheduleFare : BaseObject
 						// division. Example: 300 and 401 give 350. With no such competitor, the
 						// basic fare is used.
 						if(num > 0)
-							fare_class[0] = (int)(total_price / num);
+							fare_class[0] = total_price / num;
 						else
 							fare_class[0] = basic_fare;
 					}
@@ -209,7 +209,7 @@ public class ScheduleFare : BaseObject
 							Debug.Log("gl.CompetitorRoute[j].fare[1] = " + gl.CompetitorRoute[gl.MakeRouteIdx, j].fare[1]);
 						}
 						if(num > 0)
-							fare_class[1] = (int)(total_price / num);
+							fare_class[1] = total_price / num;
 						else
 							fare_class[1] = (int)(basic_fare * 2.5f);
 						Debug.Log("fare_class[1] = " + fare_class[1]);
@@ -249,7 +249,7 @@ public class ScheduleFare : BaseObject
 							Debug.Log("gl.CompetitorRoute[j].fare[2] = " + gl.CompetitorRoute[gl.MakeRouteIdx, j].fare[2]);
 						}
 						if(num > 0)
-							fare_class[2] = (int)(total_price / num);
+							fare_class[2] = total_price / num;
 						else
 							fare_class[2] = basic_fare * 5;
 						Debug.Log("fare_class[2] = " + fare_class[2]);
@@ -419,7 +419,7 @@ public class ScheduleFare : BaseObject
 			// takes two of its slots. Example: 7 unused there allows at most 3 schedules, since 7
 			// / 2 truncates to 3.
 			if(unused_slot[1] < available_slot * 2)
-				available_slot = (int)(unused_slot[1] / 2);
+				available_slot = unused_slot[1] / 2;
 			
 			for(int i = 0; i < gl.SelectedPlaneNum; i++)
 			{
@@ -502,12 +502,12 @@ public class ScheduleFare : BaseObject
 		int sliderValue = (int)((sliderClass[changeValueIdx].minValue + sliderClass[changeValueIdx].maxValue) / 2);
 		
 		if(sliderClass[changeValueIdx].value < sliderValue){
-			rectSliderChangeValueFill[changeValueIdx * 2].sizeDelta = new Vector2((sliderValue - sliderClass[changeValueIdx].value) * ((float)sliderClass[changeValueIdx].GetComponent<RectTransform>().rect.width / (sliderClass[changeValueIdx].maxValue - sliderClass[changeValueIdx].minValue)), slider_height);
+			rectSliderChangeValueFill[changeValueIdx * 2].sizeDelta = new Vector2((sliderValue - sliderClass[changeValueIdx].value) * (sliderClass[changeValueIdx].GetComponent<RectTransform>().rect.width / (sliderClass[changeValueIdx].maxValue - sliderClass[changeValueIdx].minValue)), slider_height);
 			rectSliderChangeValueFill[changeValueIdx * 2 + 1].sizeDelta = Vector2.zero;
 		}
 		else if(sliderClass[changeValueIdx].value > sliderValue){
 			rectSliderChangeValueFill[changeValueIdx * 2].sizeDelta = Vector2.zero;
-			rectSliderChangeValueFill[changeValueIdx * 2 + 1].sizeDelta = new Vector2((sliderClass[changeValueIdx].value - sliderValue) * ((float)sliderClass[changeValueIdx].GetComponent<RectTransform>().rect.width / (sliderClass[changeValueIdx].maxValue - sliderClass[changeValueIdx].minValue)), slider_height);
+			rectSliderChangeValueFill[changeValueIdx * 2 + 1].sizeDelta = new Vector2((sliderClass[changeValueIdx].value - sliderValue) * (sliderClass[changeValueIdx].GetComponent<RectTransform>().rect.width / (sliderClass[changeValueIdx].maxValue - sliderClass[changeValueIdx].minValue)), slider_height);
 		}
 		else{
 			rectSliderChangeValueFill[changeValueIdx * 2].sizeDelta = Vector2.zero;
@@ -772,7 +772,7 @@ public class ScheduleFare : BaseObject
 			else
 			{
 				GameObject route_management = Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC");
-				var temp = GameObject.Instantiate(route_management) as GameObject;
+				var temp = GameObject.Instantiate(route_management);
 				temp.transform.SetParent(SceneLoader.GameMainScene.transform);
 				temp = null;
 				Destroy(this.gameObject);
@@ -790,7 +790,7 @@ public class ScheduleFare : BaseObject
 		
 		gl.PlaySound_BackButton();
 		GameObject route_management = Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC");
-		var temp = GameObject.Instantiate(route_management) as GameObject;
+		var temp = GameObject.Instantiate(route_management);
 		temp.transform.SetParent(SceneLoader.GameMainScene.transform);
 		temp = null;
 		Destroy(this.gameObject);
@@ -1142,7 +1142,7 @@ public class ScheduleFare : BaseObject
 
 			gl.PlaySound_OpeningPage();
 			GameObject route_management = Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC");
-			var temp = GameObject.Instantiate(route_management) as GameObject;
+			var temp = GameObject.Instantiate(route_management);
 			temp.transform.SetParent(SceneLoader.GameMainScene.transform);
 			temp = null;
 			

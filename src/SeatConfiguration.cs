@@ -401,7 +401,7 @@ public class SeatConfiguration : BaseObject {
 				// model that is delivered and passes checkRenovationPlane. Each plane is
 				// discounted separately.
 				int price = 0;
-				for (int i = 0; i < (int)gl.PlaneNum [0]; i++) {
+				for (int i = 0; i < gl.PlaneNum [0]; i++) {
 					if (gl.Plane [0, i].model == gl.SelectedModelIndex && gl.Plane [0, i].order_status == 0 && gl.checkRenovationPlane(i)) {
 						if (gl.Plane [0, i].lifetime_left > 1800) {
 							price += (int)(gl.BuyPlanePrice * 0.4f);
@@ -496,7 +496,7 @@ public class SeatConfiguration : BaseObject {
 			// A class's ratio is its seat count × seat weight × relative pitch, as a share of
 			// max_payload. Any leftover share is split evenly between the classes that have seats,
 			// and the seat counts are then recomputed from the grown ratios.
-			gl.BuyPlaneClassRatio [i] = (float)gl.BuyPlaneSeatNum [i] * (float)gl.SeatRatio [i] * ((float)gl.BuyPlanePitch [i] / (float)gl.MinSeatPitch [i]) / (float)gl.PlaneInfo [gl.BuyPlaneIdx].max_payload;
+			gl.BuyPlaneClassRatio [i] = (float)gl.BuyPlaneSeatNum [i] * gl.SeatRatio [i] * ((float)gl.BuyPlanePitch [i] / (float)gl.MinSeatPitch [i]) / (float)gl.PlaneInfo [gl.BuyPlaneIdx].max_payload;
 			rest_ratio -= gl.BuyPlaneClassRatio [i];
 			if (gl.BuyPlaneClassRatio [i] > 0) {
 				cnt++;
@@ -726,7 +726,7 @@ public class SeatConfiguration : BaseObject {
 			// Cash is captured before the loop so the total charged can be reported afterwards.
 			long money = gl.CompanyCash [0];
 			int cnt = 0;
-			for (int i = 0; i < (int)gl.PlaneNum [0]; i++) {
+			for (int i = 0; i < gl.PlaneNum [0]; i++) {
 				if (gl.Plane [0, i].model == gl.SelectedModelIndex && gl.Plane [0, i].order_status == 0 && gl.checkRenovationPlane(i)) {
 					cnt++;
 					for (int j = 0; j < 3; j++) {

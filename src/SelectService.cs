@@ -228,7 +228,7 @@ public class SelectService : BaseObject {
       else {
         gl.PlaySound_BackButton();
 
-        var go = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC")) as GameObject;
+        var go = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC"));
         go.transform.SetParent(SceneLoader.GameMainScene.transform);
         go = null;
 
@@ -266,7 +266,7 @@ public class SelectService : BaseObject {
     else {
       gl.PlaySound_ClosingPage();
 
-      var go = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC")) as GameObject;
+      var go = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC"));
       go.transform.SetParent(SceneLoader.GameMainScene.transform);
       go = null;
 
@@ -472,7 +472,7 @@ public class SelectService : BaseObject {
 
       gl.PlaySound_BackButton();
 
-      var go = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC")) as GameObject;
+      var go = Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC"));
       go.transform.SetParent(SceneLoader.GameMainScene.transform);
       go = null;
 

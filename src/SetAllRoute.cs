@@ -707,7 +707,7 @@ public class SetAllRoute : BaseObject
 								// Percent mode rounds the change up. A fare of 201 at -15% gives
 								// ceil(-30.15) = -30, so 171. At +15% it gives ceil(30.15) = 31,
 								// so 232.
-								changed_fare[j] = (int)gl.Route[0,i].fare[j] + (int)Mathf.Ceil(gl.Route[0,i].fare[j] * (fare_change_percent[j]/100f));
+								changed_fare[j] = gl.Route[0,i].fare[j] + (int)Mathf.Ceil(gl.Route[0,i].fare[j] * (fare_change_percent[j]/100f));
 							}
 
 							// Changes based on the current fare are clamped to 60%..140% of the

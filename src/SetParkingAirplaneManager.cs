@@ -37,7 +37,7 @@ public class SetParkingAirplaneManager : MonoBehaviour {
 	{
 		int random_idx = Random.Range(0, g.gl.CurrentRunningPlaneModelNum);
 		// Always uses the day prefab, unlike the animated planes.
-		GameObject plane = Instantiate(Resources.Load<GameObject> ("AirplaneNew/Prefab/" + g.gl.PlaneInfo[g.gl.CurrentRunningPlaneModelIdx[random_idx]].name)) as GameObject;
+		GameObject plane = Instantiate(Resources.Load<GameObject> ("AirplaneNew/Prefab/" + g.gl.PlaneInfo[g.gl.CurrentRunningPlaneModelIdx[random_idx]].name));
 		plane.layer = 8;
 		plane.transform.Find (g.gl.PlaneInfo[g.gl.CurrentRunningPlaneModelIdx[random_idx]].name).gameObject.layer = 8;
 

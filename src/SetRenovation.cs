@@ -172,7 +172,7 @@ public class SetRenovation : BaseObject
 		for (int i=0; i<3; i++) {
 			// Seat ratios are worked out and adjusted for class count but not used by the cost
 			// below.
-			seat_ratio_temp [i] = (float)(seat_num_temp [i] * gl.SeatRatio [i] * ((float)seat_pitch_temp [i]/(float)gl.MinSeatPitch [i])) / gl.PlaneInfo [gl.Plane [gl.CompanyIndex, plane_idx].model].max_payload;
+			seat_ratio_temp [i] = (seat_num_temp [i] * gl.SeatRatio [i] * ((float)seat_pitch_temp [i]/(float)gl.MinSeatPitch [i])) / gl.PlaneInfo [gl.Plane [gl.CompanyIndex, plane_idx].model].max_payload;
 		}
 		if (gl.PlaneInfo [gl.Plane [gl.CompanyIndex, plane_idx].model].classnum == 1) {
 			seat_ratio_temp [0] = 1.0f;

@@ -145,7 +145,7 @@ public class UserAirportList : MonoBehaviour {
 
 	public void SelectUnit(int main_idx)
 	{
-		if ((int)gl.CompanyIndex == 0 && !gl.IsEndTurn)
+		if (gl.CompanyIndex == 0 && !gl.IsEndTurn)
 		{
 			gl.PlaySound_SortingButton();
 			gl.SelectedCityforAirport = ary_idx [main_idx] / 3;

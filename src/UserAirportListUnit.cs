@@ -32,7 +32,7 @@ public class UserAirportListUnit : ScrollViewUnit {
 
 
 		textCity.text = gl.City [a].name;
-		if (gl.UserCity [(int)gl.CompanyIndex, a].branch > 0) {
+		if (gl.UserCity [gl.CompanyIndex, a].branch > 0) {
 			textCity.color = ImageColor._SkyBlue;
 		} else {
 			textCity.color = ImageColor._Gray;
@@ -40,22 +40,22 @@ public class UserAirportListUnit : ScrollViewUnit {
 
 		textAirport.text = gl.AirportInfo [a].name;
 
-		if (gl.UserAirport [(int)gl.CompanyIndex, a].owned_slot == 0) {
+		if (gl.UserAirport [gl.CompanyIndex, a].owned_slot == 0) {
 			textTotalSlot.text = "-";
 		} else {
-			textTotalSlot.text = gl.UserAirport [(int)gl.CompanyIndex, a].owned_slot.ToString ();
+			textTotalSlot.text = gl.UserAirport [gl.CompanyIndex, a].owned_slot.ToString ();
 		}
 
 		// This shows free slots, owned minus used, even though the field name suggests used slots.
-		if (gl.UserAirport [(int)gl.CompanyIndex, a].owned_slot - gl.UserAirport [(int)gl.CompanyIndex, a].used_slot == 0) {
+		if (gl.UserAirport [gl.CompanyIndex, a].owned_slot - gl.UserAirport [gl.CompanyIndex, a].used_slot == 0) {
 			textUsedSlot.text = "-";
 		} else {
-			textUsedSlot.text = (gl.UserAirport [(int)gl.CompanyIndex, a].owned_slot - gl.UserAirport [(int)gl.CompanyIndex, a].used_slot).ToString ();
+			textUsedSlot.text = (gl.UserAirport [gl.CompanyIndex, a].owned_slot - gl.UserAirport [gl.CompanyIndex, a].used_slot).ToString ();
 		}
-		if (gl.UserAirport [(int)gl.CompanyIndex, a].request_slot == 0) {
+		if (gl.UserAirport [gl.CompanyIndex, a].request_slot == 0) {
 			textProfit.text = "-";
 		} else {
-			textProfit.text = gl.UserAirport [(int)gl.CompanyIndex, a].request_slot.ToString ();
+			textProfit.text = gl.UserAirport [gl.CompanyIndex, a].request_slot.ToString ();
 		}
 
 

@@ -416,7 +416,7 @@ namespace FullVersion
 		{
 			if(connecting_vc == null)
 			{
-				connecting_vc = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Misc/ConnectingVC")) as GameObject;
+				connecting_vc = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Misc/ConnectingVC"));
 			}
 		}
 		void closeConnectingVC()
