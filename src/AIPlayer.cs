@@ -316,7 +316,6 @@ public class AIPlayer : MonoBehaviour {
 				int make_passenger = 0;
 				int max_buy_num = 2;
 				int max_buy_cost = 100000;
-				int cash_save = 200000;
 
 				if (gl.GameLevel == 0) 
 				{
@@ -325,12 +324,10 @@ public class AIPlayer : MonoBehaviour {
 				else if (gl.GameLevel == 1) 
 				{
 					max_buy_num = 4;
-					cash_save = 150000;
 				} 
 				else if (gl.GameLevel == 2) 
 				{
 					max_buy_num = 8;
-					cash_save = 100000;
 				}
 				
 				if (gl.TurnNum - gl.StartTurnNum > 360) {

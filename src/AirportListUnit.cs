@@ -35,7 +35,6 @@ public class AirportListUnit : ScrollViewUnit {
 		main_idx = _main_idx;
 
 		int a = airport_list.ary_idx [main_idx] / 3;
-		int b = airport_list.ary_idx [main_idx] % 3;
 
 		textCity.text = gl.City [a].name;
 		if (gl.UserCity [gl.CompanyIndex, a].branch > 0) {

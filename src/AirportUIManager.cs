@@ -80,11 +80,11 @@ public class AirportUIManager : BaseObject
             setEndingUI();
             if(SceneManager.GetActiveScene().name.Equals("Airport"))
             {
-                GameObject ending_viewControl = Instantiate(Resources.Load<GameObject>("SubView/Misc/EndingVC"));
+                Instantiate(Resources.Load<GameObject>("SubView/Misc/EndingVC"));
             }
             else if(SceneManager.GetActiveScene().name.Equals("AirportNight"))
             {
-                GameObject complete_viewControl = Instantiate(Resources.Load<GameObject>("SubView/Misc/GameCompleteVC"));
+                Instantiate(Resources.Load<GameObject>("SubView/Misc/GameCompleteVC"));
                 // The camera rig is two parents above the airport camera. The same path is used
                 // for every camera animation call in this class.
                 _AirportManager._AirportCamera.transform.parent.parent.GetComponent<CameraControl>()._endingParticle.SetActive(true);

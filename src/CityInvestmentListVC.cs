@@ -253,7 +253,7 @@ public class CityInvestmentListVC : BaseObject
 		{
 			gl.PlaySound_OpeningPage();
 			g.gl.SelectedInvestmentCityIdx = CurrentCityList[unit_idx];
-			GameObject obj = (GameObject)Instantiate(Resources.Load("SubView/Investment/CityInvestmentVC"));
+			Instantiate(Resources.Load("SubView/Investment/CityInvestmentVC"));
 		}
     }
 

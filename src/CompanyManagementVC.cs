@@ -114,7 +114,7 @@ public class CompanyManagementVC : MonoBehaviour
         else
             SceneLoader.gl.HelpNum = 13;
 
-        GameObject obj = (GameObject)Instantiate(Resources.Load("SubView/HelpVC"));
+        Instantiate(Resources.Load("SubView/HelpVC"));
     }
 
     public void OnClose()

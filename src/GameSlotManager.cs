@@ -848,7 +848,6 @@ public class GameSlotManager
 		if (File.Exists(Application.persistentDataPath + "/savedgame_" + slot + ".dat"))
 		{
 			System.IO.FileStream file = System.IO.File.Open(Application.persistentDataPath + "/savedgame_" + slot + ".dat", FileMode.Open);
-			int fLen = (int)file.Length;
 			// Only the first 200 bytes are read, which become 268 Base64 characters: 67 groups of
 			// 4. The version and the four header fields must fit inside those bytes. A file
 			// shorter than 200 bytes leaves the rest of the buffer as zeros.

@@ -2055,8 +2055,7 @@ public class Global : MonoBehaviour
         // speed is multiplied by 1224 to turn it into km/h, so distance / (speed*1224) is hours.
         // It becomes minutes and gains 25 minutes of fixed overhead. Example: 5000 km at speed 0.8
         // gives 979.2 km/h and 5.106 h, so 306.4 + 25 yields 331 minutes.
-        int flight_time = (int)(((float)GetDistance(idx0, idx1) / (speed*1224.0f) ) * 60.0f + 25.0f);
-        return flight_time;
+        return (int)(((float)GetDistance(idx0, idx1) / (speed*1224.0f) ) * 60.0f + 25.0f);
     }
 
     public int GetMaxSchedule( int idx0, int idx1, float speed )
@@ -2401,8 +2400,7 @@ public class Global : MonoBehaviour
     public int Kilometers2Miles( int kilometers )
     {
         // One kilometre is 0.6213712 miles. The result is truncated, so 1000 km gives 621.
-        int miles = (int)(kilometers * 0.6213712f);
-        return miles;
+        return (int)(kilometers * 0.6213712f);
     }
 
     #region GetLanguageInMobileDevice

@@ -328,8 +328,6 @@ public class Login : NetworkObject
 
                 int count = int.Parse(temp[idx++]);
 
-                int resolution = 0;
-
                 for (int i = 0; i < count; ++i)
                 {
                     int city_idx = int.Parse(temp[idx++]);

@@ -237,7 +237,6 @@ public class MessageVC : NetworkObject
 
 	protected override void ResponseFromServer(string content, int request_idx)
 	{
-        string sceneName = SceneManager.GetActiveScene().name;
         if (request_idx == (int)REQUEST.GET_MESSAGE) {
 			int index = 0;
 			rcv_message_unit rcv_msg_item;
@@ -335,9 +334,6 @@ public class MessageVC : NetworkObject
                 gl.Route[0, cs_index].cs = (int)Global.CODE_SHARE.SHARE_ONLY;
                 gl.Route[0, cs_index].cs_user_idx = share_idx;
 
-                int from_city = gl.Route[0, cs_index].city[0];
-                int to_city = gl.Route[0, cs_index].city[1];
-                int classify = gl.Route[0, cs_index].classify;
                 showDelayMessageBox(1, 146);
                 removeLocalAllianceMessage();
             } else if (content.Equals("wrong_slave_route_info") ||

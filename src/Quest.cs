@@ -310,7 +310,6 @@ public class Quest : NetworkObject
 		if (request_idx == (int)REQUEST.COMPLETE_QUEST) {
 			string[] tempAry = System.Text.RegularExpressions.Regex.Split (content, "` ");
 			if (tempAry [tempAry.Length - 1].Equals ("complete_quest_ok")) {
-				int old_credit = gl.Credit;
 				gl.CompanyCash [0] = long.Parse (tempAry [0]);
 				gl.CompanyValue [0] = long.Parse (tempAry [1]);
 				gl.Credit = int.Parse (tempAry [2]);

@@ -54,7 +54,6 @@ public class Route : MonoBehaviour
 					// Class multipliers for the three seat classes. With a base of 1000, the class
 					// fares are 1000, 2500 and 5000.
 					float[] price = { 1.0f, 2.5f, 5.0f};
-					int distance = G.GetDistance(G.Route[player_index, route_index].city[0], G.Route[player_index, route_index].city[1]);
 					int tempFare = G.GetBasicFare(G.Route[player_index, route_index].city[0], G.Route[player_index, route_index].city[1], G.Route[player_index, route_index].classify);
 					int temp;
 					// Model 106 in the first plane slot multiplies the base fare by 2.5 for all

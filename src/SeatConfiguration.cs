@@ -671,7 +671,7 @@ public class SeatConfiguration : BaseObject {
 	public void OnHelp () {
 		gl.PlaySound_HelpButton ();
 		gl.HelpNum = 9;
-		GameObject obj = Instantiate (Resources.Load<GameObject> ("SubView/HelpVC"));
+		Instantiate (Resources.Load<GameObject> ("SubView/HelpVC"));
 	}
 
 	protected override void closeMessageYes (int message_index) {

@@ -11,7 +11,6 @@ public class Sun : MonoBehaviour {
 	
     public void UpdateRotation()
     {
-        Global gl = SceneLoader.gl;
         DateTime dtCurrent = DateTime.UtcNow;
         DateTime dtStart = new DateTime(2017, 12, 22);
         TimeSpan ts = dtCurrent - dtStart;

@@ -34,8 +34,7 @@ namespace iOS_API
 		/// </summary>
 		public int checkNetworkState()
 		{
-			int network_state = iOSCheckNetworkState();
-			return network_state;
+			return iOSCheckNetworkState();
 		}
 	}
 }
