@@ -69,15 +69,15 @@ public class CItyInfoManager : MonoBehaviour
         else
         {
             this.imagePromo.sprite = this.spriteIconPromo[0];
-            bool flag2 = false;
+            bool has_used_slot = false;
             if (g.gl.UserAirport[g.gl.CompanyIndex, g.gl.SelectedCityforAirport].used_slot > 0)
             {
-                flag2 = true;
+                has_used_slot = true;
             }
             // Promotion needs a card, at least one used slot, a turn still in progress, fewer than
             // 2 promoted cities, and more than 0x17 (23) turns since this airport's last promotion
             // started.
-            if (((((g.gl.PromotionCard > 0) && flag2) && !g.gl.IsEndTurn) && (g.gl.PromotionCityNum < 2)) && ((g.gl.UserAirport[g.gl.CompanyIndex, g.gl.SelectedCityforAirport].promotion_start_turn + 0x17) < g.gl.TurnNum))
+            if (((((g.gl.PromotionCard > 0) && has_used_slot) && !g.gl.IsEndTurn) && (g.gl.PromotionCityNum < 2)) && ((g.gl.UserAirport[g.gl.CompanyIndex, g.gl.SelectedCityforAirport].promotion_start_turn + 0x17) < g.gl.TurnNum))
             {
                 this.buttonPromo.interactable = true;
             }
@@ -85,18 +85,18 @@ public class CItyInfoManager : MonoBehaviour
             {
                 this.buttonPromo.interactable = false;
             }
-            bool flag3 = false;
+            bool has_route = false;
             for (int i = 0; i < g.gl.RouteNum[g.gl.CompanyIndex]; i++)
             {
                 if ((g.gl.Route[g.gl.CompanyIndex, i].city[0] == g.gl.SelectedCityforAirport) || (g.gl.Route[g.gl.CompanyIndex, i].city[1] == g.gl.SelectedCityforAirport))
                 {
-                    flag3 = true;
+                    has_route = true;
                     break;
                 }
             }
             // Investment is possible when a company route touches this city or the company has a
             // branch here. While a promotion is running, the button state is left as it was.
-            if (flag3 || (g.gl.UserCity[g.gl.CompanyIndex, g.gl.SelectedCityforAirport].branch > 0))
+            if (has_route || (g.gl.UserCity[g.gl.CompanyIndex, g.gl.SelectedCityforAirport].branch > 0))
             {
                 SetGui.SetButtonEnable(this.buttonInvestment);
             }

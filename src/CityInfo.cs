@@ -157,10 +157,10 @@ public class CityInfo : MonoBehaviour
 			textCityName.color = ImageColor._White;
 		}
 		// Sprite arrays are indexed by a 0/1 flag, so each needs at least two entries.
-		int num = ((gl.City[idx].hub > 0) ? 1 : 0);
-		imageHub.sprite = spriteHub[num];
-		num = ((gl.UserCity[gl.CompanyIndex, idx].branch > 0) ? 1 : 0);
-		imageBranch.sprite = spriteBranch[num];
+		int sprite_idx = ((gl.City[idx].hub > 0) ? 1 : 0);
+		imageHub.sprite = spriteHub[sprite_idx];
+		sprite_idx = ((gl.UserCity[gl.CompanyIndex, idx].branch > 0) ? 1 : 0);
+		imageBranch.sprite = spriteBranch[sprite_idx];
 		buttonStartPromotion.gameObject.SetActive(value: false);
 		bool flag = false;
 		// Only route table 0 is scanned, whatever the current company index is.
@@ -197,18 +197,18 @@ public class CityInfo : MonoBehaviour
 			textAirportCode.text = gl.AirportInfo[idx].code;
 			// Used slots are drawn in orange rich text, then the total: 12 of 30 reads "12/30".
 			textSlot.text = string.Format("<color=#ff7800ff>{0}</color>/{1}", gl.AirportInfo[idx].used_slot, gl.AirportInfo[idx].total_slot);
-			num = ((gl.UserAirport[gl.CompanyIndex, idx].counter > 0) ? 1 : 0);
-			imageCounter.sprite = spriteCounter[num];
-			num = ((gl.UserAirport[gl.CompanyIndex, idx].office > 0) ? 1 : 0);
-			imageOffice.sprite = spriteOffice[num];
-			num = ((gl.UserAirport[gl.CompanyIndex, idx].warehouse > 0) ? 1 : 0);
-			imageWarehouse.sprite = spriteWarehouse[num];
-			num = ((gl.UserAirport[gl.CompanyIndex, idx].fuel_tank > 0) ? 1 : 0);
-			imageFuelTank.sprite = spriteFuelTank[num];
-			num = ((gl.UserAirport[gl.CompanyIndex, idx].mnt_depot > 0) ? 1 : 0);
-			imageMntDepot.sprite = spriteMntDepot[num];
-			num = ((gl.UserAirport[gl.CompanyIndex, idx].lounge > 0) ? 1 : 0);
-			imageLounge.sprite = spriteLounge[num];
+			sprite_idx = ((gl.UserAirport[gl.CompanyIndex, idx].counter > 0) ? 1 : 0);
+			imageCounter.sprite = spriteCounter[sprite_idx];
+			sprite_idx = ((gl.UserAirport[gl.CompanyIndex, idx].office > 0) ? 1 : 0);
+			imageOffice.sprite = spriteOffice[sprite_idx];
+			sprite_idx = ((gl.UserAirport[gl.CompanyIndex, idx].warehouse > 0) ? 1 : 0);
+			imageWarehouse.sprite = spriteWarehouse[sprite_idx];
+			sprite_idx = ((gl.UserAirport[gl.CompanyIndex, idx].fuel_tank > 0) ? 1 : 0);
+			imageFuelTank.sprite = spriteFuelTank[sprite_idx];
+			sprite_idx = ((gl.UserAirport[gl.CompanyIndex, idx].mnt_depot > 0) ? 1 : 0);
+			imageMntDepot.sprite = spriteMntDepot[sprite_idx];
+			sprite_idx = ((gl.UserAirport[gl.CompanyIndex, idx].lounge > 0) ? 1 : 0);
+			imageLounge.sprite = spriteLounge[sprite_idx];
 			// Slot and airport buttons are hidden once the turn has ended.
 			if (!gl.IsEndTurn)
 			{
@@ -225,9 +225,9 @@ public class CityInfo : MonoBehaviour
 		{
 			rectTrNoAirport.gameObject.SetActive(value: true);
 			// With last_open_airport_idx at -1 this is 0, so the no-airport row sits at y = 0.
-			int num2 = last_open_airport_idx + 1;
+			int open_rows = last_open_airport_idx + 1;
 			Vector2 anchoredPosition = rectTrNoAirport.anchoredPosition;
-			anchoredPosition.y = (float)(-num2) * imageAirportInfoBg.rectTransform.sizeDelta.y;
+			anchoredPosition.y = (float)(-open_rows) * imageAirportInfoBg.rectTransform.sizeDelta.y;
 			rectTrNoAirport.anchoredPosition = anchoredPosition;
 			// Levels -1 and -2 are shown as under construction; other negatives as no airport.
 			if (gl.AirportInfo[idx].level == -1 || gl.AirportInfo[idx].level == -2)
@@ -269,19 +269,19 @@ public class CityInfo : MonoBehaviour
 	/// </summary>
 	public void showAirportInfo(bool show, bool animate)
 	{
-		float num = 0f;
+		float mask_height = 0f;
 		if (show)
 		{
 			if (last_open_airport_idx == -1)
 			{
-				num = rectTrNoAirport.sizeDelta.y;
+				mask_height = rectTrNoAirport.sizeDelta.y;
 				imageAirportInfoBg.gameObject.SetActive(value: false);
 				rectTrAirportSelected.gameObject.SetActive(value: false);
 				rectTrNoAirport.gameObject.SetActive(value: true);
 			}
 			else
 			{
-				num = imageAirportInfoBg.rectTransform.sizeDelta.y;
+				mask_height = imageAirportInfoBg.rectTransform.sizeDelta.y;
 				imageAirportInfoBg.gameObject.SetActive(value: true);
 				rectTrAirportSelected.gameObject.SetActive(value: true);
 				rectTrNoAirport.gameObject.SetActive(value: false);
@@ -296,16 +296,16 @@ public class CityInfo : MonoBehaviour
 				rectTrAirportInfoMask.sizeDelta = new Vector2(520f, 0f);
 				rectTrBottomBg.anchoredPosition = new Vector2(0f, 0f - rectTrCityInfoBg.sizeDelta.y);
 			}
-			rectTrAirportInfoMask.DOSizeDelta(new Vector2(520f, num), 0.2f);
-			rectTrBottomBg.DOAnchorPosY(0f - rectTrCityInfoBg.sizeDelta.y - num, 0.2f);
+			rectTrAirportInfoMask.DOSizeDelta(new Vector2(520f, mask_height), 0.2f);
+			rectTrBottomBg.DOAnchorPosY(0f - rectTrCityInfoBg.sizeDelta.y - mask_height, 0.2f);
 		}
 		else
 		{
-			rectTrAirportInfoMask.sizeDelta = new Vector2(520f, num);
-			rectTrBottomBg.anchoredPosition = new Vector2(0f, 0f - rectTrCityInfoBg.sizeDelta.y - num);
+			rectTrAirportInfoMask.sizeDelta = new Vector2(520f, mask_height);
+			rectTrBottomBg.anchoredPosition = new Vector2(0f, 0f - rectTrCityInfoBg.sizeDelta.y - mask_height);
 		}
-		int num2 = (show ? 1 : 0);
-		imageBottomArrow.sprite = spriteArrow[num2];
+		int arrow_idx = (show ? 1 : 0);
+		imageBottomArrow.sprite = spriteArrow[arrow_idx];
 		// Set last, because the animate branch above reads the previous value.
 		is_airport_info_show = show;
 	}
@@ -318,8 +318,8 @@ public class CityInfo : MonoBehaviour
 			airport_idx = 0;
 		}
 		this.airport_idx = airport_idx;
-		int num = 1;
-		imageAirportInfoBg.sprite = spriteAirportInfoBg[num];
+		int sprite_idx = 1;
+		imageAirportInfoBg.sprite = spriteAirportInfoBg[sprite_idx];
 		Vector2 anchoredPosition = rectTrAirportSelected.anchoredPosition;
 		anchoredPosition.y = 0f;
 		rectTrAirportSelected.anchoredPosition = anchoredPosition;
@@ -331,18 +331,18 @@ public class CityInfo : MonoBehaviour
 	/// </summary>
 	public float getHeight()
 	{
-		float num = rectTrCityInfoBg.sizeDelta.y + 24f;
+		float height = rectTrCityInfoBg.sizeDelta.y + 24f;
 		if (is_airport_info_show)
 		{
 			if (last_open_airport_idx == -1)
 			{
-				num += rectTrNoAirport.sizeDelta.y;
+				height += rectTrNoAirport.sizeDelta.y;
 			}
 			else
 			{
-				num += imageAirportInfoBg.rectTransform.sizeDelta.y;
+				height += imageAirportInfoBg.rectTransform.sizeDelta.y;
 			}
 		}
-		return num;
+		return height;
 	}
 }

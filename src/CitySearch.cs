@@ -66,7 +66,7 @@ public class CitySearch : BaseObject
 			cssv.gameObject.SetActive(value: false);
 			return;
 		}
-		int num = 0;
+		int found = 0;
 		string text = input_search.text;
 		text = text.ToLower();
 		index_list.Clear();
@@ -82,27 +82,27 @@ public class CitySearch : BaseObject
 			{
 			case 0:
 			{
-				string text2 = gl.City[i].name.ToLower();
+				string city_name = gl.City[i].name.ToLower();
 				// In language 1, a lone initial consonant typed first matches city names by their
 				// first syllable's initial. Only the first typed character is compared.
 				if (gl.Language == 1 && (text[0]>= 'ㄱ' && text[0]<= 'ㅎ'))
 				{
-					if (IsContainHangeulPhoneme(text[0], text2[0]))
+					if (IsContainHangeulPhoneme(text[0], city_name[0]))
 					{
 						index_list.Add(i);
-						num++;
+						found++;
 					}
 				}
-				else if (text2.Contains(text) && text2.StartsWith(text))
+				else if (city_name.Contains(text) && city_name.StartsWith(text))
 				{
 					index_list.Add(i);
-					num++;
+					found++;
 				}
 				break;
 			}
 			case 1:
 			{
-				string text3 = string.Empty;
+				string code = string.Empty;
 				if (gl.City[i].exist == 0)
 				{
 					continue;
@@ -111,19 +111,19 @@ public class CitySearch : BaseObject
 				{
 					continue;
 				}
-				text3 = gl.AirportInfo[i].code.ToLower();
-				if (text3.StartsWith(text))
+				code = gl.AirportInfo[i].code.ToLower();
+				if (code.StartsWith(text))
 				{
 					// Code results are stored as city index times 10. Readers divide by 10 for the
 					// city and take the remainder (0 here) as the airport slot.
 					index_list.Add(i * 10);
-					num++;
+					found++;
 				}
 				break;
 			}
 			}
 		}
-		if (num == 0)
+		if (found == 0)
 		{
 			cssv.gameObject.SetActive(value: false);
 		}
@@ -131,7 +131,7 @@ public class CitySearch : BaseObject
 		{
 			cssv.gameObject.SetActive(value: true);
 		}
-		cssv.ResetScrollList(num, index_list);
+		cssv.ResetScrollList(found, index_list);
 	}
 
 	/// <summary>

@@ -90,18 +90,18 @@ public class CitySearchScrollView : BaseObject, IBeginDragHandler, IDragHandler,
 		scrolling_layer.localPosition = new Vector3(begin_drag_position.x, begin_drag_position.y, 0f);
 		scrolling_layer.anchoredPosition = new Vector2(0f, scrolling_layer.anchoredPosition.y);
 		Vector3 position = scrolling_layer.GetComponent<RectTransform>().position;
-		int num = 0;
+		int row = 0;
 		foreach (GameObject item in item_list)
 		{
 			// A row's name suffix is its result index. Rows are parsed back into indices from that
 			// name, so renaming breaks lookups.
-			item.name = prefab_name + num;
+			item.name = prefab_name + row;
 			RectTransform component = item.GetComponent<RectTransform>();
 			component.localScale = Vector3.one;
 			component.position = position;
-			component.localPosition = new Vector3(scrolling_layer.localPosition.x, component.localPosition.y - (float)ofs - (float)num * (float)scroll_item_distance, 0f);
+			component.localPosition = new Vector3(scrolling_layer.localPosition.x, component.localPosition.y - (float)ofs - (float)row * (float)scroll_item_distance, 0f);
 			component.anchoredPosition = new Vector2(0f, component.anchoredPosition.y);
-			num++;
+			row++;
 		}
 		start_main_idx = 0;
 		for (int i = 0; i < item_list.Count; i++)
@@ -138,7 +138,7 @@ public class CitySearchScrollView : BaseObject, IBeginDragHandler, IDragHandler,
 
 	private void UpdateView()
 	{
-		int num = 0;
+		int row = 0;
 		foreach (GameObject item in item_list)
 		{
 			if (gl == null)
@@ -150,20 +150,20 @@ public class CitySearchScrollView : BaseObject, IBeginDragHandler, IDragHandler,
 			{
 				break;
 			}
-			if (num >= total_item_num)
+			if (row >= total_item_num)
 			{
 				break;
 			}
-			int num2 = int.Parse(item.name.Replace(prefab_name, string.Empty));
+			int result_idx = int.Parse(item.name.Replace(prefab_name, string.Empty));
 			if (search_category == 0)
 			{
-				item.GetComponent<CitySearchContentPointer>().nation_name.text = gl.City[search_index_list[num2]].name;
+				item.GetComponent<CitySearchContentPointer>().nation_name.text = gl.City[search_index_list[result_idx]].name;
 			}
 			else if (search_category == 1)
 			{
-				item.GetComponent<CitySearchContentPointer>().nation_name.text = gl.AirportInfo[search_index_list[num2] / 10].code;
+				item.GetComponent<CitySearchContentPointer>().nation_name.text = gl.AirportInfo[search_index_list[result_idx] / 10].code;
 			}
-			num++;
+			row++;
 		}
 	}
 
@@ -174,10 +174,10 @@ public class CitySearchScrollView : BaseObject, IBeginDragHandler, IDragHandler,
 	/// </summary>
 	private void UpdateScrollList(int first_idx, int last_idx)
 	{
-		int num;
+		int step;
 		if (first_idx < last_idx)
 		{
-			num = 1;
+			step = 1;
 		}
 		else
 		{
@@ -185,14 +185,14 @@ public class CitySearchScrollView : BaseObject, IBeginDragHandler, IDragHandler,
 			{
 				return;
 			}
-			num = -1;
+			step = -1;
 		}
 		Vector3 localPosition = item_list[last_idx].GetComponent<RectTransform>().localPosition;
-		item_list[first_idx].GetComponent<RectTransform>().localPosition = new Vector3(localPosition.x, localPosition.y - (float)(num * scroll_item_distance), 0f);
+		item_list[first_idx].GetComponent<RectTransform>().localPosition = new Vector3(localPosition.x, localPosition.y - (float)(step * scroll_item_distance), 0f);
 		string s = item_list[first_idx].transform.name;
-		int num2 = int.Parse(s.Replace(prefab_name, string.Empty));
-		int num3 = num2 + num * max_display_scroll_num;
-		item_list[first_idx].transform.name = prefab_name + num3;
+		int old_idx = int.Parse(s.Replace(prefab_name, string.Empty));
+		int new_idx = old_idx + step * max_display_scroll_num;
+		item_list[first_idx].transform.name = prefab_name + new_idx;
 		GameObject item = item_list[first_idx];
 		item_list.RemoveAt(first_idx);
 		if (first_idx < last_idx)
@@ -220,13 +220,13 @@ public class CitySearchScrollView : BaseObject, IBeginDragHandler, IDragHandler,
 		{
 			Vector3 localPosition = scrolling_layer.GetComponent<RectTransform>().localPosition;
 			// Scroll offset measured in rows: 120 units with 40 per row gives 3.
-			float num = (localPosition.y - begin_drag_position.y) / (float)scroll_item_distance;
+			float rows_moved = (localPosition.y - begin_drag_position.y) / (float)scroll_item_distance;
 			// Recycles forward once the view is more than one row past the first pooled result,
 			// and stops when the pool reaches the last result.
-			if (start_main_idx + max_display_scroll_num < total_item_num && num > (float)(start_main_idx + 1))
+			if (start_main_idx + max_display_scroll_num < total_item_num && rows_moved > (float)(start_main_idx + 1))
 			{
-				int num2 = (int)num - start_main_idx;
-				for (int i = 0; i < num2; i++)
+				int forward = (int)rows_moved - start_main_idx;
+				for (int i = 0; i < forward; i++)
 				{
 					UpdateScrollList(0, max_display_scroll_num - 1);
 					start_main_idx = int.Parse(item_list[0].transform.name.Replace(prefab_name, string.Empty));
@@ -236,10 +236,10 @@ public class CitySearchScrollView : BaseObject, IBeginDragHandler, IDragHandler,
 					}
 				}
 			}
-			else if (start_main_idx > 0 && num < (float)start_main_idx)
+			else if (start_main_idx > 0 && rows_moved < (float)start_main_idx)
 			{
-				int num3 = start_main_idx - (int)num;
-				for (int j = 0; j < num3; j++)
+				int back = start_main_idx - (int)rows_moved;
+				for (int j = 0; j < back; j++)
 				{
 					UpdateScrollList(max_display_scroll_num - 1, 0);
 					start_main_idx = int.Parse(item_list[0].transform.name.Replace(prefab_name, string.Empty));
@@ -266,30 +266,30 @@ public class CitySearchScrollView : BaseObject, IBeginDragHandler, IDragHandler,
 	public void OnTouchButton()
 	{
 		// Relies on the pressed button's name carrying its result index.
-		int num = int.Parse(EventSystem.current.currentSelectedGameObject.name.Replace(prefab_name, string.Empty));
-		int num2 = 0;
+		int result_idx = int.Parse(EventSystem.current.currentSelectedGameObject.name.Replace(prefab_name, string.Empty));
+		int city_idx = 0;
 		if (search_category == 0)
 		{
-			num2 = search_index_list[num];
+			city_idx = search_index_list[result_idx];
 		}
 		else if (search_category == 1)
 		{
-			num2 = search_index_list[num] / 10;
+			city_idx = search_index_list[result_idx] / 10;
 		}
-		if (gl.SelectedCity != num2)
+		if (gl.SelectedCity != city_idx)
 		{
 			gl.PlaySound_SelectCity();
-			SceneLoader.Cmgr.MoveToCity(num2, true);
+			SceneLoader.Cmgr.MoveToCity(city_idx, true);
 			if (gl.CompanyIndex == 0)
 			{
 				if (search_category == 1)
 				{
 					// The remainder of a code entry is passed as the airport slot.
-					SceneLoader.Pmgr.searchCity(num2, search_index_list[num] % 10);
+					SceneLoader.Pmgr.searchCity(city_idx, search_index_list[result_idx] % 10);
 				}
 				else
 				{
-					SceneLoader.Pmgr.TouchCitySymbol(num2);
+					SceneLoader.Pmgr.TouchCitySymbol(city_idx);
 				}
 			}
 		}
