@@ -958,31 +958,31 @@ public class AIPlayer : MonoBehaviour {
 		{
 			// With a 1 in 4 chance every third turn, it buys a travel agency or else a limousine
 			// at one random city with more than 16 routes. It buys at most one per turn.
-			int mrt_occupancy = rand.Next (0, 487);
+			int city_idx = rand.Next (0, 487);
 			for (int i = 0; i < 487; i++) 
 			{
-				if (gl.CitySelection [mrt_occupancy] == 1 
-					&& gl.City [mrt_occupancy].exist == 1 
-					&& stop_city [mrt_occupancy] > 16) 
+				if (gl.CitySelection [city_idx] == 1 
+					&& gl.City [city_idx].exist == 1 
+					&& stop_city [city_idx] > 16) 
 				{
 					
-					if (gl.UserAirport [user, mrt_occupancy].travel_agency == 0 
-						&& gl.CompanyCash [user] - gl.User [user].cash_save > gl.City [mrt_occupancy].travel_agency_price) 
+					if (gl.UserAirport [user, city_idx].travel_agency == 0 
+						&& gl.CompanyCash [user] - gl.User [user].cash_save > gl.City [city_idx].travel_agency_price) 
 					{
-						gl.UserAirport [user, mrt_occupancy].travel_agency = 1;
-						gl.CompanyCash [user] -= gl.City [mrt_occupancy].travel_agency_price;
+						gl.UserAirport [user, city_idx].travel_agency = 1;
+						gl.CompanyCash [user] -= gl.City [city_idx].travel_agency_price;
 						break;
 					}
 					
-					else if (gl.UserAirport [user, mrt_occupancy].limousine == 0 
-						&& gl.CompanyCash [user] - gl.User [user].cash_save > gl.City [mrt_occupancy].limousine_price) 
+					else if (gl.UserAirport [user, city_idx].limousine == 0 
+						&& gl.CompanyCash [user] - gl.User [user].cash_save > gl.City [city_idx].limousine_price) 
 					{
-						gl.UserAirport [user, mrt_occupancy].limousine = 1;
-						gl.CompanyCash [user] -= gl.City [mrt_occupancy].limousine_price;
+						gl.UserAirport [user, city_idx].limousine = 1;
+						gl.CompanyCash [user] -= gl.City [city_idx].limousine_price;
 						break;
 					}
 				}
-				mrt_occupancy = ++mrt_occupancy % 487;
+				city_idx = ++city_idx % 487;
 			}
 		}
 
