@@ -104,7 +104,7 @@ public class AirportUIManager : BaseObject
 
                 // The tutorial moves past step 16 here, before updateView. updateView then reads
                 // the new index to decide which buttons stay enabled.
-                if (gl.TutorialOn == true && gl.TutorialIdx == 16)
+                if (gl.TutorialOn == true && gl.TutorialIdx == TutorialStep.AIRPORT_LOADING)
                 {
                     SceneLoader.tutorialMgr.Next();
                 }
@@ -237,7 +237,7 @@ public class AirportUIManager : BaseObject
         {
             // During the tutorial only the slot button can be enabled, and only at step 17, which
             // is when Slot advances the tutorial.
-            if (gl.TutorialIdx == 17)
+            if (gl.TutorialIdx == TutorialStep.SLOT_BUTTON)
             {
                 SetGui.SetButtonEnable(buttonSlot);
             }
@@ -431,7 +431,7 @@ public class AirportUIManager : BaseObject
         // Back button active
         if(SceneLoader.gl.TutorialOn)
         {
-            if (SceneLoader.gl.TutorialIdx == 20)
+            if (SceneLoader.gl.TutorialIdx == TutorialStep.GO_GAME_MAIN)
             {
                 SetGui.SetButtonEnable(this.buttonBack);
             }
@@ -460,7 +460,7 @@ public class AirportUIManager : BaseObject
         tGameObject.transform.SetParent(base.transform.parent);
         // The tutorial advances only after the request screen exists, so the next step can point
         // at it.
-        if (gl.TutorialOn == true && gl.TutorialIdx == 17)
+        if (gl.TutorialOn == true && gl.TutorialIdx == TutorialStep.SLOT_BUTTON)
         {
             SceneLoader.tutorialMgr.Next();
         }
@@ -613,7 +613,7 @@ public class AirportUIManager : BaseObject
         gl.IsAirportSubView = false;
         gl.IsAirportView = false;
         SceneLoader.Cmgr.SetCityLabel();
-        if (gl.TutorialOn == true && gl.TutorialIdx >= 30)
+        if (gl.TutorialOn == true && gl.TutorialIdx >= TutorialStep.TURNOVER_BUTTON)
         {
             SceneLoader.tutorialMgr.Next();
         }

@@ -362,7 +362,7 @@ public class BuyPlane : BaseObject
             if (gl.TutorialOn)
             {
                 // The tutorial moves on only at its buy plane step.
-                if (gl.TutorialIdx == 6)
+                if (gl.TutorialIdx == TutorialStep.SELECT_BUY_PLANE_MODEL)
                 {
                     SceneLoader.tutorialMgr.Next();
                 }

@@ -75,7 +75,7 @@ public class CabinServiceVC : BaseObject {
 
         if (gl.TutorialOn)
         {
-            if (gl.TutorialIdx == 25)
+            if (gl.TutorialIdx == TutorialStep.CHANGE_SERVICE_BUTTON)
             {
                 SceneLoader.tutorialMgr.Next();
 
@@ -368,7 +368,7 @@ public class CabinServiceVC : BaseObject {
 
             if (gl.TutorialOn)
             {
-                if (gl.TutorialIdx == 26)
+                if (gl.TutorialIdx == TutorialStep.CHANGE_SERVICE_SET)
                 {
                     SceneLoader.tutorialMgr.Next();
 

@@ -251,7 +251,7 @@ public class ConfirmBuyPlane : BaseObject {
 				gl.PlaySound_ClickButton();
 				requestOrderPlane(0);
 
-				if (gl.TutorialOn && gl.TutorialIdx == 10) {
+				if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.CONFIRM_BUY_PLANE) {
 					gl.TutorialIdx++;
 					SceneLoader.tutorialMgr.Next();
 				}
@@ -411,7 +411,7 @@ public class ConfirmBuyPlane : BaseObject {
 					// Normal orders get status 3. Urgent orders, and the tutorial step 10
 					// purchase, get status 0.
 					if (order_type / 2 == 0) {
-						if (gl.TutorialOn && gl.TutorialIdx == 10) {
+						if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.CONFIRM_BUY_PLANE) {
 							gl.Plane[0, gl.PlaneNum[0]].order_status = 0;
 						}
 						else {

@@ -31,7 +31,7 @@ public class EndMakeRoute : BaseObject
 
         // Tutorial step 28 moves on once the route confirmation is shown; step 29 moves on when it
         // closes.
-        if (gl.TutorialOn && gl.TutorialIdx == 28)
+        if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.CONFIRM_END_MAKE_ROUTE_MESSAGE)
         {
             SceneLoader.tutorialMgr.Next();
         }
@@ -145,7 +145,7 @@ public class EndMakeRoute : BaseObject
         SceneLoader.Cmgr.SetCityLabel();
 
         // route point tutorial
-        if (gl.TutorialOn && gl.TutorialIdx == 29)
+        if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.CONFIRM_END_MAKE_ROUTE)
         {
             SceneLoader.tutorialMgr.Next();
         }

@@ -368,7 +368,7 @@ public class GameMainVC : BaseObject
 		Instantiate(Resources.Load<GameObject>("SubView/BuyPlane/OrderPlaneVC"));
 		// Tutorial step 5 waits for the plane order screen, so the tutorial moves on only after it
 		// is opened.
-		if (gl.TutorialOn == true && gl.TutorialIdx == 5)
+		if (gl.TutorialOn == true && gl.TutorialIdx == TutorialStep.ORDER_PLANE_BUTTON)
 		{
 			SceneLoader.tutorialMgr.Next();
 		}

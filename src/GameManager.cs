@@ -784,7 +784,7 @@ public class GameManager : NetworkObject {
         {
             gl.PlaySound_OpeningPage();
             // Confirming the turn advances the tutorial only at step 30.
-            if (gl.TutorialOn && gl.TutorialIdx == 30)
+            if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.TURNOVER_BUTTON)
                 SceneLoader.tutorialMgr.Next();
 
             this.loadLoadingVC();

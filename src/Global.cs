@@ -1409,7 +1409,7 @@ public class Global : MonoBehaviour
         ClearArray( TravelerHistory );
         ClearArray( FuelPriceHistory );
         HelpNum = 0;
-        TutorialIdx = 0;
+        TutorialIdx = TutorialStep.WELCOME_0;
         NewsNum = 0;
         for( int i = 0; i < News.Length; i++ )
         {

@@ -129,7 +129,7 @@ public class MakeRoute : BaseObject
 			SetGui.SetButtonDisable(make_route_unit[0].buttonOffice);
 			make_route_unit[0].buttonGoAirport.enabled = false;
 			// At tutorial step 21 the second airport's controls are locked as well.
-			if (gl.TutorialIdx == 21) {
+			if (gl.TutorialIdx == TutorialStep.CONFIRM_MAKE_ROUTE) {
 				SetGui.SetButtonDisable(make_route_unit[1].buttonSlot);
 				SetGui.SetButtonDisable(make_route_unit[1].buttonCounter);
 				SetGui.SetButtonDisable(make_route_unit[1].buttonOffice);
@@ -378,7 +378,7 @@ public class MakeRoute : BaseObject
 		GameObject.Destroy(base.gameObject);
 		
 		// 튜토리얼모드
-		if (gl.TutorialOn && gl.TutorialIdx == 15) {
+		if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.MAKE_ROUTE_VIEW) {
 			SceneLoader.tutorialMgr.Next();
 		}
 		

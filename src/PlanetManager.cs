@@ -187,7 +187,7 @@ public class PlanetManager : BaseObject {
     // route 만들때 공항 선택 시에
     public void OnSelectAirportInfoPanel(int idx) {
         // Selecting an airport is blocked through tutorial step 12.
-        if (g.gl.TutorialOn && g.gl.TutorialIdx <= 12) {
+        if (g.gl.TutorialOn && g.gl.TutorialIdx <= TutorialStep.TOUCH_START_CITY) {
             return;
         }
 
@@ -393,9 +393,9 @@ public class PlanetManager : BaseObject {
         if (g.gl.TutorialOn) {
             // Before tutorial step 13 only the main city can be touched. From step 13 on only the
             // tutorial's end city can be touched.
-            if (g.gl.TutorialIdx < 13 && idx != g.gl.MainCity[0])
+            if (g.gl.TutorialIdx < TutorialStep.TOUCH_END_CITY && idx != g.gl.MainCity[0])
                 return;
-            if (g.gl.TutorialIdx >= 13 && idx != SceneLoader.tutorialMgr.EndIdx)
+            if (g.gl.TutorialIdx >= TutorialStep.TOUCH_END_CITY && idx != SceneLoader.tutorialMgr.EndIdx)
                 return;
         }
 
@@ -445,7 +445,7 @@ public class PlanetManager : BaseObject {
                     if (this.start_route >= 0) {
                         SetEndRoute(idx);
 
-                        if (g.gl.TutorialOn && g.gl.TutorialIdx == 13) {
+                        if (g.gl.TutorialOn && g.gl.TutorialIdx == TutorialStep.TOUCH_END_CITY) {
                             SceneLoader.tutorialMgr.Next();
                         }
                     } else if (this.start_route < 0) {
@@ -458,7 +458,7 @@ public class PlanetManager : BaseObject {
                         airport_idx = GetAirportIndex(idx);
                         OnTouchRoute(airport_idx);
 
-                        if (g.gl.TutorialOn && g.gl.TutorialIdx == 12) {
+                        if (g.gl.TutorialOn && g.gl.TutorialIdx == TutorialStep.TOUCH_START_CITY) {
                             SceneLoader.tutorialMgr.Next();
                         }
                     }
@@ -714,7 +714,7 @@ public class PlanetManager : BaseObject {
                         g.gl.IsNewRoute = true;
                         Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/MakeRouteVC"));
 
-                        if (g.gl.TutorialOn && g.gl.TutorialIdx == 14) {
+                        if (g.gl.TutorialOn && g.gl.TutorialIdx == TutorialStep.SELECT_ROUTE_TYPE) {
                             SceneLoader.tutorialMgr.Next();
                         }
                     }
@@ -1042,7 +1042,7 @@ public class PlanetManager : BaseObject {
     /// </summary>
     public void OnTouchRouteInfoClear(int flag_idx) {
         // Panel clearing is blocked through tutorial step 28.
-        if (g.gl.TutorialOn && g.gl.TutorialIdx <= 28) {
+        if (g.gl.TutorialOn && g.gl.TutorialIdx <= TutorialStep.CONFIRM_END_MAKE_ROUTE_MESSAGE) {
             return;
         }
 

@@ -107,7 +107,7 @@ public class ScheduleFare : BaseObject
 		UpdateCost();
 		UpdateView();
 		
-		if(gl.TutorialOn && gl.TutorialIdx == 23){
+		if(gl.TutorialOn && gl.TutorialIdx == TutorialStep.CONFIRM_SELECT_PLANE){
 			SceneLoader.tutorialMgr.Next();
 			buttonClose.interactable = false;
 			buttonBack.interactable = false;

@@ -630,7 +630,7 @@ public class SeatConfiguration : BaseObject {
 				Instantiate (Resources.Load<GameObject> ("SubView/BuyPlane/UpgradePlaneVC"));
 
 				if (gl.TutorialOn) {
-					if (gl.TutorialIdx == 8) {
+					if (gl.TutorialIdx == TutorialStep.SEAT_CONFIGURATION) {
 						SceneLoader.tutorialMgr.Next ();
 					}
 				}

@@ -124,7 +124,7 @@ public class SelectPlanes : BaseObject
 
         gl.HelpNum = 3;
 
-        if (gl.TutorialOn && gl.TutorialIdx == 21)
+        if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.CONFIRM_MAKE_ROUTE)
         {
             SceneLoader.tutorialMgr.Next();
 
@@ -632,7 +632,7 @@ public class SelectPlanes : BaseObject
     public void CheckPlane(int btn_idx)
     {
         // During the tutorial, picks are accepted only at tutorial step 22.
-        if (!gl.TutorialOn || gl.TutorialIdx == 22)
+        if (!gl.TutorialOn || gl.TutorialIdx == TutorialStep.SELECT_PLANE)
         {
             touched_idx = btn_idx;
 
@@ -701,7 +701,7 @@ public class SelectPlanes : BaseObject
             UpdateView();
             scrollView.UpdateScrollView();
 
-            if (gl.TutorialOn && gl.TutorialIdx == 22)
+            if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.SELECT_PLANE)
             {
                 SceneLoader.tutorialMgr.Next();
             }

@@ -50,7 +50,7 @@ public class SelectService : BaseObject {
     }
 
     // Tutorial step 24 locks every button except the one the tutorial expects.
-    if (gl.TutorialOn && gl.TutorialIdx == 24) {
+    if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.SCHEDULE_FARE) {
       SceneLoader.tutorialMgr.Next();
 
       buttonClose.interactable = false;
@@ -213,7 +213,7 @@ public class SelectService : BaseObject {
         Destroy(gameObject);
       }
       else {
-        if (gl.TutorialOn && gl.TutorialIdx == 27) {
+        if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.CONFIRM_SERVICE) {
           SceneLoader.tutorialMgr.Next();
         }
 

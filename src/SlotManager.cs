@@ -176,7 +176,7 @@ public class SlotManager : BaseObject
         }
 
         // At tutorial step 18, every control except Request is locked so the player must press it.
-        if (gl.TutorialOn && gl.TutorialIdx == 18) {
+        if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.SLOT_REQUEST) {
             SetGui.SetButtonDisable(buttonMax);
             SetGui.SetButtonDisable(buttonMax);
             SetGui.SetButtonDisable(buttonMinus);
@@ -295,7 +295,7 @@ public class SlotManager : BaseObject
             }
 
             // Advances the tutorial past the slot-request step.
-            if (gl.TutorialOn && gl.TutorialIdx == 18) {
+            if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.SLOT_REQUEST) {
                 gl.TutorialIdx++;
 
                 SceneLoader.tutorialMgr.Next();

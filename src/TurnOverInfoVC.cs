@@ -18,7 +18,7 @@ public class TurnOverInfoVC : MonoBehaviour {
 		objShowRoute.SetActive(false);
 
 		// Tutorial steps 31 to 33 advance only at the matching screen of this flow.
-		if (g.gl.TutorialOn && g.gl.TutorialIdx == 31) {
+		if (g.gl.TutorialOn && g.gl.TutorialIdx == TutorialStep.TURNOVER_PROCESSING) {
 			SceneLoader.tutorialMgr.Next();
 		}
 	}
@@ -37,7 +37,7 @@ public class TurnOverInfoVC : MonoBehaviour {
 		objReport.SetActive(false);
 		objShowRoute.SetActive(true);
 
-		if (g.gl.TutorialOn && g.gl.TutorialIdx == 32) {
+		if (g.gl.TutorialOn && g.gl.TutorialIdx == TutorialStep.TURNOVER_INFO_REPORT) {
 			SceneLoader.tutorialMgr.Next();
 		}
 	}
@@ -84,7 +84,7 @@ public class TurnOverInfoVC : MonoBehaviour {
 		g.gl.IsTurnOverInfo = false;
 		GameObject.Destroy(this.gameObject);
 
-		if (g.gl.TutorialOn && g.gl.TutorialIdx == 33) {
+		if (g.gl.TutorialOn && g.gl.TutorialIdx == TutorialStep.TURNOVER_INFO_SHOW_ROUTE) {
 			SceneLoader.tutorialMgr.Next();
 		}
 	}

@@ -332,7 +332,7 @@ public class UpgradePlane : BaseObject
             showMessageBox (3, 21);
         } else {
             // Tutorial step 9 is advanced before leaving this view.
-            if (gl.TutorialOn && gl.TutorialIdx == 9) {
+            if (gl.TutorialOn && gl.TutorialIdx == TutorialStep.UPGRADE_PLANE) {
                 SceneLoader.tutorialMgr.Next ();
             }
             // The total is handed to the confirm screen, and this view is destroyed rather than
