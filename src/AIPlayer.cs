@@ -20,14 +20,14 @@ public class AIPlayer : MonoBehaviour {
 		Global gl = SceneLoader.gl;
 		System.Random rand = new System.Random ();
 
-		int[] stop_city = new int[ 487 ];
+		int[] stop_city = new int[ Global.CityNum ];
 		int flags_bigair = 0;
 		int plane_num_bigair = 0;
 		int[] planeset_idx_bigair = new int[5];
 		for (int i = 0; i < 5; i++)
 			planeset_idx_bigair[i] = -1;
 
-		for (int i = 0; i < 487; i++)
+		for (int i = 0; i < Global.CityNum; i++)
 			stop_city[i] = 0;
 		for (int rn = 0; rn < gl.RouteNum[user]; rn++)
 		{
@@ -227,7 +227,7 @@ public class AIPlayer : MonoBehaviour {
 			// RouteNum+1 means "no branch yet" fails the upper bound below, so a first branch is
 			// never opened here.
 			int maxRnum = gl.RouteNum [user] + 1;
-			for (int i = 0; i < 487; i++) 
+			for (int i = 0; i < Global.CityNum; i++) 
 			{
 				if (gl.UserCity [user, i].branch == 1 && stop_city [i] < maxRnum) 
 				{
@@ -236,7 +236,7 @@ public class AIPlayer : MonoBehaviour {
 			}
 			if (maxRnum >= gl.RouteNumForBranchOpen && maxRnum <= gl.RouteNum [user]) 
 			{
-				for (int ci = 0; ci < 487; ci++) 
+				for (int ci = 0; ci < Global.CityNum; ci++) 
 				{
 					if (gl.CitySelection [ci] == 1
 						&& gl.City [ci].exist == 1
@@ -276,7 +276,7 @@ public class AIPlayer : MonoBehaviour {
 				
 				int target_city = -1;
 				int city_level = 200;
-				for (int ii = 0; ii < 487; ii++) {
+				for (int ii = 0; ii < Global.CityNum; ii++) {
 					if (gl.CitySelection [ii] == 1 
 						&& gl.City [ii].exist == 1 
 						&& gl.AirportInfo [ii].own == 0 
@@ -573,7 +573,7 @@ public class AIPlayer : MonoBehaviour {
 					// The origin is preferably a branch city with few routes and over 25 free
 					// slots. Otherwise any branch city with free slots is taken, starting from a
 					// random point.
-					for (int ci = 0; ci < 487; ci++) {
+					for (int ci = 0; ci < Global.CityNum; ci++) {
 						if (gl.CitySelection [ci] == 1 
 							&& gl.City [ci].exist == 1 
 							&& gl.UserCity [user, ci].branch == 1 
@@ -585,11 +585,11 @@ public class AIPlayer : MonoBehaviour {
 						}
 					}
 
-					int start_city_idx = rand.Next (0, 487);
+					int start_city_idx = rand.Next (0, Global.CityNum);
 					if (e_node [0] < 0) {
 
-						for (int i = 0; i < 487; i++) {
-							int city_idx = (i + start_city_idx) % 487;
+						for (int i = 0; i < Global.CityNum; i++) {
+							int city_idx = (i + start_city_idx) % Global.CityNum;
 							if (gl.CitySelection [city_idx] == 1 
 								&& gl.City [city_idx].exist == 1 
 								&& gl.UserCity [user, city_idx].branch == 1 
@@ -607,13 +607,13 @@ public class AIPlayer : MonoBehaviour {
 
 					if (branch_save == 0) 
 					{
-						int sel_node1 = rand.Next (0, 487);
+						int sel_node1 = rand.Next (0, Global.CityNum);
 						int e_node1 = 0;
 						int max_eval;
 						int eval;
 						max_eval = 0;
 						e_node [1] = -1;
-						for (int i = 0; i < 487; i++) 
+						for (int i = 0; i < Global.CityNum; i++) 
 						{
 							if (gl.CitySelection [sel_node1] == 1 && gl.City [sel_node1].exist == 1) 
 							{
@@ -653,7 +653,7 @@ public class AIPlayer : MonoBehaviour {
 									break;
 								}
 							}
-							sel_node1 = ++sel_node1 % 487;
+							sel_node1 = ++sel_node1 % Global.CityNum;
 						}
 						
 						if (e_node [1] >= 0) {
@@ -676,7 +676,7 @@ public class AIPlayer : MonoBehaviour {
 					}
 					else
 					{
-						int sel_node1 = rand.Next (0, 487);
+						int sel_node1 = rand.Next (0, Global.CityNum);
 						int e1 = 0;
 						int max_eval;
 						int eval;
@@ -686,7 +686,7 @@ public class AIPlayer : MonoBehaviour {
 						max_eval = 0;
 						e_node [1] = -1;
 						
-						for (int i = 0; i < 487; i++) {
+						for (int i = 0; i < Global.CityNum; i++) {
 							if (gl.CitySelection [sel_node1] == 1 
 								&& gl.City [sel_node1].exist == 1 
 								&& gl.City [sel_node1].hub == 1 
@@ -719,19 +719,19 @@ public class AIPlayer : MonoBehaviour {
 									break;
 								}
 							}
-							sel_node1 = ++sel_node1 % 487;
+							sel_node1 = ++sel_node1 % Global.CityNum;
 						}
 						if (e_node [1] < 0) {
 							continue;
 						}
 						
-						sel_node1 = rand.Next (0, 487);
+						sel_node1 = rand.Next (0, Global.CityNum);
 						e1 = 0;
 
 						max_eval = 0;
 						e_node [2] = -1;
 						
-						for (int i = 0; i < 487; i++) {
+						for (int i = 0; i < Global.CityNum; i++) {
 							if (gl.CitySelection [sel_node1] == 1 
 								&& gl.City [sel_node1].exist == 1 
 								&& sel_node1 != e_node [0] 
@@ -761,7 +761,7 @@ public class AIPlayer : MonoBehaviour {
 									break;
 								}
 							}
-							sel_node1 = ++sel_node1 % 487;
+							sel_node1 = ++sel_node1 % Global.CityNum;
 						}
 						if (e_node [1] >= 0 && e_node [2] >= 0) {
 							// Stop-over routes are always created as passenger (classify 0).
@@ -958,8 +958,8 @@ public class AIPlayer : MonoBehaviour {
 		{
 			// With a 1 in 4 chance every third turn, it buys a travel agency or else a limousine
 			// at one random city with more than 16 routes. It buys at most one per turn.
-			int city_idx = rand.Next (0, 487);
-			for (int i = 0; i < 487; i++) 
+			int city_idx = rand.Next (0, Global.CityNum);
+			for (int i = 0; i < Global.CityNum; i++) 
 			{
 				if (gl.CitySelection [city_idx] == 1 
 					&& gl.City [city_idx].exist == 1 
@@ -982,12 +982,12 @@ public class AIPlayer : MonoBehaviour {
 						break;
 					}
 				}
-				city_idx = ++city_idx % 487;
+				city_idx = ++city_idx % Global.CityNum;
 			}
 		}
 
 		int fuelTanks = 0;
-		for (int fuel_elm = 0; fuel_elm < 487; fuel_elm++) 
+		for (int fuel_elm = 0; fuel_elm < Global.CityNum; fuel_elm++) 
 		{
 			if (gl.CitySelection [fuel_elm] == 1 
 				&& gl.City [fuel_elm].exist == 1) 
@@ -1009,14 +1009,14 @@ public class AIPlayer : MonoBehaviour {
 			// Each tank stands for 80 units. A tank is added when the scaled fuel consumption
 			// exceeds the total tank capacity, up to 3 per city.
 			if (gl.User [user].fuel_consumption * ProbabilityClass > 80 * fuelTanks) {
-				int mmc = rand.Next (0, 487);
-				for (int i = 0; i < 487; i++) {
+				int mmc = rand.Next (0, Global.CityNum);
+				for (int i = 0; i < Global.CityNum; i++) {
 					if (stop_city [mmc] > 0
 						&& gl.UserAirport [user, mmc].fuel_tank < 3) {
 						gl.UserAirport [user, mmc].fuel_tank ++;
 						break;
 					}
-					mmc = ++mmc % 487;
+					mmc = ++mmc % Global.CityNum;
 				}
 			}
 		}
@@ -1055,8 +1055,8 @@ public class AIPlayer : MonoBehaviour {
 				min_maint = 9;
 			}
 			
-			int mmc = rand.Next (0, 487);
-			for (int i = 0; i < 487; i++) {
+			int mmc = rand.Next (0, Global.CityNum);
+			for (int i = 0; i < Global.CityNum; i++) {
 				// Places at most one depot per turn, and at higher difficulty one lounge, at a
 				// busy city.
 				if (stop_city [mmc] > min_maint 
@@ -1064,7 +1064,7 @@ public class AIPlayer : MonoBehaviour {
 					gl.UserAirport [user, mmc].mnt_depot = 1;
 					break;
 				}
-				mmc = ++mmc % 487;
+				mmc = ++mmc % Global.CityNum;
 			}
 		}
 
@@ -1076,14 +1076,14 @@ public class AIPlayer : MonoBehaviour {
 				min_lounge = 13;
 			}
 			
-			int mmc = rand.Next (0, 487);
-			for (int i = 0; i < 487; i++) {
+			int mmc = rand.Next (0, Global.CityNum);
+			for (int i = 0; i < Global.CityNum; i++) {
 				if (stop_city [mmc] > min_lounge 
 					&& gl.UserAirport [user, mmc].lounge < 1) {
 					gl.UserAirport [user, mmc].lounge = 1;
 					break;
 				}
-				mmc = ++mmc % 487;
+				mmc = ++mmc % Global.CityNum;
 			}
 		}
 		
@@ -1109,7 +1109,7 @@ public class AIPlayer : MonoBehaviour {
 			int branch = 0;
 			int branch_count = 0;
 			
-			for (int i = 0; i < 487; i++) 
+			for (int i = 0; i < Global.CityNum; i++) 
 			{
 				if (gl.UserCity [user, i].branch == -1) 
 				{
@@ -1124,8 +1124,8 @@ public class AIPlayer : MonoBehaviour {
 			
 			if (branch == 0 && gl.RouteNum [user] > branch_count*30) 
 			{
-				int mmc = rand.Next (0, 487);
-				for (int i = 0; i < 487; i++) 
+				int mmc = rand.Next (0, Global.CityNum);
+				for (int i = 0; i < Global.CityNum; i++) 
 				{
 					if (gl.UserCity [user, mmc].branch == 0 
 						&& gl.City [mmc].busi_level >= value_limit 
@@ -1135,7 +1135,7 @@ public class AIPlayer : MonoBehaviour {
 						break;
 					}
 					mmc++;
-					mmc %= 487;
+					mmc %= Global.CityNum;
 				}
 			}
 		}
@@ -1143,7 +1143,7 @@ public class AIPlayer : MonoBehaviour {
 
 		if (gl.TurnNum % 4 == 1) 
 		{
-			for (int i = 0; i < 487; i++) 
+			for (int i = 0; i < Global.CityNum; i++) 
 			{
 				if (stop_city [i] == 0 
 					&& gl.UserCity [user, i].branch == 0) 

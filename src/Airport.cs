@@ -14,7 +14,7 @@ public class Airport : MonoBehaviour
     Global gl=SceneLoader.gl;
 
     //airport build,
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       //order status process
       if(gl.AirportInfo[k].order_status>0)
@@ -76,7 +76,7 @@ public class Airport : MonoBehaviour
       if(gl.User[i].running==0)
         continue;
 
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         if(gl.UserAirport[i, k].hotel==1)
           gl.UserAirport[i, k].hotel=1;
@@ -98,7 +98,7 @@ public class Airport : MonoBehaviour
       if(gl.User[i].running==0)
         continue;
 
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         // Owned slots are kept between used_slot and used_slot+50, so an airline always holds
         // every slot its schedules use and never more than 50 spare.
@@ -118,7 +118,7 @@ public class Airport : MonoBehaviour
     Global gl=SceneLoader.gl;
 
     //clear
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       gl.AirportInfo[k].passanger_num=0;
       gl.AirportInfo[k].cargo_ton=0;
@@ -130,7 +130,7 @@ public class Airport : MonoBehaviour
       if(gl.User[i].running==0)
         continue;
 
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         gl.UserAirport[i, k].passenger_num=0;
         gl.UserAirport[i, k].cargo_ton=0;
@@ -189,7 +189,7 @@ public class Airport : MonoBehaviour
       }//k
 
       //Calc usage rate
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         // Only selected cities with a built airport (level 0 or above) get usage values. Other
         // airports keep last turn's values.
@@ -291,7 +291,7 @@ public class Airport : MonoBehaviour
       if(gl.User[i].running==0)
         continue;
 
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         gl.UserAirport[i, k].used_slot=0;
       }
@@ -320,7 +320,7 @@ public class Airport : MonoBehaviour
   {
     Global gl=SceneLoader.gl;
 
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       gl.AirportInfo[k].used_slot=0;
     }
@@ -330,7 +330,7 @@ public class Airport : MonoBehaviour
       if(gl.User[i].running==0)
         continue;
 
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         if(gl.CitySelection[k]==1)
         {
@@ -346,7 +346,7 @@ public class Airport : MonoBehaviour
     }//i
 
     //check airport total_slot & used_slot
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       if(gl.CitySelection[k]==1)
       {
@@ -361,7 +361,7 @@ public class Airport : MonoBehaviour
   {
     Global gl=SceneLoader.gl;
 
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       // full_count counts consecutive full turns, and any turn that is not full resets it to 0.
       if(gl.AirportInfo[k].own>=0)
@@ -398,7 +398,7 @@ public class Airport : MonoBehaviour
     Global gl=SceneLoader.gl;
 
     //clear
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       gl.AirportInfo[k].slot_income=0;
       gl.AirportInfo[k].counter_income=0;
@@ -416,7 +416,7 @@ public class Airport : MonoBehaviour
       if(gl.User[i].running==0)
         continue;
 
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         if(gl.CitySelection[k]==1
           &&gl.AirportInfo[k].own>0
@@ -441,7 +441,7 @@ public class Airport : MonoBehaviour
     }//i
 
     //calc cost
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       if(gl.CitySelection[k]==1
         &&gl.AirportInfo[k].own>0
@@ -479,7 +479,7 @@ public class Airport : MonoBehaviour
     //꽉 찬 상태가 가장 오래 지속된 공항부터 upgrade
     int upgrade_cnt=0;
     int max_limit=0;
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       if(gl.CitySelection[k]==1)
       {
@@ -500,7 +500,7 @@ public class Airport : MonoBehaviour
     // resets to 0 when it upgrades.
     for(int k=max_limit; k>3; k--)
     {
-      for(int i=0; i<487; i++)
+      for(int i=0; i<Global.CityNum; i++)
       {
         if(gl.AirportInfo[i].own==0
           ||gl.AirportInfo[i].own>gl.PlayerNum)
@@ -546,7 +546,7 @@ public class Airport : MonoBehaviour
     }//k
 
     //notify news
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       // News goes out for any airport whose level changed this turn, including player builds done
       // in ProcessAirportBuild.
@@ -566,7 +566,7 @@ public class Airport : MonoBehaviour
     }//k
 
     //maximal slot num
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       if(gl.CitySelection[k]==1
         &&gl.AirportInfo[k].level>=0)
@@ -577,7 +577,7 @@ public class Airport : MonoBehaviour
       }
     }
 
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       if(gl.CitySelection[k]==1
         &&gl.AirportInfo[k].level>=0)
@@ -594,7 +594,7 @@ public class Airport : MonoBehaviour
     }//k
 
     //cost
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       if(gl.CitySelection[k]==1)
       {
@@ -667,7 +667,7 @@ public class Airport : MonoBehaviour
 
     for(int i=gl.PlayerNum; i<gl.TotalPlayerNum; i++)
     {
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         //owned slot을 used slot까지 줄임.
         gl.UserAirport[i, k].owned_slot

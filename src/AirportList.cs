@@ -43,7 +43,7 @@ public class AirportList : MonoBehaviour {
 
 		// Each entry is city index times 3 plus an airport index. With 487 cities, 1461 entries is
 		// enough even though only one entry per city is filled.
-		ary_idx = new int[487 * 3];
+		ary_idx = new int[Global.CityNum * 3];
 
 		updateView();
 
@@ -98,7 +98,7 @@ public class AirportList : MonoBehaviour {
 
 		// Only the first airport of each city is stored, which is i*3, so the index modulo 3 is
 		// always 0.
-		for (int i = 0; i < 487; i++) {
+		for (int i = 0; i < Global.CityNum; i++) {
 			if (gl.UserAirport [ gl.CompanyIndex, i].owned_slot > 0 || gl.UserAirport [ gl.CompanyIndex, i].request_slot > 0 || gl.UserAirport [ gl.CompanyIndex, i].counter > 0 || gl.UserAirport [ gl.CompanyIndex, i].office > 0) {
 				ary_idx [total_item_num] = i * 3;
 				total_item_num++;

@@ -136,7 +136,7 @@ public class AirportUIManager : BaseObject
     {
         this.totalFuelTank = 0;
 
-        for (int j = 0; j < 487; j++)
+        for (int j = 0; j < Global.CityNum; j++)
         {            
             this.totalFuelTank += gl.UserAirport[gl.CompanyIndex, j].fuel_tank;
         }

@@ -18,10 +18,10 @@ public class City : MonoBehaviour
     if(r==0)
     {
       //random starting point
-      int idx=rand.Next(0, 487);
+      int idx=rand.Next(0, Global.CityNum);
 
       //loop until a city is opened
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         if(gl.City[idx].exist==0&&gl.CitySelection[idx]==1)
         {
@@ -35,7 +35,7 @@ public class City : MonoBehaviour
           break;
         }
 
-        idx=(idx+1)%487;
+        idx=(idx+1)%Global.CityNum;
       }
     }
   }//the end of OpenNewCity()
@@ -74,7 +74,7 @@ public class City : MonoBehaviour
     //turn에서 처리하므로 발생확률 1/12
     float rate_econ_growth=gl.EconomyGrowth/12.0f;
 
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       //economy growth plus a random fluctuation of -1% ~ 1%
       rate=(rand.Next(0,21)-10)*0.001f;
@@ -89,7 +89,7 @@ public class City : MonoBehaviour
         gl.City[k].tour_level_pre=LevelLimit;
     }//k
 
-    for(int k=0; k<487; k++)
+    for(int k=0; k<Global.CityNum; k++)
     {
       if(gl.City[k].developing==1)
       {
@@ -116,10 +116,10 @@ public class City : MonoBehaviour
     if(r==0)
     {
       //random starting point
-      int idx=rand.Next(0, 487);
+      int idx=rand.Next(0, Global.CityNum);
 
       //loop until a city starts developing
-      for(int k=0; k<487; k++)
+      for(int k=0; k<Global.CityNum; k++)
       {
         // Only existing, selected cities below 90 percent development can start a project, and at
         // most one starts per turn.
@@ -138,7 +138,7 @@ public class City : MonoBehaviour
           break;
         }
 
-        idx=(idx+1)%487;
+        idx=(idx+1)%Global.CityNum;
       }
     }
   }//the end of UpdateBusiTourLevel()

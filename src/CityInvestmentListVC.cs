@@ -60,7 +60,7 @@ public class CityInvestmentListVC : BaseObject
 
         // Only cities with awareness above zero are listed. The loop relies on 487 matching the
         // first dimension of UserCity.
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
         {
             if (gl.UserCity[gl.CompanyIndex, i].name_value > 0)
                 CurrentCityList.Add(i);
@@ -69,7 +69,7 @@ public class CityInvestmentListVC : BaseObject
         updateTotalInfo();
 
         // The list is always opened with sort key 0, whatever sort_by holds.
-        scrollView.Init(transform.GetComponent<Canvas>(), this, 16, 487, GetOrder(0));
+        scrollView.Init(transform.GetComponent<Canvas>(), this, 16, Global.CityNum, GetOrder(0));
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public class CityInvestmentListVC : BaseObject
 
         // Each endpoint of every route is flagged, so a city linked by several routes is still
         // counted once.
-        bool[] _in_route_city = new bool[487];
+        bool[] _in_route_city = new bool[Global.CityNum];
 
         for (int i = 0; i < gl.RouteNum[gl.CompanyIndex]; i++)
         {
@@ -92,7 +92,7 @@ public class CityInvestmentListVC : BaseObject
             _in_route_city[gl.Route[gl.CompanyIndex, i].city[1]] = true;
 
         }
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
         {
             if (_in_route_city[i] == true)
             {

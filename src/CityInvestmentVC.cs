@@ -103,7 +103,7 @@ public class CityInvestmentVC : BaseObject
         // than RouteNumForBranchOpen. The first such city is kept to be named in the error
         // message.
         enableBranchOpen = true;
-        for(int i=0;i<487;i++)
+        for(int i=0;i<Global.CityNum;i++)
         {
             if(gl.UserCity[gl.CompanyIndex,i].branch>0)
             {

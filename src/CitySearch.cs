@@ -72,7 +72,7 @@ public class CitySearch : BaseObject
 		index_list.Clear();
 		// Scans a fixed 487 city slots, so the City, CitySelection and AirportInfo arrays must be
 		// at least that long.
-		for (int i = 0; i < 487; i++)
+		for (int i = 0; i < Global.CityNum; i++)
 		{
 			if (gl.CitySelection[i] == 0)
 			{

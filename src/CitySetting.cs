@@ -22,7 +22,7 @@ public class CitySetting : MonoBehaviour
     public GameSettingCanvasManager canvas_manager;
 
     private const int Min_City_Num = 100;
-    private const int Total_City_Num = 487;
+    private const int Total_City_Num = Global.CityNum;
 
     /// <summary>
     // Unity Event

@@ -46,7 +46,7 @@ public class Company : MonoBehaviour {
 
             // A fixed base of 10 staff, plus 6 for each airport where the airline owns slots.
             g.EmployeeNum[i, 1] = 10;
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.UserAirport[i, j].owned_slot > 0)
                     g.EmployeeNum[i, 1] += 6;
@@ -67,7 +67,7 @@ public class Company : MonoBehaviour {
             g.EmployeeNum[i, 3] = (int)((g.EmployeeNum[i, 0] + g.EmployeeNum[i, 1] + g.EmployeeNum[i, 2] + g.EmployeeNum[i, 4]) * 0.1f); //전체 직원 중 10%는 관리직
 
 
-            for (int j = 0; j < 487; j++) //본사 건물하 직원수
+            for (int j = 0; j < Global.CityNum; j++) //본사 건물하 직원수
             {
                 if (g.CitySelection[j] != 1) continue;
                 if (g.AirportInfo[j].own == i + 1)
@@ -128,7 +128,7 @@ public class Company : MonoBehaviour {
             if (g.User[i].running == 0) continue;
 
 
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.UserAirport[i, j].hotel == 1) //호텔
                 {
@@ -170,7 +170,7 @@ public class Company : MonoBehaviour {
 
 
             //수입계산 - 각 공항운영수익
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.CitySelection[j] != 1) continue;
                 // Only airports owned by this airline (own stores the index plus one) and with a
@@ -245,7 +245,7 @@ public class Company : MonoBehaviour {
                     }
                 }
             }
-            for (int j = 0; j < 487; j++) //공항적재량세
+            for (int j = 0; j < Global.CityNum; j++) //공항적재량세
             {
                 if (g.CitySelection[j] != 1) continue;
 
@@ -259,7 +259,7 @@ public class Company : MonoBehaviour {
 
 
 
-            for (int j = 0; j < 487; j++) //지역투자 계산
+            for (int j = 0; j < Global.CityNum; j++) //지역투자 계산
             {
                 // route_exist is rebuilt from the current routes every month before the investment
                 // check below uses it.
@@ -273,7 +273,7 @@ public class Company : MonoBehaviour {
             }
 
 
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.UserCity[i, j].invest_level > 0)
                 {
@@ -311,7 +311,7 @@ public class Company : MonoBehaviour {
 
 
 
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.CitySelection[j] != 1) continue;
                 if (g.AirportInfo[j].level >= 0 && g.UserAirport[i, j].owned_slot > 0)
@@ -578,7 +578,7 @@ public class Company : MonoBehaviour {
             // Fuel in the tank is valued at its average purchase price.
             g.CompanyValue[i] += (long)(g.HoldingFuel[i] * g.AveFuelPrice[i]);
 
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.CitySelection[j] != 1) continue;
 
@@ -590,7 +590,7 @@ public class Company : MonoBehaviour {
             }
 
             g.User[i].airport_value = 0;
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.CitySelection[j] != 1) continue;
 
@@ -691,7 +691,7 @@ public class Company : MonoBehaviour {
         {
             if (g.User[i].running == 0) continue;
 
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.CitySelection[j] == 1 && g.UserCity[i, j].exist == 1)
                 {
@@ -725,7 +725,7 @@ public class Company : MonoBehaviour {
         {
             if (g.User[i].running == 0) continue;
 
-            for (int j = 0; j < 487; j++)
+            for (int j = 0; j < Global.CityNum; j++)
             {
                 if (g.UserCity[i, j].exist == 1 && g.UserCity[i, j].invest_level > 0)
                 {

@@ -120,7 +120,7 @@ public class FuelTradeVC : BaseObject
         // Sums the tanks over all 487 airport slots of the current company. Capacity elsewhere is
         // total_oil_storage * 80 Mℓ, so 3 tanks give 240 Mℓ.
         total_oil_storage = 0;
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
         {
             total_oil_storage += gl.UserAirport[gl.CompanyIndex, i].fuel_tank;
         }

@@ -406,7 +406,7 @@ public class GameManager : NetworkObject {
         }
 
         List<int> capital_list = new List<int> ();
-        for (int i = 0; i < 487; i++) {
+        for (int i = 0; i < Global.CityNum; i++) {
             if (gl.CitySelection [i] == 1 && gl.City [i].exist == 1 && gl.City [i].hub == 1) {
                 capital_list.Add (i);
             }
@@ -415,11 +415,11 @@ public class GameManager : NetworkObject {
         // 컴퓨터 항공사 기본 설정
         for (int i = gl.PlayerNum; i < gl.TotalPlayerNum; i++) {
             gl.MainCity [i] = -1;
-            temp = UnityEngine.Random.Range (0, 487);
+            temp = UnityEngine.Random.Range (0, Global.CityNum);
 
             // The scan starts at a random city and wraps with modulo 487, so every city is visited
             // once per lap.
-            for (int j = 0; j < 487 * 8; j++) {
+            for (int j = 0; j < Global.CityNum * 8; j++) {
                 same_check = 0;
                 for (int k = 0; k < i; k++) {
                     if (gl.MainCity [k] == temp)
@@ -436,11 +436,11 @@ public class GameManager : NetworkObject {
 
                 // After each full lap of the 487 cities, demand_min drops by 50. Over the 8 laps
                 // from a start of 400 this tries 400, 350, ... 50.
-                if (j % 487 == 486) {
+                if (j % Global.CityNum == 486) {
                     demand_min = demand_min - 50;
                 }
 
-                temp = (temp + 1) % 487;
+                temp = (temp + 1) % Global.CityNum;
             }
 
             // 허브 도시 중 무작위 선택
@@ -599,24 +599,24 @@ public class GameManager : NetworkObject {
         // random city and wraps.
         for (int i = 0; i < gl.TurnNum; i++) {
             if (i % 3 == 0) {
-                int num = Random.Range (0, 487);
-                for (int j = 0; j < 487; j++) {
+                int num = Random.Range (0, Global.CityNum);
+                for (int j = 0; j < Global.CityNum; j++) {
                     if (gl.City [num].exist == 0) {
                         gl.City [num].exist = 1;
                         break;
                     }
-                    num = (num + 1) % 487;
+                    num = (num + 1) % Global.CityNum;
                 }
             }
 
             if (i % 10 == 0) {
-                int number = Random.Range (0, 487);
-                for (int j = 0; j < 487; j++) {
+                int number = Random.Range (0, Global.CityNum);
+                for (int j = 0; j < Global.CityNum; j++) {
                     if (gl.City [number].development_rate < 1.0f) {
                         gl.City [number].development_rate = 1.0f;
                         break;
                     }
-                    number = (number + 1) % 487;
+                    number = (number + 1) % Global.CityNum;
                 }
             }
         }
@@ -626,7 +626,7 @@ public class GameManager : NetworkObject {
             dev = 0.4f;
         }
 
-        for (int i = 0; i < 487; i++) {
+        for (int i = 0; i < Global.CityNum; i++) {
             // Current levels are the previous levels times development_rate, so cities brought to
             // a rate of 1.0 above get their full levels.
             gl.City [i].busi_level_pre *= 1 + dev;
@@ -637,11 +637,11 @@ public class GameManager : NetworkObject {
 
         // 비즈니스 레벨과 관광 레벨로 여행객 지수를 계산해서 초기화 한다.
         gl.TravelerHistory [0] = 0;
-        for (int i = 0; i < 487; ++i)
+        for (int i = 0; i < Global.CityNum; ++i)
             gl.TravelerHistory [0] += Mathf.Pow (gl.City [i].busi_level + gl.City [i].tour_level, 1.4f);
         // The traveler index is the mean over 487 cities of (business + tourism)^1.4. It seeds
         // both history slot 0 and slot 1.
-        gl.TravelerHistory [0] = gl.TravelerHistory [1] = gl.TravelerHistory [0] / 487;
+        gl.TravelerHistory [0] = gl.TravelerHistory [1] = gl.TravelerHistory [0] / Global.CityNum;
 
         // 연료 가격 초기화
         gl.FuelPrice = gl.FuelPriceHistory [0] = gl.FuelPriceHistory [1] = 260;
@@ -671,17 +671,17 @@ public class GameManager : NetworkObject {
             gl.User [i].level = 1;
 
         // 공항 초기 설정
-        for (int i = 0; i < 487; ++i) {
+        for (int i = 0; i < Global.CityNum; ++i) {
             if (gl.City [i].hub == 1 && gl.AirportInfo [i].level < 3)
                 gl.AirportInfo [i].level = 3;
         }
 
-        for (int i = 0; i < 487; ++i) {
+        for (int i = 0; i < Global.CityNum; ++i) {
             if (gl.CitySelection [i] == 1 && gl.AirportInfo [i].level >= 0)
                 gl.AirportInfo [i].total_slot = (int)(Mathf.Pow (gl.AirportInfo [i].level + 1, 1.2f) * 3) * 100;
         }
 
-        for (int i = 0; i < 487; ++i) {
+        for (int i = 0; i < Global.CityNum; ++i) {
             if (gl.CitySelection [i] == 1 && gl.AirportInfo [i].level >= 0) {
                 if (gl.AirportInfo [i].level >= 5)
                     gl.AirportInfo [i].runaway_num = 3;
@@ -692,7 +692,7 @@ public class GameManager : NetworkObject {
             }
         }
 
-        for (int i = 0; i < 487; ++i) {
+        for (int i = 0; i < Global.CityNum; ++i) {
             if (gl.CitySelection [i] == 1) {
                 // Levels of 7 and above use 6 for the cost formulas. Lower levels, including
                 // negatives, are used as they are.

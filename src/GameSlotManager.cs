@@ -69,7 +69,7 @@ public class GameSlotManager
 
 		// The 487 city and airport entries are written with no count in front of them. The loader
 		// uses the same fixed 487, so both constants must change together.
-		for(int i=0;i<487;i++)
+		for(int i=0;i<Global.CityNum;i++)
 		{
 			AppendData(sBuilder, gl.CitySelection[i]);
             AppendData(sBuilder, gl.City[i].exist);
@@ -80,7 +80,7 @@ public class GameSlotManager
             AppendData(sBuilder, gl.City[i].developing);
         }
 
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
         {
             AppendData(sBuilder, gl.AirportInfo[i].own);
             AppendData(sBuilder, gl.AirportInfo[i].level);
@@ -187,7 +187,7 @@ public class GameSlotManager
 			AppendData(sBuilder, gl.User[u].sellplane_income);
 			AppendData(sBuilder, gl.User[u].asset_sales_loss);
 
-			for (int i=0;i<487;i++)
+			for (int i=0;i<Global.CityNum;i++)
 			{
 				AppendData(sBuilder, gl.UserAirport[u, i].owned_slot);
 				AppendData(sBuilder, gl.UserAirport[u, i].used_slot);
@@ -210,7 +210,7 @@ public class GameSlotManager
 				AppendData(sBuilder, gl.UserAirport[u, i].route_num);
 			}
 
-			for (int i=0;i<487;i++) 
+			for (int i=0;i<Global.CityNum;i++) 
 			{
 				AppendData(sBuilder, gl.UserCity[u, i].exist);
 				AppendData(sBuilder, gl.UserCity[u, i].branch);
@@ -462,7 +462,7 @@ public class GameSlotManager
 					gl.SetAutoChangeNewPlaneLife = int.Parse(ostr[i++]);
 					gl.SetAutoChangeNewPlaneSize = int.Parse(ostr[i++]);
 
-					for(int j=0;j<487;j++)
+					for(int j=0;j<Global.CityNum;j++)
 					{
 						gl.CitySelection[j] = int.Parse(ostr[i++]);
                         gl.City[j].exist = int.Parse(ostr[i++]);
@@ -478,7 +478,7 @@ public class GameSlotManager
                         gl.City[j].tour_level = gl.City[j].tour_level_pre * gl.City[j].development_rate;
                     }
 
-                    for (int j = 0; j < 487; j++)
+                    for (int j = 0; j < Global.CityNum; j++)
                     {
                         gl.AirportInfo[j].own = int.Parse(ostr[i++]);
                         gl.AirportInfo[j].level = int.Parse(ostr[i++]);
@@ -580,7 +580,7 @@ public class GameSlotManager
 						gl.User[u].sellplane_income = int.Parse(ostr[i++]);
 						gl.User[u].asset_sales_loss = int.Parse(ostr[i++]);
 
-						for (int j=0;j<487;j++)
+						for (int j=0;j<Global.CityNum;j++)
 						{
 							gl.UserAirport[u, j].owned_slot = int.Parse(ostr[i++]);
 							gl.UserAirport[u, j].used_slot = int.Parse(ostr[i++]);
@@ -603,7 +603,7 @@ public class GameSlotManager
 							gl.UserAirport[u, j].route_num = int.Parse(ostr[i++]);
 						}
 
-						for (int j=0;j<487;j++) 
+						for (int j=0;j<Global.CityNum;j++) 
 						{
 							gl.UserCity[u, j].exist = int.Parse(ostr[i++]);
 							gl.UserCity[u, j].branch = int.Parse(ostr[i++]);
@@ -769,9 +769,9 @@ public class GameSlotManager
 					}
 
 					// RouteSum Update
-					for (int city1=0;city1<487;city1++)
+					for (int city1=0;city1<Global.CityNum;city1++)
 					{
-						for (int city2=0;city2<487;city2++)
+						for (int city2=0;city2<Global.CityNum;city2++)
 						{
 							gl.RouteSum[city1, city2].company_num[0] = 0;
 							gl.RouteSum[city1, city2].schedule_num[0] = 0;

@@ -236,7 +236,7 @@ public class HumanVC : BaseObject
         // 정비 인원
         gl.EmployeeNum[gl.CompanyIndex, 1] = 10;
         // A base of 10, plus 6 for every airport where the company owns a slot.
-        for (int j = 0; j < 487; j++)
+        for (int j = 0; j < Global.CityNum; j++)
         {
             if (gl.UserAirport[gl.CompanyIndex, j].owned_slot > 0)
             {
@@ -258,7 +258,7 @@ public class HumanVC : BaseObject
         gl.EmployeeNum[gl.CompanyIndex, 3] = (int)((gl.EmployeeNum[gl.CompanyIndex, 0] + gl.EmployeeNum[gl.CompanyIndex, 1] + gl.EmployeeNum[gl.CompanyIndex, 2] + gl.EmployeeNum[gl.CompanyIndex, 4]) * 0.1f);
 
         // 사옥 건설 보유시 직원수 가중치
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
         {
             if (gl.AirportInfo[i].own == gl.CompanyIndex + 1)
             {

@@ -152,7 +152,7 @@ public class InvestmentVC : BaseObject
         // Tank count is summed once here, over all 487 airports, so tanks bought while the screen
         // stays alive don't show until it is created again.
         total_oil_storage = 0;
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
             total_oil_storage += gl.UserAirport[gl.CompanyIndex, i].fuel_tank;
     }
 
@@ -166,7 +166,7 @@ public class InvestmentVC : BaseObject
         // Counts invested cities and adds up their cost; a city counts only when invest_level is
         // above zero.
         int invest_cost = 0;
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
         {
             if (gl.UserCity[gl.CompanyIndex, i].invest_level > 0)
             {
@@ -203,7 +203,7 @@ public class InvestmentVC : BaseObject
             }
         }
 
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
         {
             // own stores the company index plus one, so that zero can mean no owner. An owned
             // airport adds (level + 1) * 20, so level 2 adds 60.

@@ -293,7 +293,7 @@ public class Login : NetworkObject
             {
                 // The 487 city slots are cleared first because the server sends only the cities
                 // the company uses. A promotion start turn of -120 marks no active promotion.
-                for (int i = 0; i < 487; ++i)
+                for (int i = 0; i < Global.CityNum; ++i)
                 {
                     gl.UserAirport[gl.CompanyIndex, i].owned_slot = 0;
                     gl.UserAirport[gl.CompanyIndex, i].used_slot = 0;
@@ -317,7 +317,7 @@ public class Login : NetworkObject
                     gl.UserAirport[gl.CompanyIndex, i].promotion_start_turn = -120;
                 }
 
-                for (int i = 0; i < 487; ++i)
+                for (int i = 0; i < Global.CityNum; ++i)
                 {
                     gl.UserCity[0, i].branch = 0;
                     gl.UserCity[0, i].name_value = 0;
@@ -526,14 +526,14 @@ public class Login : NetworkObject
 
                 // Stage 5 always carries exactly 487 price triples followed by 487 city records,
                 // with no count field.
-                for (int i = 0; i < 487; ++i)
+                for (int i = 0; i < Global.CityNum; ++i)
                 {
                     gl.City[i].hotel_price = int.Parse(temp[idx++]);
                     gl.City[i].travel_agency_price = int.Parse(temp[idx++]);
                     gl.City[i].limousine_price = int.Parse(temp[idx++]);
                 }
 
-                for (int i = 0; i < 487; ++i)
+                for (int i = 0; i < Global.CityNum; ++i)
                 {
                     gl.City[i].exist = int.Parse(temp[idx++]);
                     gl.City[i].hub = int.Parse(temp[idx++]);
@@ -597,7 +597,7 @@ public class Login : NetworkObject
             {
                 // Cities default to a national airport at level -3 with no slots; only the cities
                 // the server sends are overwritten.
-                for (int i = 0; i < 487; i++)
+                for (int i = 0; i < Global.CityNum; i++)
                 {
                     gl.AirportInfo[i].own = 0;
                     gl.AirportInfo[i].level = -3;

@@ -145,7 +145,7 @@ public class MapManager3D : MonoBehaviour, IMapManager {
 
         // The city count is fixed at 487. gl.City, gl.CitySelection and the RouteSum rows are
         // indexed by the same numbers.
-        this.cities = new CityDotPointer3D[487];
+        this.cities = new CityDotPointer3D[Global.CityNum];
         this.labels = new LabelPointer[LabelNum];
 
         for (int idx = 0; idx < labels.Length; idx++)

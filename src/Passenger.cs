@@ -12,9 +12,9 @@ public class Passenger : MonoBehaviour
     {
         Global gl = SceneLoader. gl;
 
-        int[] globalMarket = new int[487];
+        int[] globalMarket = new int[Global.CityNum];
 
-        for (int i = 0; i < 487; i++)
+        for (int i = 0; i < Global.CityNum; i++)
         {
             globalMarket[i] = 0;
         }
@@ -106,7 +106,7 @@ public class Passenger : MonoBehaviour
 
         float[] class_plus = new float[] { 1.0f, 2.5f, 5f };//다른 좌석 요금 배율
         float[] gen_rate = new float[] { 1.0f, 0.9f, 0.85f, 0.8f, 0.9f, 1.0f, 1.25f, 1.3f, 1.0f, 0.9f, 0.85f, 1.3f };//1~12월 여행 선호 배율
-        int[,,] companyArray = new int [487, 3, 25];
+        int[,,] companyArray = new int [Global.CityNum, 3, 25];
 
         // The last city is never an origin because every pair is handled once from its lower
         // index.
@@ -118,7 +118,7 @@ public class Passenger : MonoBehaviour
                 continue;
             }
 
-            for (int j = i + 1; j < 487; j++)
+            for (int j = i + 1; j < Global.CityNum; j++)
             {
                 for (int k = 0; k < 3; k++)
                 {//클래스 3번 반복
@@ -180,7 +180,7 @@ public class Passenger : MonoBehaviour
                 }
             }
 
-            for (int j = i + 1; j < 487; j++)
+            for (int j = i + 1; j < Global.CityNum; j++)
             {
 
                 gap = gl.GetDistance(i, j);

@@ -157,7 +157,7 @@ public class RequestSubManager : BaseObject
     /// </summary>
     void countFuelTank () {
         totalFuelTank = 0;
-        for (int i=0; i<487; i++) {
+        for (int i=0; i<Global.CityNum; i++) {
             totalFuelTank = totalFuelTank + gl.UserAirport[gl.CompanyIndex, i].fuel_tank;
         }
     }

@@ -557,9 +557,9 @@ public class Route : MonoBehaviour
 	public static void FindCompetitorRoute()
 	{
 		Global G = SceneLoader.gl;
-		for (int i = 0; i < 487; i++)
+		for (int i = 0; i < Global.CityNum; i++)
 		{
-			for (int j = 0; j < 487; j++)
+			for (int j = 0; j < Global.CityNum; j++)
 			{
 				G.RouteSum[i, j].company_num[0] = 0;
 				G.RouteSum[i, j].schedule_num[0] = 0;

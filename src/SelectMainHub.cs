@@ -86,14 +86,14 @@ public class SelectMainHub : BaseObject {
         // Sizes 165 and 487 are the country and city table sizes used by every loop in this class;
         // 6 is the region count.
         country_order   = new int[165];
-        city_order      = new int[487];
+        city_order      = new int[Global.CityNum];
 
         country_num_in_region   = new int[6];
         city_num_in_country     = new int[165];
         
         unit_height = (int)prefabScrollUnit.GetComponent<RectTransform>().rect.height;
         area_idx = new int[6];
-        city_exist_pre = new int[487];
+        city_exist_pre = new int[Global.CityNum];
 
         list_units = new List<Transform>[3];
         for ( int i = 0; i < 3; ++i ) {
@@ -113,7 +113,7 @@ public class SelectMainHub : BaseObject {
         // Clears slot counts for all 25 by 487 airport entries so a new hub choice starts with no
         // slots.
         for ( int i = 0 ; i < 25; i++ ) {
-            for ( int j = 0 ; j < 487 ; j++ ) {
+            for ( int j = 0 ; j < Global.CityNum ; j++ ) {
                 gl.UserAirport[i,j].used_slot = 0;
                 gl.UserAirport[i,j].owned_slot = 0;
             }
@@ -123,7 +123,7 @@ public class SelectMainHub : BaseObject {
     void OnEnable() {
         // Saves each city's exist flag, then hides non-hub cities for this screen; OnDisable
         // restores the saved flags, so the save must come first.
-        for ( int i = 0; i < 487; ++i ) {
+        for ( int i = 0; i < Global.CityNum; ++i ) {
             city_exist_pre[i] = gl.City[i].exist;
             if ( gl.City[i].hub == 0 ) gl.City[i].exist = 0;
         }
@@ -161,7 +161,7 @@ public class SelectMainHub : BaseObject {
     }
 
     void OnDisable() {
-        for ( int i = 0; i < 487; ++i ) {
+        for ( int i = 0; i < Global.CityNum; ++i ) {
             gl.City[i].exist = city_exist_pre[i];
         }
 
@@ -228,7 +228,7 @@ public class SelectMainHub : BaseObject {
             city_num_in_country[i] = 0;
         }
 
-        for ( int i = 0; i < 487; ++i ) {
+        for ( int i = 0; i < Global.CityNum; ++i ) {
             city_order[i] = 0;
             if ( ( gl.City[i].exist == 1 ) && ( gl.City[i].hub == 1 ) && ( gl.CitySelection[i] == 1 ) ) {
                 city_num_in_country[gl.City[i].country]++;
@@ -264,9 +264,9 @@ public class SelectMainHub : BaseObject {
         // Same pairwise ranking for cities within each country, giving each eligible city a
         // 0-based position in name order.
         for ( int i = 0; i < 165; ++i ) {
-            for ( int j = 0; j < 487 - 1; ++j ) {
+            for ( int j = 0; j < Global.CityNum - 1; ++j ) {
                 if ( gl.City[j].country == i && gl.City[j].exist == 1 && gl.City[j].hub == 1 && gl.CitySelection[j] == 1) {
-                    for ( int k = j + 1; k < 487; ++k ) {
+                    for ( int k = j + 1; k < Global.CityNum; ++k ) {
                         if ( gl.City[k].country == i && gl.City[k].exist == 1 && gl.City[k].hub == 1 && gl.CitySelection[k] == 1) {
                             if ( string.Compare(gl.City[j].name, gl.City[k].name) > 0 ) {
                                 city_order[j]++;
@@ -433,7 +433,7 @@ public class SelectMainHub : BaseObject {
             list_units[type].Clear();
 
             for ( int i = 0; i < city_num_in_country[sel_idx[Country]]; ++i ) {
-                for ( int j = 0; j < 487; ++j ) {
+                for ( int j = 0; j < Global.CityNum; ++j ) {
                     if ( ( gl.City[j].country == sel_idx[Country] ) && ( city_order[j] == i ) 
                         && ( gl.City[j].exist == 1 ) 
                         && ( gl.City[j].hub == 1 )
@@ -513,7 +513,7 @@ public class SelectMainHub : BaseObject {
                 drawScrollView(City);
                 rectTrScrollLayer[City].anchoredPosition = Vector2.zero;
 
-                for ( int i = 0; i < 487; ++i ) {
+                for ( int i = 0; i < Global.CityNum; ++i ) {
                     if ( gl.City[i].country == sel_idx[Country] && gl.City[i].exist == 1 && gl.City[i].hub == 1 && gl.CitySelection[i] == 1 ) {
                         moveCamera(i);
                         break;
@@ -527,7 +527,7 @@ public class SelectMainHub : BaseObject {
         } else if ( type == City ) {
             // Maps the clicked rank back to a city index; if no match, the previous sel_idx[City]
             // stays.
-            for ( int i = 0; i < 487; ++i ) {
+            for ( int i = 0; i < Global.CityNum; ++i ) {
                 if ( gl.City[i].country == sel_idx[Country] && city_order[i] == idx && gl.City[i].exist == 1 && gl.City[i].hub == 1 && gl.CitySelection[i] == 1 ) {
                     sel_idx[City] = i;
                     break;

@@ -35,7 +35,7 @@ public class TestGamePlay {
 		// 지역선택
 		int continent = 0;
 		// Selects only the cities whose country lies in region 0.
-		for ( int i = 0; i < 487; i++ ) {
+		for ( int i = 0; i < Global.CityNum; i++ ) {
 			g.gl.CitySelection[i] = 0;
 			if ( g.gl.CountryContinent[g.gl.City[i].country] == continent ) {
 				g.gl.CitySelection[i] = 1;
@@ -43,7 +43,7 @@ public class TestGamePlay {
 		}
 
 		g.gl.SelectedCityNum = 0;
-		for ( int i = 0 ; i < 487 ; i++ ) {
+		for ( int i = 0 ; i < Global.CityNum ; i++ ) {
 			if ( g.gl.CitySelection[i] == 1 ) {
 				g.gl.SelectedCityNum++;
 			}
@@ -52,7 +52,7 @@ public class TestGamePlay {
 	}
 
 	static void setMainCity() {
-		for ( int i = 0; i < 487; i++ ) {
+		for ( int i = 0; i < Global.CityNum; i++ ) {
 			// Uses the first selected hub city in table order; if none exists MainCity[0] is left
 			// unchanged.
 			if ( ( g.gl.CitySelection[i] == 1 ) && ( g.gl.City[i].hub == 1 ) ) {

@@ -195,7 +195,7 @@ public class TurnOverInfoReport : MonoBehaviour {
 		// This total is built but nothing below reads it. The loop assumes UserCity has 487
 		// columns for company 0.
 		int value = 0;
-		for (int j=0; j<487; j++){
+		for (int j=0; j<Global.CityNum; j++){
 			if (g.gl.UserCity[0,j].invest_level > 0){
 				value += g.gl.UserCity[0,j].invest_cost;
 			}

@@ -152,7 +152,7 @@ public class User : MonoBehaviour {
 		gl.ResetRouteArrayIndex(mna_user_idx);
 
 		// set owner of airpot
-		for (int i=0;i<487;i++)
+		for (int i=0;i<Global.CityNum;i++)
 		{
 
 			if( gl.AirportInfo[i].own == mna_user_idx+1) {
@@ -199,7 +199,7 @@ public class User : MonoBehaviour {
 		}
 
 		// update city info
-		for (int i=0;i<487;i++) {
+		for (int i=0;i<Global.CityNum;i++) {
 			if(gl.UserCity[mna_user_idx,i].exist == 1) {
 				// A city the buyer lacks is copied whole; for a city both own, only the branch
 				// flag and the higher name_value carry over.

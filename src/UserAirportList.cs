@@ -37,7 +37,7 @@ public class UserAirportList : MonoBehaviour {
 	{
 		gl = SceneLoader.gl;
 
-		ary_idx = new int[487 * 3];
+		ary_idx = new int[Global.CityNum * 3];
 
 		updateView();
 
@@ -78,7 +78,7 @@ public class UserAirportList : MonoBehaviour {
 	{
 		total_item_num = 0;
 
-		for (int i = 0; i < 487; i++) {
+		for (int i = 0; i < Global.CityNum; i++) {
 			if (gl.AirportInfo [i].own == gl.CompanyIndex + 1) {
 				ary_idx [total_item_num] = i * 3;
 				total_item_num++;
