@@ -84,7 +84,7 @@ public class AIPlayer : MonoBehaviour {
 					// First pass. It looks for a model now in production that can fly the route
 					// distance, has a payload within 0.5 to 1.5 times the old one, and matches the
 					// cabin type. Model 106 is always skipped.
-					for (int model = 0; model < 165; model ++)
+					for (int model = 0; model < Global.PlaneModelNum; model ++)
 					{
 						if (model == 106) 
 						{
@@ -138,7 +138,7 @@ public class AIPlayer : MonoBehaviour {
 					{
 						// Fallback pass with looser limits: payload between 0.3 and 3 times, and
 						// only 1% above price plus 10000 in cash.
-						for (int model = 0; model < 165; model ++)
+						for (int model = 0; model < Global.PlaneModelNum; model ++)
 						{
 							if (model == 106) 
 							{
@@ -352,8 +352,8 @@ public class AIPlayer : MonoBehaviour {
 				// Starts a circular scan of models at a random index. The first model that fits is
 				// bought up to max_buy_num times while cash above the reserve covers 110% of its
 				// price, and the scan then stops either way.
-				int bidx = rand.Next (0, 165);
-				for (int i = 0; i < 165; i++) {
+				int bidx = rand.Next (0, Global.PlaneModelNum);
+				for (int i = 0; i < Global.PlaneModelNum; i++) {
 
 					if (bidx != 106
 						&& gl.PlaneInfo [bidx].time_production <= gl.TurnNum 
@@ -384,7 +384,7 @@ public class AIPlayer : MonoBehaviour {
 						}
 					}
 					// The modulo wraps the index from 164 back to 0.
-					bidx = ++bidx % 165;
+					bidx = ++bidx % Global.PlaneModelNum;
 					
 					if (bsearch == 1) {
 						break;

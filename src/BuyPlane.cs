@@ -65,7 +65,7 @@ public class BuyPlane : BaseObject
         
         // A model counts as available when time_production <= TurnNum < time_prod_end; the same
         // test is repeated wherever the lists are rebuilt.
-        for (int i = 0; i < 165; i++)
+        for (int i = 0; i < Global.PlaneModelNum; i++)
         {
             if (gl.PlaneInfo[i].time_production <= gl.TurnNum && gl.PlaneInfo[i].time_prod_end > gl.TurnNum)
             {
@@ -118,7 +118,7 @@ public class BuyPlane : BaseObject
                 {
                     if (gl.PlaneFamily[iC, iF] != null)
                     {
-                        for (int i = 0; i < 165; i++)
+                        for (int i = 0; i < Global.PlaneModelNum; i++)
                         {
                             if (gl.PlaneInfo[i].company == iC && gl.PlaneInfo[i].family == iF
                                 && gl.PlaneInfo[i].time_production <= gl.TurnNum && gl.PlaneInfo[i].time_prod_end > gl.TurnNum)
@@ -228,7 +228,7 @@ public class BuyPlane : BaseObject
         {
             if (gl.PlaneFamily[company_idx, i] != null)
             {
-                for (int j = 0; j < 165; j++)
+                for (int j = 0; j < Global.PlaneModelNum; j++)
                 {
                     if (gl.PlaneInfo[j].company == company_idx && gl.PlaneInfo[j].family == i
                         && gl.PlaneInfo[j].time_production <= gl.TurnNum && gl.PlaneInfo[j].time_prod_end > gl.TurnNum)
@@ -315,7 +315,7 @@ public class BuyPlane : BaseObject
         }
 
         model_count = 0;
-        for (int i = 0; i < 165; i++)
+        for (int i = 0; i < Global.PlaneModelNum; i++)
         {
             if (gl.PlaneInfo[i].company == company_idx && gl.PlaneInfo[i].family == family_idx
                 && gl.PlaneInfo[i].time_production <= gl.TurnNum && gl.PlaneInfo[i].time_prod_end > gl.TurnNum)

@@ -331,8 +331,8 @@ public class Company : MonoBehaviour {
             g.User[i].maintenance_exp_save = 0;
             // 165 is the size of the model table used here; each model the airline owns adds its
             // fixed upkeep once, however many planes of that model there are.
-            int[] is_air_model = new int[165];
-            for (int j = 0; j < 165; j++)
+            int[] is_air_model = new int[Global.PlaneModelNum];
+            for (int j = 0; j < Global.PlaneModelNum; j++)
                 is_air_model[j] = 0;
             for (int j = 0; j < g.PlaneNum[i]; j++)
                 is_air_model[g.Plane[i, j].model] = 1;
@@ -344,7 +344,7 @@ public class Company : MonoBehaviour {
             float fleet_maint_exp_rate = 1 + Mathf.Pow((float)g.PlaneNum[i] / 2.0f, 0.83f) / 80.0f;
             if (fleet_maint_exp_rate > 5f) fleet_maint_exp_rate = 5f;
 
-            for (int j = 0; j < 165; j++)
+            for (int j = 0; j < Global.PlaneModelNum; j++)
             {
                 if (is_air_model[j] == 1)
                 {

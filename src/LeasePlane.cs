@@ -32,7 +32,7 @@ public class LeasePlane : BaseObject {
 
 		// Scans model indices 0 to 164 and keeps only leasable models whose production window
 		// contains the current turn.
-		for (int i = 0; i < 165; i++) {
+		for (int i = 0; i < Global.PlaneModelNum; i++) {
 			if (gl.PlaneInfo[i].leasing && gl.PlaneInfo[i].time_production <= gl.TurnNum
 			    && gl.PlaneInfo[i].time_prod_end > gl.TurnNum) {
 				model_list.Add(i);

@@ -1022,7 +1022,7 @@ public class Login : NetworkObject
 				gl.CurrentRunningPlaneModelNum = 0;
 				// Lists models currently in production that have seats, excluding the listed model
 				// numbers.
-				for (int i = 0; i < 165; ++i)
+				for (int i = 0; i < Global.PlaneModelNum; ++i)
 				{
 					if (gl.PlaneInfo[i].time_production <= gl.TurnNum && gl.PlaneInfo[i].time_prod_end > gl.TurnNum && gl.PlaneInfo[i].classnum > 0 && i != 106 && i != 112 
                         && i != 113 && i != 114 && i != 115 && i != 118 && i != 127 && i != 149 && i != 131 && i != 153 && i != 154 && i != 155)

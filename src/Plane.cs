@@ -270,7 +270,7 @@ public class Plane : MonoBehaviour {
 
 		// Models are indexed 0 to 164. News types 0, 1 and 2 are posted on the turns a model
 		// reaches test, production and end of production.
-		for(int i=0; i<165; i++)
+		for(int i=0; i<Global.PlaneModelNum; i++)
 		{
 			if(gl.PlaneInfo[i].time_test==gl.TurnNum)
 				Info.AddNewNews(0,i,0,0,gl.TurnNum);
@@ -912,7 +912,7 @@ public class Plane : MonoBehaviour {
 
 		gl.CurrentRunningPlaneModelNum=0;
 
-		for(int i=0;i<165;i++)
+		for(int i=0;i<Global.PlaneModelNum;i++)
 		{
 			// Listed models are those in production this turn with classnum > 0, minus the fixed
 			// excluded indices.

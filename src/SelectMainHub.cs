@@ -85,11 +85,11 @@ public class SelectMainHub : BaseObject {
         sel_idx = new int[3];
         // Sizes 165 and 487 are the country and city table sizes used by every loop in this class;
         // 6 is the region count.
-        country_order   = new int[165];
+        country_order   = new int[Global.CountryNum];
         city_order      = new int[Global.CityNum];
 
         country_num_in_region   = new int[6];
-        city_num_in_country     = new int[165];
+        city_num_in_country     = new int[Global.CountryNum];
         
         unit_height = (int)prefabScrollUnit.GetComponent<RectTransform>().rect.height;
         area_idx = new int[6];
@@ -224,7 +224,7 @@ public class SelectMainHub : BaseObject {
             country_num_in_region[i] = 0;
         }
 
-        for ( int i = 0; i < 165; ++i ) {
+        for ( int i = 0; i < Global.CountryNum; ++i ) {
             city_num_in_country[i] = 0;
         }
 
@@ -235,7 +235,7 @@ public class SelectMainHub : BaseObject {
             }
         }
 
-        for ( int i = 0; i < 165; ++i ) {
+        for ( int i = 0; i < Global.CountryNum; ++i ) {
             country_order[i] = 0;
             if ( city_num_in_country[i] != 0 ) {
                 country_num_in_region[gl.CountryContinent[i]]++;
@@ -246,9 +246,9 @@ public class SelectMainHub : BaseObject {
         // ordered before it, so ranks run 0..n-1 within a region. Equal names both leave the later
         // index with the higher rank.
         for ( int i = 0; i < 6; ++i ) {
-            for ( int j = 0; j < 165 - 1; ++j ) {
+            for ( int j = 0; j < Global.CountryNum - 1; ++j ) {
                 if ( gl.CountryContinent[j] == i && city_num_in_country[j] != 0 ) {
-                    for ( int k = j + 1; k < 165; ++k ) {
+                    for ( int k = j + 1; k < Global.CountryNum; ++k ) {
                         if ( gl.CountryContinent[k] == i && city_num_in_country[k] != 0 ) {
                             if ( string.Compare(gl.CountryName[j], gl.CountryName[k]) > 0 ) {
                                 country_order[j]++;
@@ -263,7 +263,7 @@ public class SelectMainHub : BaseObject {
 
         // Same pairwise ranking for cities within each country, giving each eligible city a
         // 0-based position in name order.
-        for ( int i = 0; i < 165; ++i ) {
+        for ( int i = 0; i < Global.CountryNum; ++i ) {
             for ( int j = 0; j < Global.CityNum - 1; ++j ) {
                 if ( gl.City[j].country == i && gl.City[j].exist == 1 && gl.City[j].hub == 1 && gl.CitySelection[j] == 1) {
                     for ( int k = j + 1; k < Global.CityNum; ++k ) {
@@ -419,7 +419,7 @@ public class SelectMainHub : BaseObject {
 
             // Adds countries in rank order, so unit position i equals country_order.
             for ( int i = 0; i < country_num_in_region[sel_idx[Area]]; ++i ) {
-                for ( int j = 0; j < 165; ++j ) {
+                for ( int j = 0; j < Global.CountryNum; ++j ) {
                     if ( ( gl.CountryContinent[j] == sel_idx[Area] ) && ( country_order[j] == i ) && ( city_num_in_country[j] > 0 ) ) {
                         addScrollViewUnit(type, i, j);
                     }
@@ -496,7 +496,7 @@ public class SelectMainHub : BaseObject {
             int pre_idx = sel_idx[Country];
 
             // Maps the clicked rank back to the country index in the current region.
-            for ( int i = 0; i < 165; ++i ) {
+            for ( int i = 0; i < Global.CountryNum; ++i ) {
                 if ( gl.CountryContinent[i] == sel_idx[Area] && country_order[i] == idx && city_num_in_country[i] > 0 ) {
                     sel_idx[Country] = i;
                     break;
