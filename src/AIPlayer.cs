@@ -310,7 +310,7 @@ public class AIPlayer : MonoBehaviour {
 			// Buying goes ahead early in the game (under 300 turns), on recent growth of
 			// UserHistory[...,0,0] over 12 turns, or when cash is above 300000.
 			if (gl.TurnNum - gl.StartTurnNum < 300 
-				|| gl.UserHistory [user, 0, 0] - gl.UserHistory [user, 0, 12] > 50 
+				|| gl.UserHistory [user, History.CompanyValue, 0] - gl.UserHistory [user, History.CompanyValue, 12] > 50 
 				|| gl.CompanyCash [user] > 300000) 
 			{
 				int make_passenger = 0;
@@ -1165,12 +1165,12 @@ public class AIPlayer : MonoBehaviour {
 						if (gl.UserCity [user, i].branch == 1) 
 						{
 							if (gl.UserCity [user, i].name_value > 80 
-								|| gl.UserHistory [user, 0, 0] - gl.UserHistory [user, 0, 1] < 6) 
+								|| gl.UserHistory [user, History.CompanyValue, 0] - gl.UserHistory [user, History.CompanyValue, 1] < 6) 
 							{
 								invest_percent = 4;
 							} 
 							else if (gl.RouteNum [user] > 50 
-							         && gl.UserHistory [user, 0, 0] - gl.UserHistory [user, 0, 12] > 400) 
+							         && gl.UserHistory [user, History.CompanyValue, 0] - gl.UserHistory [user, History.CompanyValue, 12] > 400) 
 							{
 								invest_percent = rand.Next (0, 2) + 5;
 							} 
@@ -1182,11 +1182,11 @@ public class AIPlayer : MonoBehaviour {
 						else if (gl.UserCity [user, i].branch == -1) 
 						{
 							int branch_class;
-							if (gl.UserHistory [user, 0, 0] - gl.UserHistory [user, 0, 1] > 200) 
+							if (gl.UserHistory [user, History.CompanyValue, 0] - gl.UserHistory [user, History.CompanyValue, 1] > 200) 
 							{
 								branch_class = 2;
 							} 
-							else if (gl.UserHistory [user, 0, 0] - gl.UserHistory [user, 0, 1] > 70) 
+							else if (gl.UserHistory [user, History.CompanyValue, 0] - gl.UserHistory [user, History.CompanyValue, 1] > 70) 
 							{
 								branch_class = 1;
 							} 

@@ -138,7 +138,7 @@ public class Company : MonoBehaviour {
                     int r1 = rnd.Next(0, 30);
                     int r = r1 + 70;
                     int price = (int)(g.City[j].hotel_price * (float)r * 0.00036f / 12.0f);
-                    g.UserHistory[i, 9, 0] += price;
+                    g.UserHistory[i, History.SubbizIncome, 0] += price;
                     g.UserAirport[i, j].hotel_profit = price;
                 }
 
@@ -150,7 +150,7 @@ public class Company : MonoBehaviour {
                     // at 30000 passengers c is 0.08.
                     float c = (g.UserAirport[i, j].passenger_num - pivot) / (float)pivot * 0.08f;
                     if (c > 0.18f) c = 0.18f; //18%상한
-                    g.UserHistory[i, 9, 0] += (int)(g.City[j].travel_agency_price * c / 12.0f);
+                    g.UserHistory[i, History.SubbizIncome, 0] += (int)(g.City[j].travel_agency_price * c / 12.0f);
                     g.UserAirport[i, j].travel_agency_profit = (int)(g.City[j].travel_agency_price * c / 12.0f);
                 }
 
@@ -162,7 +162,7 @@ public class Company : MonoBehaviour {
                     // there is no lower limit.
                     float c = (g.UserAirport[i, j].passenger_num - pivot) / (float)pivot * 0.04f + 0.01f;
                     if (c > 0.11f) c = 0.11f; //11%상한
-                    g.UserHistory[i, 9, 0] += (int)(g.City[j].limousine_price * c / 12.0f);
+                    g.UserHistory[i, History.SubbizIncome, 0] += (int)(g.City[j].limousine_price * c / 12.0f);
                     g.UserAirport[i, j].limousine_profit = (int)(g.City[j].limousine_price * c / 12.0f);
                 }
             }
@@ -177,20 +177,20 @@ public class Company : MonoBehaviour {
                 // level of at least 0 pay their facility income.
                 if (g.AirportInfo[j].own == (i + 1) && g.AirportInfo[j].level >= 0)
                 {
-                    g.UserHistory[i, 10, 0] += g.AirportInfo[j].slot_income; //보유슬롯수익
-                    g.UserHistory[i, 10, 0] += g.AirportInfo[j].counter_income; //체크인카운터수익
-                    g.UserHistory[i, 10, 0] += g.AirportInfo[j].office_income; //관리사무실수익
-                    g.UserHistory[i, 10, 0] += g.AirportInfo[j].lounge_income; //터미널라운지수익
-                    g.UserHistory[i, 10, 0] += g.AirportInfo[j].maintenance_income; //정비수익
-                    g.UserHistory[i, 10, 0] += g.AirportInfo[j].fueltank_income; //연료탱크수익 
-                    g.UserHistory[i, 10, 0] += g.AirportInfo[j].storage_income; //저장소수익
-                    g.UserHistory[i, 10, 0] += g.AirportInfo[j].tax_income; // 공항이용세
+                    g.UserHistory[i, History.AirportIncome, 0] += g.AirportInfo[j].slot_income; //보유슬롯수익
+                    g.UserHistory[i, History.AirportIncome, 0] += g.AirportInfo[j].counter_income; //체크인카운터수익
+                    g.UserHistory[i, History.AirportIncome, 0] += g.AirportInfo[j].office_income; //관리사무실수익
+                    g.UserHistory[i, History.AirportIncome, 0] += g.AirportInfo[j].lounge_income; //터미널라운지수익
+                    g.UserHistory[i, History.AirportIncome, 0] += g.AirportInfo[j].maintenance_income; //정비수익
+                    g.UserHistory[i, History.AirportIncome, 0] += g.AirportInfo[j].fueltank_income; //연료탱크수익 
+                    g.UserHistory[i, History.AirportIncome, 0] += g.AirportInfo[j].storage_income; //저장소수익
+                    g.UserHistory[i, History.AirportIncome, 0] += g.AirportInfo[j].tax_income; // 공항이용세
                 }
             }
 
             //나머지~~~~~~~~~~~~~~~~~~~~~~~~~
             for (int j = 0; j < 5; j++) //직원급여
-                g.UserHistory[i, 12, 0] += (int)((long)(g.EmployeeSalary[i, j]) * (long)(g.EmployeeNum[i, j]) / 1000);
+                g.UserHistory[i, History.PersonalExp, 0] += (int)((long)(g.EmployeeSalary[i, j]) * (long)(g.EmployeeNum[i, j]) / 1000);
 
 
             // Tank level before this month's use, kept so the alarm below fires only in the month
@@ -206,7 +206,7 @@ public class Company : MonoBehaviour {
             {
                 g.HoldingFuel[i] -= g.User[i].fuel_consumption;
                 g.User[i].fuel_exp_save = (int)((g.FuelPrice - g.AveFuelPrice[i]) * g.User[i].fuel_consumption); //저장
-                g.UserHistory[i, 13, 0] = g.User[i].fuel_exp_from_tank = (int)(g.AveFuelPrice[i] * g.User[i].fuel_consumption);
+                g.UserHistory[i, History.FuelExp, 0] = g.User[i].fuel_exp_from_tank = (int)(g.AveFuelPrice[i] * g.User[i].fuel_consumption);
             }
             else
             {
@@ -214,12 +214,12 @@ public class Company : MonoBehaviour {
 
                 g.User[i].fuel_exp_from_tank = (int)(g.HoldingFuel[i] * g.AveFuelPrice[i]);
 
-                g.UserHistory[i, 13, 0] = (int)((g.User[i].fuel_consumption - g.HoldingFuel[i]) * g.FuelPrice + g.User[i].fuel_exp_from_tank);
+                g.UserHistory[i, History.FuelExp, 0] = (int)((g.User[i].fuel_consumption - g.HoldingFuel[i]) * g.FuelPrice + g.User[i].fuel_exp_from_tank);
                 g.HoldingFuel[i] = 0f;
                 g.AveFuelPrice[i] = 0;
             }
 
-            if (g.UserHistory[i, 13, 0] < 0) g.UserHistory[i, 13, 0] = 0;
+            if (g.UserHistory[i, History.FuelExp, 0] < 0) g.UserHistory[i, History.FuelExp, 0] = 0;
 
             // Alarm 12 only for the players below PlayerNum, and only when fuel went from above
             // 0.01 to empty.
@@ -254,7 +254,7 @@ public class Company : MonoBehaviour {
             }
             // The altitude tax scales with InvestService raised to 1.7, so a level of 2 is about
             // 3.25 times the raw total and a level of 1 leaves it unchanged.
-            g.UserHistory[i, 15, 0] = (int)(total_airtax * Mathf.Pow(g.InvestService[i], 1.7f) * 1.0f);
+            g.UserHistory[i, History.SvcInvestExp, 0] = (int)(total_airtax * Mathf.Pow(g.InvestService[i], 1.7f) * 1.0f);
 
 
 
@@ -286,7 +286,7 @@ public class Company : MonoBehaviour {
                         g.UserCity[i, j].invest_cost = 0;
                     }
 
-                    g.UserHistory[i, 16, 0] += g.UserCity[i, j].invest_cost;
+                    g.UserHistory[i, History.AdvInvestExp, 0] += g.UserCity[i, j].invest_cost;
                 }
 
 
@@ -297,11 +297,11 @@ public class Company : MonoBehaviour {
                     g.UserCity[i, j].branch_exp += g.UserAirport[i, j].owned_slot;
                     // Branch tax is 4 per owned slot plus a flat 8000; for 10 slots that is 8040.
                     g.UserCity[i, j].branch_exp = g.UserCity[i, j].branch_exp * 4 + 8000;
-                    g.UserHistory[i, 11, 0] += g.UserCity[i, j].branch_exp;
+                    g.UserHistory[i, History.BranchExp, 0] += g.UserCity[i, j].branch_exp;
                 }
             }
 
-            g.UserHistory[i, 11, 0] += g.User[i].branch_build_exp; //지점 새로만들어진거
+            g.UserHistory[i, History.BranchExp, 0] += g.User[i].branch_build_exp; //지점 새로만들어진거
 
 
 
@@ -316,13 +316,13 @@ public class Company : MonoBehaviour {
                 if (g.CitySelection[j] != 1) continue;
                 if (g.AirportInfo[j].level >= 0 && g.UserAirport[i, j].owned_slot > 0)
                 {
-                    g.UserHistory[i, 17, 0] += (g.UserAirport[i, j].owned_slot * g.AirportInfo[j].slot_cost); //건물 부대시설 운용비
-                    g.UserHistory[i, 18, 0] += g.UserAirport[i, j].office * g.AirportInfo[j].office_cost;
-                    g.UserHistory[i, 18, 0] += g.UserAirport[i, j].counter * g.AirportInfo[j].counter_cost;
-                    g.UserHistory[i, 18, 0] += g.UserAirport[i, j].lounge * g.AirportInfo[j].lounge_cost;   
-                    g.UserHistory[i, 19, 0] += g.UserAirport[i, j].fuel_tank * g.AirportInfo[j].fueltank_cost;
-                    g.UserHistory[i, 19, 0] += g.UserAirport[i, j].mnt_depot * g.AirportInfo[j].mnt_depot_cost;
-                    g.UserHistory[i, 19, 0] += g.UserAirport[i, j].warehouse * g.AirportInfo[j].warehouse_cost;
+                    g.UserHistory[i, History.SlotExp, 0] += (g.UserAirport[i, j].owned_slot * g.AirportInfo[j].slot_cost); //건물 부대시설 운용비
+                    g.UserHistory[i, History.OfficeExp, 0] += g.UserAirport[i, j].office * g.AirportInfo[j].office_cost;
+                    g.UserHistory[i, History.OfficeExp, 0] += g.UserAirport[i, j].counter * g.AirportInfo[j].counter_cost;
+                    g.UserHistory[i, History.OfficeExp, 0] += g.UserAirport[i, j].lounge * g.AirportInfo[j].lounge_cost;   
+                    g.UserHistory[i, History.FacilityExp, 0] += g.UserAirport[i, j].fuel_tank * g.AirportInfo[j].fueltank_cost;
+                    g.UserHistory[i, History.FacilityExp, 0] += g.UserAirport[i, j].mnt_depot * g.AirportInfo[j].mnt_depot_cost;
+                    g.UserHistory[i, History.FacilityExp, 0] += g.UserAirport[i, j].warehouse * g.AirportInfo[j].warehouse_cost;
                 }
             }
 
@@ -349,9 +349,9 @@ public class Company : MonoBehaviour {
                 if (is_air_model[j] == 1)
                 {
                     if (g.PlaneInfo[j].classnum > 0)
-                        g.UserHistory[i, 20, 0] += (int)(g.PlaneInfo[j].max_payload * 0.2f * fleet_maint_exp_rate);
+                        g.UserHistory[i, History.MaintenanceExp, 0] += (int)(g.PlaneInfo[j].max_payload * 0.2f * fleet_maint_exp_rate);
                     else
-                        g.UserHistory[i, 20, 0] += (int)(g.PlaneInfo[j].max_payload * 5.0f * 0.2f * fleet_maint_exp_rate);
+                        g.UserHistory[i, History.MaintenanceExp, 0] += (int)(g.PlaneInfo[j].max_payload * 5.0f * 0.2f * fleet_maint_exp_rate);
                 }
             }
 
@@ -404,7 +404,7 @@ public class Company : MonoBehaviour {
                             value = (int)(g.PlaneInfo[g.Plane[i, j].model].max_payload * 5.0f * fleet_maint_exp_rate);
                     }
 
-                    g.UserHistory[i, 20, 0] += (int)(value * rate);
+                    g.UserHistory[i, History.MaintenanceExp, 0] += (int)(value * rate);
 
                     if (rate < 0.9f)
                         g.User[i].maintenance_exp_save += (int)(value * 0.3f);
@@ -418,11 +418,11 @@ public class Company : MonoBehaviour {
             for (int j = 0; j < g.RouteNum[i]; j++)
             {
                 if (g.Route[i, j].classify == 0)
-                    g.UserHistory[i, 7, 0] += g.Route[i, j].fare_income + g.Route[i, j].additional_income;
+                    g.UserHistory[i, History.PassengerIncome, 0] += g.Route[i, j].fare_income + g.Route[i, j].additional_income;
                 else
-                    g.UserHistory[i, 8, 0] += g.Route[i, j].fare_income;
+                    g.UserHistory[i, History.CargoIncome, 0] += g.Route[i, j].fare_income;
 
-                g.UserHistory[i, 14, 0] += g.Route[i, j].flight_exp;
+                g.UserHistory[i, History.FlightExp, 0] += g.Route[i, j].flight_exp;
             }
 
             for (int j = 0; j < g.PlaneNum[i]; j++)
@@ -432,16 +432,16 @@ public class Company : MonoBehaviour {
                 // leased: the first month charges 1.5% of the price and stores it in sell_price,
                 // and later months charge that stored amount.
                 if (g.PlaneInfo[g.Plane[i, j].model].leasing == false && g.Plane[i, j].value == 0 && g.Plane[i, j].order_status == 0)
-                    g.UserHistory[i, 21, 0] += (int)(g.PlaneInfo[g.Plane[i, j].model].price * 0.075f);
+                    g.UserHistory[i, History.LeaseExp, 0] += (int)(g.PlaneInfo[g.Plane[i, j].model].price * 0.075f);
                 else if (g.Plane[i, j].value == 0) //리스
                 {
                     if (g.Plane[i, j].sell_price == 0) //처음
                     {
-                        g.UserHistory[i, 21, 0] += (int)(g.PlaneInfo[g.Plane[i, j].model].price * 0.015f);
+                        g.UserHistory[i, History.LeaseExp, 0] += (int)(g.PlaneInfo[g.Plane[i, j].model].price * 0.015f);
                         g.Plane[i, j].sell_price = (int)(g.PlaneInfo[g.Plane[i, j].model].price * 0.015f); //임대파기시 위약금                  
                     }
                     else
-                        g.UserHistory[i, 21, 0] += g.Plane[i, j].sell_price;
+                        g.UserHistory[i, History.LeaseExp, 0] += g.Plane[i, j].sell_price;
                 }
             }
 
@@ -456,14 +456,14 @@ public class Company : MonoBehaviour {
                         total_vip_exp += g.PlaneInfo[g.Plane[i, j].model].price;
                 }
 
-                g.UserHistory[i, 23, 0] = (int)(total_vip_exp * 0.002f);
+                g.UserHistory[i, History.InsuranceExp, 0] = (int)(total_vip_exp * 0.002f);
             }
 
             // The one-off plane purchase, sale income and sale loss are moved into history and
             // then cleared, so each is reported for a single month only.
-            g.UserHistory[i, 25, 0] = g.User[i].buyplane_exp; //항공기 구입비
-            g.UserHistory[i, 26, 0] = g.User[i].sellplane_income; // 항공기 판매수입
-            g.UserHistory[i, 27, 0] = g.User[i].asset_sales_loss; // 항공기 판매손실
+            g.UserHistory[i, History.BuyPlaneExp, 0] = g.User[i].buyplane_exp; //항공기 구입비
+            g.UserHistory[i, History.SellPlaneIncome, 0] = g.User[i].sellplane_income; // 항공기 판매수입
+            g.UserHistory[i, History.AssetSalesLoss, 0] = g.User[i].asset_sales_loss; // 항공기 판매손실
             g.User[i].buyplane_exp = 0;
             g.User[i].sellplane_income = 0;
             g.User[i].asset_sales_loss = 0;
@@ -471,31 +471,31 @@ public class Company : MonoBehaviour {
 
             g.User[i].company_profit = 0; // 이 달 매출
 
-            g.User[i].company_profit += g.UserHistory[i, 7, 0];  		//항공운임수입
-            g.User[i].company_profit += g.UserHistory[i, 8, 0]; //전세기 수입
-            g.User[i].company_profit += g.UserHistory[i, 9, 0];		//관광업 수입
-            g.User[i].company_profit += g.UserHistory[i, 10, 0]; 			//부대시설 수입
+            g.User[i].company_profit += g.UserHistory[i, History.PassengerIncome, 0];  		//항공운임수입
+            g.User[i].company_profit += g.UserHistory[i, History.CargoIncome, 0]; //전세기 수입
+            g.User[i].company_profit += g.UserHistory[i, History.SubbizIncome, 0];		//관광업 수입
+            g.User[i].company_profit += g.UserHistory[i, History.AirportIncome, 0]; 			//부대시설 수입
 
             //cost
-            g.User[i].company_profit -= g.UserHistory[i, 12, 0]; 			//직원급여
-            g.User[i].company_profit -= g.UserHistory[i, 13, 0];        		//연료비
-            g.User[i].company_profit -= g.UserHistory[i, 14, 0]; 	//운항비
-            g.User[i].company_profit -= g.UserHistory[i, 15, 0]; 			//운항고도세  
-            g.User[i].company_profit -= g.UserHistory[i, 11, 0];	 	//지점세
-            g.User[i].company_profit -= g.UserHistory[i, 16, 0];//지역투자비
-            g.User[i].company_profit -= g.UserHistory[i, 17, 0]; //건물운용비
-            g.User[i].company_profit -= g.UserHistory[i, 18, 0]; //부대시설유지비
-            g.User[i].company_profit -= g.UserHistory[i, 19, 0];//시설유지비
-            g.User[i].company_profit -= g.UserHistory[i, 20, 0];//항공기유지비
-            g.User[i].company_profit -= g.UserHistory[i, 21, 0];
-            g.User[i].company_profit -= g.UserHistory[i, 23, 0];
-            g.User[i].company_profit -= g.UserHistory[i, 24, 0];
-            g.User[i].company_profit -= g.UserHistory[i, 27, 0]; //항공기 판매손실
+            g.User[i].company_profit -= g.UserHistory[i, History.PersonalExp, 0]; 			//직원급여
+            g.User[i].company_profit -= g.UserHistory[i, History.FuelExp, 0];        		//연료비
+            g.User[i].company_profit -= g.UserHistory[i, History.FlightExp, 0]; 	//운항비
+            g.User[i].company_profit -= g.UserHistory[i, History.SvcInvestExp, 0]; 			//운항고도세  
+            g.User[i].company_profit -= g.UserHistory[i, History.BranchExp, 0];	 	//지점세
+            g.User[i].company_profit -= g.UserHistory[i, History.AdvInvestExp, 0];//지역투자비
+            g.User[i].company_profit -= g.UserHistory[i, History.SlotExp, 0]; //건물운용비
+            g.User[i].company_profit -= g.UserHistory[i, History.OfficeExp, 0]; //부대시설유지비
+            g.User[i].company_profit -= g.UserHistory[i, History.FacilityExp, 0];//시설유지비
+            g.User[i].company_profit -= g.UserHistory[i, History.MaintenanceExp, 0];//항공기유지비
+            g.User[i].company_profit -= g.UserHistory[i, History.LeaseExp, 0];
+            g.User[i].company_profit -= g.UserHistory[i, History.InsuranceExp, 0];
+            g.User[i].company_profit -= g.UserHistory[i, History.DepreciationExp, 0];
+            g.User[i].company_profit -= g.UserHistory[i, History.AssetSalesLoss, 0]; //항공기 판매손실
 
 
 
             // Slot 3 keeps this month's net profit.
-            g.UserHistory[i, 3, 0] = g.User[i].company_profit;
+            g.UserHistory[i, History.CompanyProfit, 0] = g.User[i].company_profit;
 
 
 
@@ -544,14 +544,14 @@ public class Company : MonoBehaviour {
             g.CompanyCash[i] += g.User[i].company_profit;	
             g.CompanyCash[i] += g.User[i].fuel_exp_from_tank;//연료탱크에서 사용한 연료대금만큼 비용 삭감
 
-            g.CompanyCash[i] += g.UserHistory[i, 24, 0];
-            g.CompanyCash[i] += g.UserHistory[i, 27, 0]; // 항공기 판매손실
+            g.CompanyCash[i] += g.UserHistory[i, History.DepreciationExp, 0];
+            g.CompanyCash[i] += g.UserHistory[i, History.AssetSalesLoss, 0]; // 항공기 판매손실
 
             g.CompanyCash[i] += g.User[i].branch_build_exp;	//지점개설비용
 
             // overoll_profit leaves out the slot 21 plane charges, and CheckSalaryRising tests
             // this figure instead of company_profit.
-            g.User[i].overoll_profit = g.User[i].company_profit + g.UserHistory[i, 21, 0];	//전체
+            g.User[i].overoll_profit = g.User[i].company_profit + g.UserHistory[i, History.LeaseExp, 0];	//전체
             // Cleared here so a branch opened this month is charged only once.
             g.User[i].branch_build_exp = 0;
         }

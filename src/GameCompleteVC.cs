@@ -35,7 +35,7 @@ public class GameCompleteVC : MonoBehaviour {
 		imageCompanyLogoFrame.rectTransform.anchoredPosition = new Vector2(-(textCompany.preferredWidth + 40), 0);
 		textValue.text = Currency.currencyL(g.gl.CompanyValue[0]);
 		textCash.text = Currency.currencyL(g.gl.CompanyCash[0]);
-		int rank = g.gl.UserHistory[0, 4, 0];
+		int rank = g.gl.UserHistory[0, History.CompanyValueRank, 0];
 		textRank.text = rank.ToString();
 	}
 	void initModel() {

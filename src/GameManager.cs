@@ -514,8 +514,8 @@ public class GameManager : NetworkObject {
             for (int j = 0; j < 2; j++) {
                 // Value and cash are stored in thousands in history rows 0 and 22, in both column
                 // 0 and column 1. For example, 600000 becomes 600.
-                gl.UserHistory [i, 0, j] = (int)(gl.CompanyValue [i] / 1000);
-                gl.UserHistory [i, 22, j] = (int)(gl.CompanyCash [i] / 1000);
+                gl.UserHistory [i, History.CompanyValue, j] = (int)(gl.CompanyValue [i] / 1000);
+                gl.UserHistory [i, History.CompanyCash, j] = (int)(gl.CompanyCash [i] / 1000);
             }
             gl.CompanyValuePre [i] = gl.CompanyValue [i];
             gl.CompanyCashPre [i] = gl.CompanyCash [i];

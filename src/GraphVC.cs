@@ -33,13 +33,13 @@ public class GraphVC : MonoBehaviour
 
 			if(gl.GraphIndex == 0){
 				// Company value is scaled by 1,000,000 before drawing, and fuel price by 1000.
-				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex,0,i] * 1000000L;
+				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex,History.CompanyValue,i] * 1000000L;
 
 			}else if(gl.GraphIndex == 1){
-				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex,1,i];
+				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex,History.PassengerNum,i];
 
 			}else if(gl.GraphIndex == 2){
-				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex,2,i];
+				gl.GraphData[0,GraphDataNum-1-i] = gl.UserHistory[gl.CompanyIndex,History.CargoTon,i];
 
 			}else if(gl.GraphIndex == 3){
 				gl.GraphData[0,GraphDataNum-1-i] = (long)gl.TravelerHistory[i];

@@ -1047,8 +1047,8 @@ public class Login : NetworkObject
                     // the stored completion digit is at most i. UserHistory column 0 holds the
                     // newest value.
                     if (route_num >= gl.QuestRouteNum[i] && gl.QuestComplete[0] - 1 < i) { gl.IsNewQuestComplete = true; break; }
-                    else if(gl.UserHistory[gl.CompanyIndex, 1, 0] >= gl.QuestPassengerNum[i] && gl.QuestComplete[1] - 1 < i) { gl.IsNewQuestComplete = true; break; }
-                    else if(gl.UserHistory[gl.CompanyIndex, 2, 0] >= gl.QuestCargoNum[i] && gl.QuestComplete[2] - 1 < i) { gl.IsNewQuestComplete = true; break; }
+                    else if(gl.UserHistory[gl.CompanyIndex, History.PassengerNum, 0] >= gl.QuestPassengerNum[i] && gl.QuestComplete[1] - 1 < i) { gl.IsNewQuestComplete = true; break; }
+                    else if(gl.UserHistory[gl.CompanyIndex, History.CargoTon, 0] >= gl.QuestCargoNum[i] && gl.QuestComplete[2] - 1 < i) { gl.IsNewQuestComplete = true; break; }
                 }
 
 				if(!is_redownload)

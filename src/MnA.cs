@@ -199,9 +199,9 @@ public class MnA : BaseObject
 
                     // Takes the first column of the company's history for passengers, cargo and
                     // profit.
-                    unit.passenger_num = gl.UserHistory[i, 1, 0];
-                    unit.cargo_ton = gl.UserHistory[i, 2, 0];
-                    unit.profit = gl.UserHistory[i, 3, 0];
+                    unit.passenger_num = gl.UserHistory[i, History.PassengerNum, 0];
+                    unit.cargo_ton = gl.UserHistory[i, History.CargoTon, 0];
+                    unit.profit = gl.UserHistory[i, History.CompanyProfit, 0];
                     unit.company_value = gl.CompanyValue[i];
                     // The price is company value plus 10%, so 1,000,000 costs 1,100,000. It is
                     // computed in float, so very large values lose precision.

@@ -291,7 +291,7 @@ public class Plane : MonoBehaviour {
 		{
 			// UserHistory[i,24,0] holds this turn's total depreciation. It is reset for every
 			// company, running or not.
-			gl.UserHistory[i,24,0]=0;
+			gl.UserHistory[i,History.DepreciationExp,0]=0;
 			if(gl.User[i].running==0)
 				continue;
 
@@ -313,7 +313,7 @@ public class Plane : MonoBehaviour {
 						{
 							int tmp=(int)(gl.PlaneInfo[gl.Plane[i,j].model].price*0.0041f+0.5f);
 							gl.Plane[i,j].value-=tmp;
-							gl.UserHistory[i,24,0]+=tmp;
+							gl.UserHistory[i,History.DepreciationExp,0]+=tmp;
 						}
 					}
 					else
@@ -322,7 +322,7 @@ public class Plane : MonoBehaviour {
 						{
 							int tmp=(int)(gl.PlaneInfo[gl.Plane[i,j].model].price*0.001f+0.5f);
 							gl.Plane[i,j].value-=tmp;
-							gl.UserHistory[i,24,0]+=tmp;
+							gl.UserHistory[i,History.DepreciationExp,0]+=tmp;
 						}
 					}
 				}

@@ -77,9 +77,9 @@ public class Quest : NetworkObject
 			}
 		}
 		// Passenger
-		current_num [1] = gl.UserHistory [gl.CompanyIndex, 1, 0];
+		current_num [1] = gl.UserHistory [gl.CompanyIndex, History.PassengerNum, 0];
 		// Cargo
-		current_num [2] = gl.UserHistory [gl.CompanyIndex, 2, 0];
+		current_num [2] = gl.UserHistory [gl.CompanyIndex, History.CargoTon, 0];
 
 		// Route
 		for (int i = 0; i < LEVEL_NUM; i++) {

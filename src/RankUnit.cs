@@ -115,11 +115,11 @@ public class RankUnit : ScrollViewUnit
 			}
 			else if(rank_vc.rank_category == 1)//when Passengers
 			{
-				textValue.text = Currency.currency(gl.UserHistory[company_idx, 1, 0]);//passengers
+				textValue.text = Currency.currency(gl.UserHistory[company_idx, History.PassengerNum, 0]);//passengers
 			}
 			else if(rank_vc.rank_category == 2)//when Cargo
 			{
-				textValue.text = Currency.currency(gl.UserHistory[company_idx, 2, 0]);//cargo
+				textValue.text = Currency.currency(gl.UserHistory[company_idx, History.CargoTon, 0]);//cargo
 			}
 
 			textRoute.text = gl.RouteNum[company_idx].ToString();

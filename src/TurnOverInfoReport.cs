@@ -86,10 +86,10 @@ public class TurnOverInfoReport : MonoBehaviour {
 		textCompanyValue.text = Currency.currencyLDollor(g.gl.CompanyValuePre[0]);
 		// UserHistory second index: 1 is passengers, 2 is cargo, 3 is profit. Third index 0 is
 		// this turn and 1 is the previous turn.
-		textProfit.text = Currency.currencyDollorK(g.gl.UserHistory[0, 3, 1]);
+		textProfit.text = Currency.currencyDollorK(g.gl.UserHistory[0, History.CompanyProfit, 1]);
 		textRouteNum.text = Currency.currency(g.gl.RouteNum[0]);
-		textPassengerNum.text = Currency.currency(g.gl.UserHistory[0, 1, 1]);
-		textCargoTon.text = Currency.currency(g.gl.UserHistory[0, 2, 1]) + "t";
+		textPassengerNum.text = Currency.currency(g.gl.UserHistory[0, History.PassengerNum, 1]);
+		textCargoTon.text = Currency.currency(g.gl.UserHistory[0, History.CargoTon, 1]) + "t";
 
 		textCompanyCashChange.text = string.Empty;
 		textCompanyValueChange.text = string.Empty;
@@ -105,12 +105,12 @@ public class TurnOverInfoReport : MonoBehaviour {
 		company_cash_change = new long[] {0, g.gl.CompanyCash[0] - g.gl.CompanyCashPre[0]};
 		company_value = new long[] {g.gl.CompanyValuePre[0], g.gl.CompanyValue[0]};
 		company_value_change = new long[] {0, g.gl.CompanyValue[0] - g.gl.CompanyValuePre[0]};
-		profit = new int[] {g.gl.UserHistory[0,3,1], g.gl.UserHistory[0,3,0]};
-		profit_change = new int[] {0, g.gl.UserHistory[0,3,0] - g.gl.UserHistory[0,3,1]};
-		passenger_num = new int[] {g.gl.UserHistory[0,1,1], g.gl.UserHistory[0,1,0]};
-		passenger_num_change = new int[] {0, g.gl.UserHistory[0,1,0] - g.gl.UserHistory[0,1,1]};
-		cargo_ton = new int[] {g.gl.UserHistory[0,2,1], g.gl.UserHistory[0,2,0]};
-		cargo_ton_change = new int[] {0, g.gl.UserHistory[0,2,0] - g.gl.UserHistory[0,2,1]};
+		profit = new int[] {g.gl.UserHistory[0,History.CompanyProfit,1], g.gl.UserHistory[0,History.CompanyProfit,0]};
+		profit_change = new int[] {0, g.gl.UserHistory[0,History.CompanyProfit,0] - g.gl.UserHistory[0,History.CompanyProfit,1]};
+		passenger_num = new int[] {g.gl.UserHistory[0,History.PassengerNum,1], g.gl.UserHistory[0,History.PassengerNum,0]};
+		passenger_num_change = new int[] {0, g.gl.UserHistory[0,History.PassengerNum,0] - g.gl.UserHistory[0,History.PassengerNum,1]};
+		cargo_ton = new int[] {g.gl.UserHistory[0,History.CargoTon,1], g.gl.UserHistory[0,History.CargoTon,0]};
+		cargo_ton_change = new int[] {0, g.gl.UserHistory[0,History.CargoTon,0] - g.gl.UserHistory[0,History.CargoTon,1]};
 
 		DOTween.To(()=>company_cash[0], x => company_cash[0] = x, company_cash[1], Change_Time).OnUpdate(updateCompanyCash);
 		// An unchanged figure gets no change tween, so its change text stays empty instead of

@@ -37,10 +37,10 @@ public class User : MonoBehaviour {
 				continue;
 			}
             // Company value and cash are stored in thousands, so 2,345,678 is stored as 2345.
-            gl.UserHistory[i,0,0] = (int)(gl.CompanyValue[i]/1000);
-            gl.UserHistory[i,1,0] = gl.User[i].passenger_num;
-            gl.UserHistory[i,2,0] = gl.User[i].cargo_ton;
-            gl.UserHistory[i,22,0] = (int)(gl.CompanyCash[i]/1000);
+            gl.UserHistory[i,History.CompanyValue,0] = (int)(gl.CompanyValue[i]/1000);
+            gl.UserHistory[i,History.PassengerNum,0] = gl.User[i].passenger_num;
+            gl.UserHistory[i,History.CargoTon,0] = gl.User[i].cargo_ton;
+            gl.UserHistory[i,History.CompanyCash,0] = (int)(gl.CompanyCash[i]/1000);
         }
 	}
 	/// <summary>
@@ -68,21 +68,21 @@ public class User : MonoBehaviour {
 				}
 				// On equal values the later index j is pushed down, so ties are never shared.
 				if (gl.CompanyValue[i] < gl.CompanyValue[j]) {
-					gl.UserHistory[i,4,0]++;
+					gl.UserHistory[i,History.CompanyValueRank,0]++;
 				} else {
-					gl.UserHistory[j,4,0]++;
+					gl.UserHistory[j,History.CompanyValueRank,0]++;
 				}
 				// Compares rows 1 and 2, so UpdateUserHistory must run before this in the same
 				// turn.
-				if (gl.UserHistory[i,1,0] < gl.UserHistory[j,1,0]) {
-					gl.UserHistory[i,5,0]++;
+				if (gl.UserHistory[i,History.PassengerNum,0] < gl.UserHistory[j,History.PassengerNum,0]) {
+					gl.UserHistory[i,History.PassengerRank,0]++;
 				} else {
-					gl.UserHistory[j,5,0]++;
+					gl.UserHistory[j,History.PassengerRank,0]++;
 				}
-				if (gl.UserHistory[i,2,0] < gl.UserHistory[j,2,0]) {
-					gl.UserHistory[i,6,0]++;
+				if (gl.UserHistory[i,History.CargoTon,0] < gl.UserHistory[j,History.CargoTon,0]) {
+					gl.UserHistory[i,History.CargoRank,0]++;
 				} else {
-					gl.UserHistory[j,6,0]++;
+					gl.UserHistory[j,History.CargoRank,0]++;
 				}
 			} 
 		}
@@ -119,7 +119,7 @@ public class User : MonoBehaviour {
 		
 		// determine winner in AI competetors.
 		for (int i=0;i<gl.TotalPlayerNum;i++) {
-			if (gl.UserHistory[i,4,0]==1) {
+			if (gl.UserHistory[i,History.CompanyValueRank,0]==1) {
 				win_idx = i;
 				
 				// farmer AI will appeal for marger
