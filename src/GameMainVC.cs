@@ -155,7 +155,7 @@ public class GameMainVC : BaseObject
 		bool main_company = gl.CompanyIndex == 0;
 
 		// Buying, plane orders, next turn and alarms are disabled while the rival company is
-		// viewed.
+		// viewed, and the first three stay disabled once the game has ended.
 		SetGui.SetButton(buttonInApp, main_company && gl.IsEndTurn == false);
 		SetGui.SetButton(buttonOrderPlane, main_company && gl.IsEndTurn == false);
 		SetGui.SetButton(buttonTurnOver, main_company && gl.IsEndTurn == false);

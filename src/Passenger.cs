@@ -469,9 +469,9 @@ public class Passenger : MonoBehaviour
                                 }
                             }
 
-                            // The final adjustments run only once the spilled demand is below 5.
-                            // If 20 passes end without reaching that, they are skipped for this
-                            // class.
+                            // The final adjustments run once the spilled demand is below 5 or no
+                            // airline with free seats is left. If 20 passes end without either,
+                            // they are skipped for this class.
                             if (left < 5 || calc_num == 0)
                             {
                                 for (int p = 0; p < gl.TotalPlayerNum; p++)
