@@ -63,10 +63,6 @@ public class CameraControl : MonoBehaviour
 
     void Awake()
     {
-        // Registers this instance globally; OnDisable clears it so nothing keeps calling a
-        // disabled camera.
-        g.airport_camera_control = this;
-
         // Scales both the pinch delta and the twist angle. A 2-pixel spread change becomes 10,
         // times 0.125 zoom speed, so 1.25 units before ZoomSpeed is applied.
         pinchRatio = 5.0f;
@@ -74,6 +70,8 @@ public class CameraControl : MonoBehaviour
 
     void OnEnable()
     {
+        // Registers this instance globally each time it is enabled; OnDisable clears it so
+        // nothing keeps calling a disabled camera.
         g.airport_camera_control = this;
     }
 
