@@ -433,6 +433,9 @@ public class AIPlayer : MonoBehaviour {
 								// The index lookup is rebuilt after each removal because
 								// RemovePlane reorders Plane.
 								gl.ResetPlaneArrayIndex (user);
+								// Spares recorded past the sold plane move down with the array.
+								for (int bp = 0; bp < 5; bp ++)
+									if (planeset_idx_bigair [bp] > ts_pidx) planeset_idx_bigair [bp] --;
 							}
 						}
 						// Returns the route's slots at both end airports.
@@ -467,6 +470,8 @@ public class AIPlayer : MonoBehaviour {
 									gl.User [user].sellplane_income += gl.Plane [user, ts_pidx].value;
 									Function.RemovePlane ( user, ts_pidx );
 									gl.ResetPlaneArrayIndex (user);
+									for (int bp = 0; bp < 5; bp ++)
+										if (planeset_idx_bigair [bp] > ts_pidx) planeset_idx_bigair [bp] --;
 								}
 							}
 						}

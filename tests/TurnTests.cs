@@ -62,6 +62,31 @@ public class TurnTests : Harness
     }
 
     [Fact]
+    public void ARivalsReviewGivesItsSpareToABusyRouteAfterClosingALosingOne()
+    {
+        NewGamePastTutorial(1);
+        var gl = g.gl;
+        int ny = City("New York"), chicago = City("Chicago"), boston = City("Boston");
+        int model = System.Array.FindIndex(gl.PlaneInfo, p => p.name == "B707-120");
+        gl.PlaneNum[1] = gl.RouteNum[1] = 0;
+        gl.CompanyCash[1] = 0;
+        for (int i = 0; i < 3; i++) Function.AddPlaneForAI(1, model, 1);
+        Function.AddNewRoute(1, 0, new[] { ny, chicago }, 0);
+        Function.AddNewRoute(1, 0, new[] { ny, boston }, 1);
+        var busy = gl.Route[1, 1];
+        busy.profit[0] = 1000;
+        busy.fare[0] = gl.GetBasicFare(ny, boston, 0) * 2;
+        int spare = gl.Plane[1, 2].idx;
+        gl.TurnNum = 13;
+
+        // The losing route closes and sells its plane; the spare, now one place lower, joins the busy route.
+        AIPlayer.DoAIPlayer(1);
+        Assert.Equal(1, gl.RouteNum[1]);
+        Assert.Equal(spare, gl.Route[1, 0].plane_idx[1]);
+        Assert.Equal(gl.Route[1, 0].idx, gl.Plane[1, gl.getPlaneArrayIndex(1, spare)].route_idx);
+    }
+
+    [Fact]
     public void NewsAndAlarmsStayBoundedAndAgeOut()
     {
         NewGamePastTutorial(1);
