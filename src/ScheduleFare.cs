@@ -827,12 +827,6 @@ public class ScheduleFare : BaseObject
 			return;
 		}
 		
-		gl.MakeRouteIdx = 0;	// set init, 새로운 노선 생성시에는 반드시 이 return에서 index가 0으로 초기화 되어야 함.
-		for(int i = 0; i < 5; i++)
-		{
-			gl.MakeRouteChanged[i] = false;
-		}
-		
 		showMessageBox(3, 191);
 	}
 	
@@ -987,6 +981,11 @@ public class ScheduleFare : BaseObject
 			response(REQUEST.ADD_ROUTE);
 		}
 		else if(message_index == 191){
+			gl.MakeRouteIdx = 0;	// set init, 새로운 노선 생성시에는 반드시 이 return에서 index가 0으로 초기화 되어야 함.
+			for(int i = 0; i < 5; i++)
+			{
+				gl.MakeRouteChanged[i] = false;
+			}
 			gl.IsNewRoute = false;
 			Destroy (this.gameObject);
 		}

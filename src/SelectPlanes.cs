@@ -1041,11 +1041,6 @@ public class SelectPlanes : BaseObject
         if (gl.TutorialOn)
             return;
 
-        // Closing abandons the whole wizard, so every step's changed flag is cleared.
-        for (int i = 0; i < 5; i++)
-        {
-            gl.MakeRouteChanged[i] = false;
-        }
         showMessageBox(3, 191);
     }
 
@@ -1079,6 +1074,11 @@ public class SelectPlanes : BaseObject
     protected override void closeMessageYes(int message_index)
     {
         base.closeMessageYes(message_index);
+        // Discarding abandons the whole wizard, so every step's changed flag is cleared.
+        for (int i = 0; i < 5; i++)
+        {
+            gl.MakeRouteChanged[i] = false;
+        }
         Destroy(gameObject);
     }
 

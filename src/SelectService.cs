@@ -256,11 +256,6 @@ public class SelectService : BaseObject {
       return;
 
     if (gl.IsNewRoute) {
-      gl.MakeRouteIdx = 0;
-      // Clears all five step flags before asking to discard the new route.
-      for (int i = 0; i < 5; i++) {
-        gl.MakeRouteChanged[i] = false;
-      }
       showMessageBox((int)BaseObject.MSGTYPE.YESNO, 191);
     }
     else {
@@ -293,6 +288,11 @@ public class SelectService : BaseObject {
       }
     }
     else if (message_index == 191) {
+      gl.MakeRouteIdx = 0;
+      // Discarding the new route clears all five step flags.
+      for (int i = 0; i < 5; i++) {
+        gl.MakeRouteChanged[i] = false;
+      }
       gl.IsNewRoute = false;
       Destroy(gameObject);
     }

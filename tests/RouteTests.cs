@@ -64,7 +64,10 @@ public class RouteTests : Harness
         Touch("New York", "Boston");
         Do("click GameMain/RouteTypeSelect/buttonPassenger");
         Assert.Contains("B707-120", Screen());
+        // A raised fare outlasts going back and declining to discard the route.
         Do("click MakeRouteVC(Clone)/buttonOpen", "click " + Planes + "[0]/buttonCheck", "click SelectPlanesVC(Clone)/buttonNext",
+           "click ScheduleFareVC(Clone)/Economy/Plus", "click ScheduleFareVC(Clone)/buttonBack",
+           "click SelectPlanesVC(Clone)/buttonClose", "click MessageBoxVC(Clone)/buttonNo", "click SelectPlanesVC(Clone)/buttonNext",
            "click ScheduleFareVC(Clone)/buttonNext");
         Notice();   // Boston's 20 slots allow fewer flights than the plane could fly
         Do("click SelectServiceVC(Clone)/Set1", "click SelectServiceVC(Clone)/buttonNext");
@@ -77,7 +80,7 @@ public class RouteTests : Harness
         Assert.Equal(r.idx, gl.Plane[0, 0].route_idx);
         Assert.Equal(gl.Plane[0, 0].idx, r.plane_idx[0]);
         Assert.Equal(20, r.schedule);
-        Assert.Equal(gl.GetBasicFare(ny, boston, 0), r.fare[0]);
+        Assert.Equal(gl.GetBasicFare(ny, boston, 0) + 1, r.fare[0]);
         Assert.Equal(1, r.cabin_service_set);
         Assert.Equal(20, gl.UserAirport[0, ny].used_slot);
         Assert.Equal(20, gl.UserAirport[0, boston].used_slot);
@@ -136,8 +139,11 @@ public class RouteTests : Harness
            "click " + Planes + "[0]/buttonCheck", "click SelectPlanesVC(Clone)/buttonNext",
            "click ScheduleFareVC(Clone)/buttonNext");
         Notice();
-        Do("click SelectServiceVC(Clone)/buttonNext", "click ScheduleFareVC(Clone)/buttonNext");
+        // Declining to discard the route leaves each screen on the second leg.
+        Do("click SelectServiceVC(Clone)/buttonNext",
+           "click ScheduleFareVC(Clone)/buttonClose", "click MessageBoxVC(Clone)/buttonNo", "click ScheduleFareVC(Clone)/buttonNext");
         Notice();
+        Do("click SelectServiceVC(Clone)/buttonClose", "click MessageBoxVC(Clone)/buttonNo");
         Assert.Contains("London - Dubai", Screen());
         Do("click SelectServiceVC(Clone)/buttonNext", "click MessageBoxVC(Clone)/buttonYes");
 
