@@ -95,6 +95,10 @@ public class GraphVC : MonoBehaviour
 		}else if(gl.GraphIndex == 3){
 			graph_name		= lang_mgr.getString("worldtraveler");
 			
+		}else if(gl.GraphIndex == 5 || gl.GraphIndex == 6){
+			// The rank string ends with a space for RankGraphVC's title, which joins it to title directly.
+			graph_name		= lang_mgr.getString("rank").Trim();
+			
 		}else {
 			graph_name		= lang_mgr.getString("fuelprice");
 		}
