@@ -47,7 +47,7 @@ public class AIPlayer : MonoBehaviour {
 			{
 				if (plane_num_bigair < 5)
 				{
-					planeset_idx_bigair [plane_num_bigair] = pve;
+					planeset_idx_bigair [plane_num_bigair] = gl.Plane [user, pve].idx;
 					plane_num_bigair ++;
 				}
 			}
@@ -433,9 +433,6 @@ public class AIPlayer : MonoBehaviour {
 								// The index lookup is rebuilt after each removal because
 								// RemovePlane reorders Plane.
 								gl.ResetPlaneArrayIndex (user);
-								// Spares recorded past the sold plane move down with the array.
-								for (int bp = 0; bp < 5; bp ++)
-									if (planeset_idx_bigair [bp] > ts_pidx) planeset_idx_bigair [bp] --;
 							}
 						}
 						// Returns the route's slots at both end airports.
@@ -470,8 +467,6 @@ public class AIPlayer : MonoBehaviour {
 									gl.User [user].sellplane_income += gl.Plane [user, ts_pidx].value;
 									Function.RemovePlane ( user, ts_pidx );
 									gl.ResetPlaneArrayIndex (user);
-									for (int bp = 0; bp < 5; bp ++)
-										if (planeset_idx_bigair [bp] > ts_pidx) planeset_idx_bigair [bp] --;
 								}
 							}
 						}
@@ -515,12 +510,14 @@ public class AIPlayer : MonoBehaviour {
 					{
 						for (int bp = 0; bp < 5; bp ++)
 						{
-							if ( planeset_idx_bigair [bp] >= 0 && gl.PlaneInfo [ gl.Plane [ user, planeset_idx_bigair[bp] ].model ].classnum > 0 )
+							// Spares are kept by plane id: planes sold since have moved the array.
+							int spare_pidx = gl.getPlaneArrayIndex (user, planeset_idx_bigair [bp]);
+							if ( planeset_idx_bigair [bp] >= 0 && gl.PlaneInfo [ gl.Plane [ user, spare_pidx ].model ].classnum > 0 )
 							{
 								int rt_distance = gl.GetDistance( gl.Route [user, r].city [0], gl.Route [user, r].city [1] );
-								if (gl.Plane [ user, planeset_idx_bigair[bp] ].flight_range >= rt_distance) 
+								if (gl.Plane [ user, spare_pidx ].flight_range >= rt_distance) 
 								{
-									Function.AddPlaneOnExistRoute (user, r, planeset_idx_bigair [bp]);
+									Function.AddPlaneOnExistRoute (user, r, spare_pidx);
 									planeset_idx_bigair [bp] = -1;
 									break;
 								}
